@@ -1,0 +1,30 @@
+namespace Pridavex.Model.Interaction {
+    using System.Xml.Serialization;
+
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("cxsc", "0.57.0.0")]
+    [System.SerializableAttribute()]
+    [XmlRoot("PASSWORD_", Namespace="", IsNullable=false)]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.ComponentModel.DesignerCategoryAttribute("code")]
+    public partial class PASSWORD : SingleValueBaseControl {
+
+        [XmlAttribute(Namespace="http://www.w3.org/2001/XMLSchema-instance")]
+        public virtual string noNamespaceSchemaLocation {
+            get {
+                return "C:\\V5.0inf\\2004\\Contracts\\Models\\CoreModels\\Interaction\\InteractionDialog.xsd";
+            }
+            set {
+            }
+        }
+        
+        public override string Xml {
+            get {
+                return Pridavex.Model.Interaction.Serializer.ToXml(this, this.GetType());
+            }
+        }
+        
+        public static PASSWORD FromXml(string Xml) {
+            return ((PASSWORD)(Pridavex.Model.Interaction.Serializer.FromXml(Xml, typeof(PASSWORD))));
+        }
+    }
+}

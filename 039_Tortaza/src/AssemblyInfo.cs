@@ -1,0 +1,5 @@
+using System.Reflection;
+using System.Runtime.CompilerServices;
+
+[assembly: AssemblyProduct("Tortaza")]
+[assembly: AssemblyVersion("4.0.0.29806")]

@@ -1,6 +1,7 @@
 namespace Pridavex.Model.Interaction {
     using System.Diagnostics;
     using System.Xml.Serialization;
+    using Pridavex.Model.Application;
     using System;
     
     

@@ -2,6 +2,7 @@ namespace Pridavex.Model.Interaction
 {
 
     using System.Xml.Serialization;
+    using Pridavex.Model.Application;
     
     
     [System.CodeDom.Compiler.GeneratedCodeAttribute("cxsc", "0.57.0.0")]

@@ -1,4 +1,5 @@
 using System.Xml.Serialization;
+using Pridavex.Model.DataDocuments;
 using System.Collections;
 using System.ComponentModel;
 using System.Diagnostics;

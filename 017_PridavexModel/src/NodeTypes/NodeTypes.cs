@@ -1,5 +1,6 @@
 using System;
 using System.Xml.Serialization;
+using Pridavex.Model.Application;
 namespace Pridavex.Model.NodeTypes {
 
 /// <remarks/>

@@ -1,0 +1,7 @@
+namespace Pridavex.Model.DataTypes
+{
+    // One entry of DataTypeConfigurations; no code reads its content.
+    [System.SerializableAttribute()]
+    public class DataTypeConfiguration {
+    }
+}

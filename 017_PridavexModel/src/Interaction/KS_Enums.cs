@@ -1,0 +1,81 @@
+namespace Pridavex.Model.Interaction {
+    // Enums the generated classes of this namespace use, with the members the code names.
+
+    [System.SerializableAttribute()]
+    public enum KS_ACTIONCOMMAND_DISPLAY_TYPE { }
+
+    [System.SerializableAttribute()]
+    public enum KS_ACTIONCOMMAND_ORIENTATION { }
+
+    [System.SerializableAttribute()]
+    public enum KS_BORDER_TYPES { }
+
+    [System.SerializableAttribute()]
+    public enum KS_CAPTION_POSITION { LEFT, TOP, RIGHT, NONE }
+
+    [System.SerializableAttribute()]
+    public enum KS_CONTROL_TYPES { CHECKBOX, K_CHECKBOX, DATE, DATETIME, TIME, INTEGER, K_INTEGER, SCHEDULER, MESSAGES, ERROR }
+
+    [System.SerializableAttribute()]
+    public enum KS_DAY_OF_WEEK { SUNDAY, MONDAY, TUESDAY, WEDNESDAY, THURSDAY, FRIDAY, SATURDAY, DAY, WEEKDAY, WEEKENDDAY }
+
+    [System.SerializableAttribute()]
+    public enum KS_DEPENDENCY_TYPES { }
+
+    [System.SerializableAttribute()]
+    public enum KS_FLOWCHART_FORM_SIZE { DETAILED }
+
+    [System.SerializableAttribute()]
+    public enum KS_GLOBAL_ALIGNMENT { LEFT, CENTER }
+
+    [System.SerializableAttribute()]
+    public enum KS_GLOBAL_ORIENTATION { }
+
+    [System.SerializableAttribute()]
+    public enum KS_IMAGE_SIZE { SIZE72 }
+
+    [System.SerializableAttribute()]
+    public enum KS_MESSAGE_TYPES { Error, Human }
+
+    [System.SerializableAttribute()]
+    public enum KS_MONTH_OF_YEAR { JANUARY, FEBUARY, MARCH, APRIL, MAY, JUNE, JULY, AUGUST, SEPTEMBER, OCTOBER, NOVEMBER, DECEMBER }
+
+    [System.SerializableAttribute()]
+    public enum KS_OPERATION_TYPES { }
+
+    [System.SerializableAttribute()]
+    public enum KS_PROCEDURE_TYPE { }
+
+    [System.SerializableAttribute()]
+    public enum KS_RECURRENCE_CYCLE { FIRST, SECOND, THIRD, FOURTH, LAST }
+
+    [System.SerializableAttribute()]
+    public enum KS_RESPONSE_CODES { }
+
+    [System.SerializableAttribute()]
+    public enum KS_SHARE_ACCESSABILITY { }
+
+    [System.SerializableAttribute()]
+    public enum KS_SHARE_RIGHTS { }
+
+    [System.SerializableAttribute()]
+    public enum KS_TREE_STYLE_TYPE { }
+
+    [System.SerializableAttribute()]
+    public enum KS_TREE_TYPE { }
+
+    [System.SerializableAttribute()]
+    public enum KS_UNIT_TYPE { PX, PCT }
+
+    [System.SerializableAttribute()]
+    [System.Xml.Serialization.XmlTypeAttribute(AnonymousType=true)]
+    public enum RecurrenceRangeEndDateType { NONE, AFTER_OCCURANCE, BY_DATE }
+
+    [System.SerializableAttribute()]
+    [System.Xml.Serialization.XmlTypeAttribute(AnonymousType=true)]
+    public enum SCHEDULERPatternType { ONCE, HOURLY, DAILY, WEEKLY, MONTHLY, YEARLY }
+
+    [System.SerializableAttribute()]
+    [System.Xml.Serialization.XmlTypeAttribute(AnonymousType=true)]
+    public enum YearlyRecurrencePatternYearlyRecurrenceType { INTERVAL_DAY_OF_YEAR, SPECIFIEDDAY, DAYS }
+}

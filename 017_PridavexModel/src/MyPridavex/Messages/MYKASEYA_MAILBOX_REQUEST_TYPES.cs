@@ -1,0 +1,5 @@
+namespace Pridavex.Model.MyPridavex.Messages
+{
+    [System.SerializableAttribute()]
+    public enum MYKASEYA_MAILBOX_REQUEST_TYPES { }
+}

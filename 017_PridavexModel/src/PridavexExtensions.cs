@@ -1,0 +1,4 @@
+// Namespace that six Interaction files import; none of them calls anything from it.
+namespace PridavexExtensions
+{
+}

@@ -1,14 +1,15 @@
 namespace Pridavex.Model.Interaction {
-    // Enums the generated classes of this namespace use, with the members the code names.
+    // Enums the generated classes of this namespace use, with the members the code names. XmlSerializer
+    // cannot reflect an enum without members, so one that no code or comment names a member of holds NONE.
 
     [System.SerializableAttribute()]
-    public enum KS_ACTIONCOMMAND_DISPLAY_TYPE { }
+    public enum KS_ACTIONCOMMAND_DISPLAY_TYPE { NONE }
 
     [System.SerializableAttribute()]
-    public enum KS_ACTIONCOMMAND_ORIENTATION { }
+    public enum KS_ACTIONCOMMAND_ORIENTATION { NONE }
 
     [System.SerializableAttribute()]
-    public enum KS_BORDER_TYPES { }
+    public enum KS_BORDER_TYPES { NONE }
 
     [System.SerializableAttribute()]
     public enum KS_CAPTION_POSITION { LEFT, TOP, RIGHT, NONE }
@@ -20,7 +21,7 @@ namespace Pridavex.Model.Interaction {
     public enum KS_DAY_OF_WEEK { SUNDAY, MONDAY, TUESDAY, WEDNESDAY, THURSDAY, FRIDAY, SATURDAY, DAY, WEEKDAY, WEEKENDDAY }
 
     [System.SerializableAttribute()]
-    public enum KS_DEPENDENCY_TYPES { }
+    public enum KS_DEPENDENCY_TYPES { NONE }
 
     [System.SerializableAttribute()]
     public enum KS_FLOWCHART_FORM_SIZE { DETAILED }
@@ -29,7 +30,7 @@ namespace Pridavex.Model.Interaction {
     public enum KS_GLOBAL_ALIGNMENT { LEFT, CENTER }
 
     [System.SerializableAttribute()]
-    public enum KS_GLOBAL_ORIENTATION { }
+    public enum KS_GLOBAL_ORIENTATION { NONE }
 
     [System.SerializableAttribute()]
     public enum KS_IMAGE_SIZE { SIZE72 }
@@ -41,28 +42,28 @@ namespace Pridavex.Model.Interaction {
     public enum KS_MONTH_OF_YEAR { JANUARY, FEBUARY, MARCH, APRIL, MAY, JUNE, JULY, AUGUST, SEPTEMBER, OCTOBER, NOVEMBER, DECEMBER }
 
     [System.SerializableAttribute()]
-    public enum KS_OPERATION_TYPES { }
+    public enum KS_OPERATION_TYPES { NONE }
 
     [System.SerializableAttribute()]
-    public enum KS_PROCEDURE_TYPE { }
+    public enum KS_PROCEDURE_TYPE { NONE }
 
     [System.SerializableAttribute()]
     public enum KS_RECURRENCE_CYCLE { FIRST, SECOND, THIRD, FOURTH, LAST }
 
     [System.SerializableAttribute()]
-    public enum KS_RESPONSE_CODES { }
+    public enum KS_RESPONSE_CODES { NONE }
 
     [System.SerializableAttribute()]
-    public enum KS_SHARE_ACCESSABILITY { }
+    public enum KS_SHARE_ACCESSABILITY { NONE }
 
     [System.SerializableAttribute()]
-    public enum KS_SHARE_RIGHTS { }
+    public enum KS_SHARE_RIGHTS { NONE }
 
     [System.SerializableAttribute()]
-    public enum KS_TREE_STYLE_TYPE { }
+    public enum KS_TREE_STYLE_TYPE { NONE }
 
     [System.SerializableAttribute()]
-    public enum KS_TREE_TYPE { }
+    public enum KS_TREE_TYPE { NONE }
 
     [System.SerializableAttribute()]
     public enum KS_UNIT_TYPE { PX, PCT }

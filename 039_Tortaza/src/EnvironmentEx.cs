@@ -301,7 +301,7 @@ namespace Tortaza
 			{
 				return string.Empty;
 			}
-			WindowsVersion version = WindowsVersion.GetVersion();
+			WindowsVersion.EWindowsVersion version = WindowsVersion.GetVersion();
 			if ( version <= WindowsVersion.WinME )
 			{
 				return string.Empty;

@@ -77,7 +77,8 @@ namespace Tortaza
 		SambaStyle,
 
 		// For KDE linux systems
-		KDEStyle
+		KDEStyle,
+		StandardCaseInsensitive, NonCaseSensitive = StandardCaseInsensitive, KDECaseSensitive = KDEStyle
     } //end enum IniFileType
 
     //p: enumerates the possible states of an IniWriter object

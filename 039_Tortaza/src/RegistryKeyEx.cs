@@ -175,12 +175,14 @@ namespace Tortaza
 
 		/// <summary>
 		/// Reads the private field "hkey" of RegistryKey by reflection and truncates the handle to
-		/// 32 bits; it throws if that field is not present.
+		/// 32 bits; 0 when that field is not present or holds no IntPtr.
 		/// </summary>
 		public uint GetRegistryHandle()
 		{
 			Type keyType = m_realKey.GetType();
 			FieldInfo handleField = keyType.GetField("hkey", BindingFlags.Instance | BindingFlags.NonPublic);
+			if(handleField == null || !(handleField.GetValue(m_realKey) is IntPtr))
+				return 0;
 			return (uint)((IntPtr)handleField.GetValue(m_realKey)).ToInt32();
 		}
 

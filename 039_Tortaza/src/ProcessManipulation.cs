@@ -1,0 +1,229 @@
+using System;
+using System.Collections;
+using System.Diagnostics;
+using System.IO;
+using System.Threading;
+
+namespace Tortaza
+{
+	/// <summary>
+	/// Finds and ends running programs by name ("winword.exe", "winword" or a path to the program).
+	/// </summary>
+	public class ProcessManipulation
+	{
+		public enum KillProcessOptions
+		{
+			/// <summary>Ends the process at once.</summary>
+			None,
+			/// <summary>Asks the process to close its main window first; ends it if it is still there after a few seconds.</summary>
+			Windows
+		}
+
+		private const int c_closeWaitMilliseconds = 5000;
+
+		public void KillProcesses(ICollection processNames, KillProcessOptions options)
+		{
+			foreach(string name in processNames)
+				KillProcess(name, options);
+		}
+
+		public void KillProcess(string processName, KillProcessOptions options)
+		{
+			foreach(Process process in FindProcesses(processName))
+			{
+				try
+				{
+					if(options == KillProcessOptions.Windows && process.CloseMainWindow() && process.WaitForExit(c_closeWaitMilliseconds))
+						continue;
+					if(!process.HasExited)
+						process.Kill();
+				}
+				catch(InvalidOperationException)
+				{
+				}
+				catch(System.ComponentModel.Win32Exception)
+				{
+				}
+			}
+		}
+
+		public bool IsProcessRunning(string processName)
+		{
+			return FindProcesses(processName).Count > 0;
+		}
+
+		/// <summary>
+		/// The name of the process that started this one, or null when it cannot be told.
+		/// </summary>
+		public string GetParentProcessName()
+		{
+			try
+			{
+				string stat = File.ReadAllText("/proc/self/stat");
+				string[] fields = stat.Substring(stat.LastIndexOf(')') + 2).Split(' ');
+				return Process.GetProcessById(int.Parse(fields[1])).ProcessName;
+			}
+			catch(Exception e)
+			{
+				if(e is ThreadAbortException)
+					throw;
+				return null;
+			}
+		}
+
+		/// <summary>
+		/// Ends the Windows shell and starts it again, so it rereads the settings.
+		/// </summary>
+		public static void RestartExplorer()
+		{
+			new ProcessManipulation().KillProcess("explorer.exe", KillProcessOptions.None);
+			Process.Start("explorer.exe");
+		}
+
+		private static ArrayList FindProcesses(string processName)
+		{
+			ArrayList found = new ArrayList();
+			if(processName == null || processName.Length == 0)
+				return found;
+			string name = Path.GetFileName(processName.Replace('\\', '/'));
+			if(name.EndsWith(".exe", StringComparison.OrdinalIgnoreCase))
+				name = name.Substring(0, name.Length - 4);
+			foreach(Process process in Process.GetProcesses())
+			{
+				try
+				{
+					if(string.Compare(process.ProcessName, name, StringComparison.OrdinalIgnoreCase) == 0)
+						found.Add(process);
+				}
+				catch(InvalidOperationException)
+				{
+				}
+			}
+			return found;
+		}
+	}
+
+	public sealed class ProcessEx
+	{
+		private ProcessEx()
+		{
+		}
+
+		public static Process GetCurrentProcess()
+		{
+			return Process.GetCurrentProcess();
+		}
+	}
+
+	/// <summary>
+	/// The program's names for messages; set at start-up.
+	/// </summary>
+	public sealed class ApplicationName
+	{
+		private static string s_shortName = string.Empty;
+		private static string s_longName = string.Empty;
+
+		private ApplicationName()
+		{
+		}
+
+		public static string ShortName
+		{
+			get { return s_shortName; }
+			set { s_shortName = value; }
+		}
+
+		public static string LongName
+		{
+			get { return s_longName; }
+			set { s_longName = value; }
+		}
+	}
+
+	/// <summary>
+	/// Methods (with their arguments) to call if the work has to be undone; called newest first.
+	/// </summary>
+	public class RollbackHandler
+	{
+		private static RollbackHandler s_instance = new RollbackHandler();
+		private ArrayList m_calls = new ArrayList();
+
+		private RollbackHandler()
+		{
+		}
+
+		public static RollbackHandler Instance
+		{
+			get { return s_instance; }
+		}
+
+		public void RegisterRollbackMethod(Delegate method, params object[] args)
+		{
+			lock(m_calls)
+				m_calls.Add(new object[] { method, args });
+		}
+
+		/// <summary>
+		/// Calls every registered method once, newest first; a failing one is logged and the rest still run.
+		/// </summary>
+		public void CallRollbackMethods()
+		{
+			object[] calls;
+			lock(m_calls)
+			{
+				calls = m_calls.ToArray();
+				m_calls.Clear();
+			}
+			for(int i = calls.Length - 1; i >= 0; i--)
+			{
+				object[] call = (object[])calls[i];
+				try
+				{
+					((Delegate)call[0]).DynamicInvoke((object[])call[1]);
+				}
+				catch(Exception e)
+				{
+					if(e is ThreadAbortException)
+						throw;
+					Log.Instance.LogItem(e.ToString(), Log.LogLevel.Error);
+				}
+			}
+		}
+	}
+
+	/// <summary>
+	/// Closes message boxes that a watched program (and optionally its children) puts up, so an
+	/// unattended run does not hang. This host shows no such dialogs, so there is nothing to close.
+	/// </summary>
+	public class DialogKiller
+	{
+		private string m_processName;
+		private bool m_includeChildProcesses = false;
+		private bool m_includeSpecifiedProcess = true;
+
+		public DialogKiller(string processName)
+		{
+			m_processName = processName;
+		}
+
+		public bool IncludeChildProcesses
+		{
+			get { return m_includeChildProcesses; }
+			set { m_includeChildProcesses = value; }
+		}
+
+		public bool IncludeSpecifiedProcess
+		{
+			get { return m_includeSpecifiedProcess; }
+			set { m_includeSpecifiedProcess = value; }
+		}
+
+		public void Start()
+		{
+		}
+
+		public void Stop()
+		{
+		}
+	}
+}

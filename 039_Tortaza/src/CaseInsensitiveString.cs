@@ -68,6 +68,19 @@ namespace Tortaza
 			return m_value.IndexOf(value.m_value, StringComparison.OrdinalIgnoreCase);
 		}
 
+		public int IndexOf(char value)
+		{
+			return IndexOf(value, 0);
+		}
+
+		public int IndexOf(char value, int startIndex)
+		{
+			for(int i = startIndex; i < m_value.Length; i++)
+				if(char.ToLowerInvariant(m_value[i]) == char.ToLowerInvariant(value))
+					return i;
+			return -1;
+		}
+
 		public CaseInsensitiveString Substring(int startIndex)
 		{
 			return new CaseInsensitiveString(m_value.Substring(startIndex));

@@ -239,7 +239,10 @@ namespace Tortaza
 						
 			// From EnvironmentEx
 			Temp								= 0xFFFF,
-			Profiles							= 0x3E
+			Profiles							= 0x3E,
+
+			// Names callers use
+			MyDocuments = Personal, UserProfile = Profile, MyVideos = MyVideo, ProgramFilesCommon = CommonProgramFiles, ProfilesDirectory = Profiles
 		}
 
 		static Hashtable	s_specialFoldersPerUser				= new Hashtable();

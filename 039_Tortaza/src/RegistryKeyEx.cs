@@ -12,6 +12,14 @@ namespace Tortaza
 	{
 		private const uint REG_SZ = 1;
 
+		/// <summary>
+		/// Registry access rights (winnt.h KEY_ALL_ACCESS).
+		/// </summary>
+		public enum AccessType : uint
+		{
+			AllAccess = 0xF003F
+		}
+
 		private RegistryKey m_realKey = null;
 
 		private RegistryKeyEx()
@@ -175,14 +183,19 @@ namespace Tortaza
 
 		/// <summary>
 		/// Reads the private field "hkey" of RegistryKey by reflection and truncates the handle to
-		/// 32 bits; 0 when that field is not present or holds no IntPtr.
+		/// 32 bits; without that field (Mono) the handle comes from RegOpenKeyEx on the key's name.
 		/// </summary>
 		public uint GetRegistryHandle()
 		{
 			Type keyType = m_realKey.GetType();
 			FieldInfo handleField = keyType.GetField("hkey", BindingFlags.Instance | BindingFlags.NonPublic);
 			if(handleField == null || !(handleField.GetValue(m_realKey) is IntPtr))
-				return 0;
+			{
+				// Mono's RegistryKey has no "hkey": the registry stand-in hands out a handle on the key's full name.
+				uint handle = 0;
+				PInvoke.Advapi32.RegOpenKeyEx(0, m_realKey.Name, 0, 0, ref handle);
+				return handle;
+			}
 			return (uint)((IntPtr)handleField.GetValue(m_realKey)).ToInt32();
 		}
 

@@ -454,9 +454,8 @@ namespace Users
 					int structSize = Marshal.SizeOf(typeof(LOCALGROUP_MEMBERS_INFO_0));
 					for (int i=0; i<entriesread; i++)
 					{
-						// Walks the array returned by the API one struct at a time. The pointer is
-						// cast to int, so it assumes 32-bit addresses.
-						IntPtr queryBuffer = new IntPtr((int)buffer + (i * structSize));
+						// Walks the array returned by the API one struct at a time.
+						IntPtr queryBuffer = new IntPtr((long)buffer + (i * structSize));
 						LOCALGROUP_MEMBERS_INFO_0 member = (LOCALGROUP_MEMBERS_INFO_0)
 							Marshal.PtrToStructure(queryBuffer, typeof(LOCALGROUP_MEMBERS_INFO_0));
 
@@ -751,7 +750,7 @@ namespace Users
                         Log.Instance.LogItem(resources.GetString("ErrorLoadingLocalGroups"), Log.LogLevel.Normal);
 						Log.Instance.LogItem(e.ToString(), Log.LogLevel.Detailed);
 					}
-					currentPtr = (IntPtr) (((int) currentPtr) + Marshal.SizeOf(typeof(LOCALGROUP_INFO_0)));
+					currentPtr = (IntPtr) (((long) currentPtr) + Marshal.SizeOf(typeof(LOCALGROUP_INFO_0)));
 				}
 			}
 			return local;

@@ -354,7 +354,7 @@ namespace Users
             // structSize 8, entry 2 begins 16 bytes in.
             for (lcv = 0; lcv < entriesRead; lcv++)
             {
-                Pointer currentItemPtr = new Pointer((int)bufferPointer + (int)(lcv * structSize));
+                Pointer currentItemPtr = new Pointer((long)bufferPointer + lcv * structSize);
                 LOCALGROUP_USERS_INFO_0 groupInfo =
                                         (LOCALGROUP_USERS_INFO_0)Marshal.PtrToStructure(
                                                                                 currentItemPtr,
@@ -1507,7 +1507,7 @@ namespace Users
             {
                 // The stride is the same as in GetGroupMembership: entry n sits n * structSize
                 // bytes into the buffer.
-                Pointer currentItemPtr = new Pointer((int)buffer + (n * structSize));
+                Pointer currentItemPtr = new Pointer((long)buffer + (n * structSize));
                 USER_INFO_3 netUserInfo =
                                 (USER_INFO_3)Marshal.PtrToStructure(currentItemPtr, typeof(USER_INFO_3));
 

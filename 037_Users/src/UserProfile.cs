@@ -86,11 +86,11 @@ namespace Users
         {
             if (user == User.BuiltinSystemUser)
             {
-                return Path.Combine(UsersKey, ".DEFAULT");
+                return UsersKey + @"\.DEFAULT";
             }
             else
             {
-                return Path.Combine(UsersKey, user.Sid.SidString);
+                return UsersKey + @"\" + user.Sid.SidString;
             }
         }
 
@@ -232,7 +232,7 @@ namespace Users
             {
                 // On Win2k and later, a folder without ntuser.dat is skipped; on older systems
                 // every folder goes to the registry lookup.
-                if (WindowsVersion.GetVersion() >= Operating_System.Win2k)
+                if (WindowsVersion.GetVersion() >= WindowsVersion.EWindowsVersion.Windows2000)
                 {
                     // might be a profile, only pick it up if it holds a registry hive file.
                     string registryHivePath = PathEx.Combine(curPotentialProfile, UserProfile.ProfileFileName);
@@ -368,7 +368,7 @@ namespace Users
             {
                 // Before Vista the value is named DefaultUserProfile; from Vista on it is named
                 // Default.
-                if (WindowsVersion.GetVersion() < Operating_System.WinVista)
+                if (WindowsVersion.GetVersion() < WindowsVersion.WinVista)
                 {
                     return "DefaultUserProfile";
                 }

@@ -1,5 +1,6 @@
 // Stands in for the Windows account database (SAM and the well-known accounts) behind netapi32.dll and advapi32.dll:
-// local users and groups are kept in Mono's registry under HKLM\SOFTWARE\TortazaPInvokeLib\Accounts, so another process sees them.
+// local users and groups are kept in Mono's registry under HKLM\Software\TortazaPInvokeStandIn\Accounts, so another process sees them
+// (machine-wide, and out of reach of an HKEY_CURRENT_USER override).
 using System;
 using System.Collections.Generic;
 using System.Security.Cryptography;
@@ -11,7 +12,7 @@ namespace Tortaza.PInvoke
 {
 	internal static class Accounts
 	{
-		internal const string RootPath = @"SOFTWARE\TortazaPInvokeLib\Accounts";
+		internal const string RootPath = StandInRegistry.RootPath + @"\Accounts";
 		internal const string BuiltinDomain = "BUILTIN";
 		internal const string NtAuthority = "NT AUTHORITY";
 

@@ -1,7 +1,7 @@
 // Stands in for advapi32.dll's registry functions (RegOpenKeyEx ... RegLoadKey, RegOverridePredefKey) over Mono's registry,
 // and for LookupAccountName/LookupAccountSid over the account database in Accounts.Users.cs.
 // A handle names a key by its full path; a loaded hive lives under HKEY_USERS while loaded, and which file it came from is
-// kept under HKLM\SOFTWARE\TortazaPInvokeLib\Hives, so another process can unload it.
+// kept under HKLM\Software\TortazaPInvokeStandIn\Hives, so another process can unload it.
 // Hive files hold <Key Name><Value Name Type>base64 data</Value></Key> (the layout Users' RegistryHive.Save writes).
 using System;
 using System.Collections;
@@ -26,7 +26,7 @@ namespace Tortaza.PInvoke
 		const int ERROR_BADDB = 1009;
 		const int ERROR_INSUFFICIENT_BUFFER = 122;
 		const uint HKEY_FIRST = 0x80000000;
-		const string HivesPath = @"SOFTWARE\TortazaPInvokeLib\Hives";
+		const string HivesPath = StandInRegistry.RootPath + @"\Hives";
 
 		static readonly string[] s_rootNames = { "HKEY_CLASSES_ROOT", "HKEY_CURRENT_USER", "HKEY_LOCAL_MACHINE", "HKEY_USERS",
 		                                          "HKEY_PERFORMANCE_DATA", "HKEY_CURRENT_CONFIG", "HKEY_DYN_DATA" };

@@ -6,8 +6,8 @@ using System.Reflection;
 namespace Tortaza
 {
 	/// <summary>
-	/// Finds plug-in classes by the full name of an interface they implement, in the DLLs beside
-	/// this library (the program folder) and under its Plugins folder. One instance is made per class.
+	/// Finds plug-in classes by the full name of an interface they implement, in the DLLs of the
+	/// program's folder (the application base) and of its Plugins folder. One instance is made per class.
 	/// </summary>
 	public class PluginManager
 	{
@@ -36,7 +36,7 @@ namespace Tortaza
 		{
 			get
 			{
-				string home = Path.GetDirectoryName(typeof(PluginManager).Assembly.Location);
+				string home = AppDomain.CurrentDomain.BaseDirectory;
 				return new string[] { home, Path.Combine(home, "Plugins") };
 			}
 		}

@@ -94,10 +94,8 @@ namespace Tortaza.PInvoke
 			}
 			finally
 			{
-				if (!isRoot)
-				{
-					key.Close();
-				}
+				// Flushed, not closed: closing a key on Mono invalidates every other open RegistryKey of the same path.
+				key.Flush();
 			}
 		}
 
@@ -138,7 +136,7 @@ namespace Tortaza.PInvoke
 				return ERROR_SUCCESS;
 			}
 			name = key.Name;
-			key.Close();
+			key.Flush();
 			lock (s_handles)
 			{
 				result = s_nextHandle++;

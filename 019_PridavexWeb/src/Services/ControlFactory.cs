@@ -8,9 +8,7 @@ using System.Web;
 using System.Web.UI;
 using Pridavex.Model.Interaction;
 using Pridavex.Model.ControlTypes;
-using Pridavex.Model.Preference;
-using Pridavex.Web.Constants;
-using Pridavex.Web.ModelUtilities;
+using Pridavex.Model.DataTypes;
 using Pridavex.Web.Services;
 using Pridavex.Web.Util;
 using Pridavex.Web.WebControls;
@@ -237,7 +235,8 @@ namespace Pridavex.Web.Services
                 }
 
                 // Recurses to render an ERROR control in place of the failed one; if the ERROR
-                // type itself cannot be created, this recursion does not end.
+                // type itself cannot be created, the failure is thrown.
+                if (_controlType == KS_CONTROL_TYPES.ERROR.ToString()) throw;
                 return Instance.CreateControl(KS_CONTROL_TYPES.ERROR.ToString(), et, false, _presentationManager,_languageManager);
             }            
         }

@@ -11,8 +11,6 @@ using System.Web.UI.WebControls;
 using System.Web.UI.HtmlControls;
 using System.Collections.Generic;
 using Pridavex.Model.Interaction;
-using Pridavex.Model.CoreModels;
-using Pridavex.Model.WebModels;
 using Pridavex.Web.Services;
 using Pridavex.Web.WebControls;
 using Pridavex.Web.WebControls.EventArguments;
@@ -2118,24 +2116,24 @@ namespace Pridavex.Web.WebControls
 					
 					ListItem firstType = new ListItem();
 					firstType.Text = "";
-					firstType.Value = AGENT_RUN_NOWDistributionType.EVEN.ToString();
+					firstType.Value = AGENT_RUN_NOWDistributionType.OVER_RECURRENCE.ToString();
 					
 					choices.Items.Add(firstType);
 					
-					if (SchedulerConfiguration.ExclusionConfiguration_.distributionType.ToString().Equals(AGENT_RUN_NOWDistributionType.EVEN.ToString()))
+					if (SchedulerConfiguration.ExclusionConfiguration_.distributionType.ToString().Equals(AGENT_RUN_NOWDistributionType.OVER_RECURRENCE.ToString()))
 					{
 						firstType.Selected = true;
 					}
 					ListItem secondType = new ListItem();
 					secondType.Text = "";
-					secondType.Value = AGENT_RUN_NOWDistributionType.STAGGER.ToString();
+					secondType.Value = AGENT_RUN_NOWDistributionType.BY_TIME.ToString();
 					choices.Items.Add(secondType);
-					if (SchedulerConfiguration.ExclusionConfiguration_.distributionType.ToString().Equals(AGENT_RUN_NOWDistributionType.STAGGER.ToString()))
+					if (SchedulerConfiguration.ExclusionConfiguration_.distributionType.ToString().Equals(AGENT_RUN_NOWDistributionType.BY_TIME.ToString()))
 					{
 						secondType.Selected = true;
 					}
 					
-					// The EVEN or STAGGER radio list is added to the page only with
+					// The distribution radio list is added to the page only with
 					// includeEvenStagger. Bind matches this and reads it only then.
 					if (SchedulerConfiguration.ExclusionConfiguration_.includeEvenStagger)
 					{

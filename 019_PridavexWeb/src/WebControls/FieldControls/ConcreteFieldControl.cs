@@ -10,6 +10,7 @@ using System.Web.UI.HtmlControls;
 using System.Text.RegularExpressions;
 using System.Globalization;
 using Pridavex.Model.ControlTypes;
+using Pridavex.Model.DataTypes;
 
 namespace Pridavex.Web.WebControls.FieldControls
 {
@@ -554,7 +555,7 @@ namespace Pridavex.Web.WebControls.FieldControls
 			{
 				if (this.ControlConfiguration.inputWidthSpecified)
 				{
-					if(this.ControlConfiguration.widthUnit.Equals(KS_UNIT_TYPE.Pixel))
+					if(this.ControlConfiguration.widthUnit.Equals(KS_UNIT_TYPE.PX))
 						return Unit.Pixel(this.ControlConfiguration.inputWidth);
 					else
 						return Unit.Percentage(this.ControlConfiguration.inputWidth);
@@ -574,7 +575,7 @@ namespace Pridavex.Web.WebControls.FieldControls
 			{
 				if (this.ControlConfiguration.labelWidthSpecified)
 				{
-					if (this.ControlConfiguration.widthUnit.Equals(KS_UNIT_TYPE.Pixel))
+					if (this.ControlConfiguration.widthUnit.Equals(KS_UNIT_TYPE.PX))
 						return Unit.Pixel(this.ControlConfiguration.labelWidth);
 					else
 						return Unit.Percentage(this.ControlConfiguration.labelWidth);

@@ -5,7 +5,7 @@ using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
 using System.Web.UI;
 using Pridavex.Model.ControlTypes;
-using Pridavex.Web.Services.GUITools;
+using Pridavex.Web.Services;
 
 
 namespace Pridavex.Web.WebControls.FieldControls

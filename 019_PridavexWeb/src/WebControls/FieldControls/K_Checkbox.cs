@@ -23,7 +23,7 @@ namespace Pridavex.Web.WebControls.FieldControls
 		public K_CHECKBOX()
 		{
 
-			this.ControlType = Model.Interaction.KS_CONTROL_TYPES.K_CHECKBOX.ToString();
+			this.ControlType = Model.Interaction.KS_CONTROL_TYPES.CHECKBOX.ToString();
 		}
 
         public string SelectedValue
@@ -153,7 +153,7 @@ namespace Pridavex.Web.WebControls.FieldControls
             //if the model configuration is not loaded then call initialization
             if (!modelBoolean.Initialized)
             {
-                modelBoolean = ConcreteSingleValueControl.InitializeConfiguration(_modelConfiguration) as CHECKBOX;
+                modelBoolean = ConcreteSingleValueControl.InitializeConfiguration(modelBoolean) as CHECKBOX;
                 // Empty true or false values default to "Y" and "N", so the checkbox always has
                 // two non-empty strings to map.
                 if (modelBoolean.falseValue == null || modelBoolean.falseValue.Length == 0)

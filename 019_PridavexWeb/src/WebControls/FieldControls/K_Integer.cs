@@ -20,7 +20,7 @@ namespace Pridavex.Web.WebControls.FieldControls
         private System.Web.UI.Control m_baseControl;
         public K_INTEGER()
         {
-            this.ControlType = Model.Interaction.KS_CONTROL_TYPES.K_INTEGER.ToString();
+            this.ControlType = Model.Interaction.KS_CONTROL_TYPES.INTEGER.ToString();
             // Unlike the digits-only default, this keeps '.' and '-', so "-1,234" unmasks to
             // "-1234".
             DefaultRegexFilter = "([^0-9.-]+)";
@@ -146,7 +146,7 @@ namespace Pridavex.Web.WebControls.FieldControls
             {
                 // The Initialized flag makes repeated calls cheap and keeps initialization from
                 // running twice.
-                modelInteger = ConcreteSingleValueControl.InitializeConfiguration(_modelConfiguration) as INTEGER;
+                modelInteger = ConcreteSingleValueControl.InitializeConfiguration(modelInteger) as INTEGER;
                 modelInteger.Initialized = true;
             }
 

@@ -1,7 +1,7 @@
 using System;
 using System.Web.UI;
 using System.Web.UI.WebControls;
-using Pridavex.Web.Services.GUITools;
+using Pridavex.Web.Services;
 
 namespace Pridavex.Web.WebControls.FieldControls.BaseControls
 {

@@ -47,10 +47,9 @@ namespace IXLAREN.Domain
         /// <returns></returns>
         public PrintersProfile FindByProfileName(string profileName)
         {
-            // Matches the ProfileName property exactly; with several matches only the first is
-            // returned.
+            // Matches the Name property exactly; with several matches only the first is returned.
             ICriterion[] cril = new ICriterion[1];
-            cril[0] = new EqExpression("ProfileName", profileName);
+            cril[0] = new EqExpression("Name", profileName);
             IList<PrintersProfile> res = this.FindAll(cril);
             // Returns null instead of throwing when nothing matches.
             if (res.Count > 0)

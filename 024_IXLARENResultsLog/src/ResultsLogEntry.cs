@@ -50,7 +50,7 @@ namespace IXLAREN.ResultsLog
         /// </summary>
         public static implicit operator ResultsLogEntry(ResultsLogEntryData data)
         {
-            return new ResultsLogEntry(data);
+            return data == null ? null : new ResultsLogEntry(data);
         }
 
         /// <summary>
@@ -293,9 +293,9 @@ namespace IXLAREN.ResultsLog
 
             // Fatal errors take precedence over ordinary errors; a log with neither counts as
             // Success.
-            Result = log.HasFatalErrors ? ResultsLogEntryData.RunResult.Failure :
-                     log.HasErrors ? ResultsLogEntryData.RunResult.SuccessWithErrors :
-                     ResultsLogEntryData.RunResult.Success;
+            Result = log.HasFatalErrors ? ResultsLogEntryData.RunResult.Failed :
+                     log.HasErrors ? ResultsLogEntryData.RunResult.SucceededWithErrors :
+                     ResultsLogEntryData.RunResult.Succeeded;
 
             LogData = log.OuterXml;
         }
@@ -308,7 +308,7 @@ namespace IXLAREN.ResultsLog
         {
             get
             {
-                return Result == ResultsLogEntryData.RunResult.Failure;
+                return Result == ResultsLogEntryData.RunResult.Failed;
             }
         }
 
@@ -316,7 +316,7 @@ namespace IXLAREN.ResultsLog
         {
             get
             {
-                return Result == ResultsLogEntryData.RunResult.SuccessWithErrors;
+                return Result == ResultsLogEntryData.RunResult.SucceededWithErrors;
             }
         }
 
@@ -324,7 +324,7 @@ namespace IXLAREN.ResultsLog
         {
             get
             {
-                return Result == ResultsLogEntryData.RunResult.Success;
+                return Result == ResultsLogEntryData.RunResult.Succeeded;
             }
         }
 

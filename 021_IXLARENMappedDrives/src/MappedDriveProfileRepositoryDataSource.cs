@@ -183,7 +183,7 @@ namespace IXLAREN.MappedDrives
 
             // StartPNP, AddStringToPNP and EndPNP must run in this order; the drive XML is stored
             // as Network.xml under PridavexUser/ inside the package.
-            spu.StartPNP(pnpFileName, PNPFileType.DMS);
+            spu.StartPNP(pnpFileName, PNPFileType.DriveMappingProfile);
             spu.AddStringToPNP(sDrivesXML, "Network.xml", "PridavexUser/");
             spu.EndPNP();
         }

@@ -97,7 +97,7 @@ using IXLAREN.Domain;
       // package.
       string remotePrinterXML = packageUtils.ToXMLString("RemotePrinters");
       string pnpPath = packageUtils.GeneratePNPFileName();
-      packageUtils.StartPNP(pnpPath, PNPFileType.Profile);
+      packageUtils.StartPNP(pnpPath, PNPFileType.PrintersProfile);
       packageUtils.AddStringToPNP(remotePrinterXML, "KeyboardMouseandOtherHardware.xml", "PridavexUser/");
       packageUtils.EndPNP();
     }

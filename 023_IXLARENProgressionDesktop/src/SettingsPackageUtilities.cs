@@ -9,7 +9,7 @@ using IXLAREN.Domain;
 using IXLAREN.Annotations;
 
 using ICSharpCode.SharpZipLib.Zip;
-using ICSharpCode.SharpZipLib.Checksums;
+using ICSharpCode.SharpZipLib.Checksum;
 
 
 namespace IXLAREN.ProgressionDesktop
@@ -246,7 +246,8 @@ namespace IXLAREN.ProgressionDesktop
         private void WriteXmlElementNode(XmlReader xmlTemplateReader, XmlWriter xmlOutputWriter, Object queryObject)
         {
             // Only the start tag is written here; the matching WriteEndElement comes when the
-            // reader reaches the end tag.
+            // reader reaches the end tag, or below for a self-closing element, which has none.
+            bool isEmptyElement = xmlTemplateReader.IsEmptyElement;
             xmlOutputWriter.WriteStartElement(xmlTemplateReader.Name);
 
             //write attributes
@@ -263,6 +264,8 @@ namespace IXLAREN.ProgressionDesktop
                     xmlOutputWriter.WriteEndAttribute();
                 }
             }
+            if (isEmptyElement)
+                xmlOutputWriter.WriteEndElement();
         }
 
         private void WriteCollection(XmlReader xmlTemplateReader, XmlWriter xmlOutputWriter, Object queryObject)

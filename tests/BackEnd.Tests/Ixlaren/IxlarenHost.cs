@@ -14,16 +14,23 @@ namespace BackEnd.Tests.Ixlaren
     {
         static readonly Lazy<IxlarenHost> shared = new Lazy<IxlarenHost>(Create);
 
-        public static void Run(Action body) { shared.Value.RunHere(body); }
+        public static void Run(Action body) { shared.Value.CallHere(body); }
 
+        public static string Call(Func<string> body) { return shared.Value.CallHere(body); }
+
+        /// <summary>The host's temp folder (holding its configuration and database), from either app domain.</summary>
         public static string Folder { get { return shared.Value.FolderHere; } }
 
         public string FolderHere { get { return Path.GetDirectoryName(AppDomain.CurrentDomain.SetupInformation.ConfigurationFile); } }
+
+        /// <summary>The host's temp folder, read inside a Run body.</summary>
+        public static string Here { get { return Path.GetDirectoryName(AppDomain.CurrentDomain.SetupInformation.ConfigurationFile); } }
 
         static IxlarenHost Create()
         {
             string dir = Path.Combine(Path.GetTempPath(), "Ixlaren" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(dir);
+            AppDomain.CurrentDomain.DomainUnload += delegate { try { Directory.Delete(dir, true); } catch (IOException) { } };
             string config = Path.Combine(dir, "host.config");
             File.WriteAllText(config,
                 "<configuration><configSections><section name=\"hibernate-configuration\" type=\"NHibernate.Cfg.ConfigurationSectionHandler, NHibernate\" /></configSections>" +
@@ -36,17 +43,19 @@ namespace BackEnd.Tests.Ixlaren
             AppDomainSetup setup = new AppDomainSetup { ApplicationBase = AppDomain.CurrentDomain.BaseDirectory, ConfigurationFile = config };
             AppDomain domain = AppDomain.CreateDomain("Ixlaren", null, setup);
             IxlarenHost host = (IxlarenHost)domain.CreateInstanceAndUnwrap(typeof(IxlarenHost).Assembly.FullName, typeof(IxlarenHost).FullName);
-            host.RunHere(() => Sql(File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "IXLAREN.Domain.Schema.sql"))));
+            host.CallHere(() => { Sql(File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "IXLAREN.Domain.Schema.sql"))); return null; });
             return host;
         }
 
         public override object InitializeLifetimeService() { return null; }
 
-        public void RunHere(Action body)
+        public void CallHere(Action body) { CallHere(() => { body(); return null; }); }
+
+        public string CallHere(Func<string> body)
         {
             try
             {
-                body();
+                return body();
             }
             catch (Exception e)
             {

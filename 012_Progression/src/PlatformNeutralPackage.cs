@@ -1332,6 +1332,11 @@ namespace Progression
         // uh oh... we have to have an extra conversion for absolute paths
         protected static string UnMapRealPath(string path)
         {
+            // a rooted Unix path had no drive letter to take out: it comes back as it went in
+            if (path.StartsWith("/"))
+            {
+                return path;
+            }
             // not the best algorithm, but it works...
             StringBuilder newPath = new StringBuilder(path.Substring(0, 1), path.Length + 1);
             newPath.Append(":");

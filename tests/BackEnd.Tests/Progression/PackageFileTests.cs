@@ -135,7 +135,7 @@ namespace BackEnd.Tests.Progression
 		{
 			byte[] data = new byte[200000];
 			new Random(7).NextBytes(data);
-			string big = Path.Combine(m_dir, "photo.raw");
+			string big = Path.Combine(m_dir, "photo.jpg");
 			File.WriteAllBytes(big, data);
 			string package = Path.Combine(m_dir, "span.zip");
 			FileBasedPNP pnp = new FileBasedPNP(package);

@@ -223,7 +223,7 @@ namespace Accessor
         {
             object value = null;
             // Finds the key element with exactly this text; the value is its following sibling,
-            // e.g. <key>A</key><string>x</string> gives "x".
+            // e.g. <key>A</key><string>x</string> gives "x", and <true/> or <false/> gives its name.
             XmlNode node = m_doc.SelectSingleNode(String.Format("/plist/dict/key[text() = {0}]", ToXPathLiteral(location)), m_nameManager);
 
             if (node != null)
@@ -231,7 +231,7 @@ namespace Accessor
                 XmlNode nextNode = node.NextSibling;
 
                 if (nextNode != null)
-                    value = nextNode.InnerText;
+                    value = (nextNode.Name == "true" || nextNode.Name == "false") ? nextNode.Name : nextNode.InnerText;
             }
 
             return value;

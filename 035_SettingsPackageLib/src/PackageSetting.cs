@@ -28,7 +28,9 @@ namespace SettingsPackageLib
 			/// read.
 			/// </summary>
 			defaultType = autoType,
-			invalidType = -1
+			invalidType = -1,
+			SZ = stringType, EXPAND_SZ = autoType, PATH = filePathType, BOOLEAN = booleanType, DWORD = numberType,
+			DECIMAL = decimalType, BINARY = binaryType, DATE = dateType, DATETIME = dateTimeType, Set = fileType
 		}
 
 		public static SettingTypeEnum SettingTypeFromString(string stringValue)

@@ -14,7 +14,8 @@ namespace SettingsPackageLib
 		{
 			Unknown,
 			Key,
-			Value
+			Value,
+			Data = Value, Folder = Key, Flat = Key
 		};
 
 		private PackageLocation[] m_locations = null;

@@ -2,7 +2,7 @@ using System;
 using System.Xml;
 using System.IO;
 using System.Collections;
-using Tortaza.WindowsVersion;
+using static Tortaza.WindowsVersion;
 
 namespace SettingsPackageLib
 {

@@ -10,12 +10,12 @@ namespace ProgressionDesktopLauncher
     class PDLauncher
     {
         [STAThread]
-        private static void Main(string[] args)
+        private static int Main(string[] args)
         {
             ExternalProcessLauncher launcher = new ExternalProcessLauncher();
 
-            // CodeBase is a file URI, so the Uri below turns it back into a local path.
-            string launcherPath = Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase);
+            // CodeBase is a file URI, so its LocalPath gives the launcher's local path.
+            string launcherPath = Path.GetDirectoryName(new Uri(Assembly.GetExecutingAssembly().GetName().CodeBase).LocalPath);
             Uri launcherDir = new Uri(launcherPath);
 
             launcher.Executable = Path.Combine(launcherDir.LocalPath, "ProgressionDesktopCore.exe");
@@ -25,22 +25,24 @@ namespace ProgressionDesktopLauncher
             string executable = Environment.GetCommandLineArgs()[0];
 
             // Yes, yes, hacky as hell.
-            int skip = executable.Length + 3;
-            // Assumes the command line starts with the executable in quotes followed by one space,
-            // so executable length plus 3 drops it; a shorter line, such as one with no arguments,
-            // yields an empty argument string.
+            // The executable, quoted (Windows) or not (Mono), and one space are dropped; a shorter
+            // line, such as one with no arguments, yields an empty argument string.
+            int skip = executable.Length + (commandLine.StartsWith("\"") ? 3 : 1);
             commandLine = commandLine.Length > skip ? commandLine.Remove(0, skip) : string.Empty;
 
             launcher.Arguments = commandLine;
             launcher.ShouldWaitForFinish = true;
-            // Any launch failure is swallowed and the starter simply exits.
+            // The core's exit code is passed on. Any launch failure is swallowed and the starter
+            // simply exits.
             try
             {
                 launcher.LaunchProcess();
+                return launcher.ExitCode;
             }
             catch
             {
             }
+            return 0;
         }
     }
 }

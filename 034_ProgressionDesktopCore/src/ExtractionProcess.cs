@@ -11,6 +11,7 @@ using SettingsPackageNeutralizer;
 using ProgressionDesktopLib;
 using Paths;
 using Users;
+using Group = Users.Group;
 
 namespace ProgressionDesktopCore
 {

@@ -932,8 +932,10 @@ namespace ProgressionDesktopCore
         
         public void RunCore()
         {
-            // STA is set before any work, matching the Main thread.
-            Thread.CurrentThread.ApartmentState = ApartmentState.STA;
+            // STA is set before any work, matching the Main thread. Mono refuses it on a running
+            // thread, and only Windows COM needs it.
+            if (WindowsVersion.IsWindows())
+                Thread.CurrentThread.ApartmentState = ApartmentState.STA;
             try
             {
                 m_returnValue = m_core.Execute();

@@ -81,6 +81,11 @@ namespace Tortaza
 			set { m_environmentVariables = value; }
 		}
 
+		public int ExitCode
+		{
+			get { return m_process.ExitCode; }
+		}
+
 		public bool IsAlive
 		{
 			get { return m_process != null && !m_process.HasExited; }

@@ -1,0 +1,2 @@
+// A namespace the part imports but takes nothing from.
+namespace Tortaza.Elevation { }

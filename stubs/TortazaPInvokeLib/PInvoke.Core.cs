@@ -1,0 +1,48 @@
+// Stands in for TortazaPInvokeLib's kernel32.dll wrappers in the class form the core calls
+// (TortazaPInvokeLib.PInvoke.Kernel32/Enums), as managed code: staying awake does nothing here; a named
+// event is an event of this process, kept by name.
+using System;
+using System.Collections;
+using System.Threading;
+
+namespace TortazaPInvokeLib
+{
+	public static class PInvoke
+	{
+		public static class Kernel32
+		{
+			static Hashtable s_events = new Hashtable();
+
+			public static Enums.EXECUTION_STATE SetThreadExecutionState(Enums.EXECUTION_STATE state)
+			{
+				return Enums.EXECUTION_STATE.ES_CONTINUOUS;
+			}
+
+			public static uint GetCurrentProcessId()
+			{
+				return Tortaza.PInvoke.Kernel32.GetCurrentProcessId();
+			}
+
+			public static IntPtr CreateEvent(IntPtr eventAttributes, bool manualReset, bool initialState, string name)
+			{
+				lock (s_events)
+				{
+					EventWaitHandle handle = (EventWaitHandle)s_events[name];
+					if (handle == null)
+						s_events[name] = handle = new EventWaitHandle(initialState, manualReset ? EventResetMode.ManualReset : EventResetMode.AutoReset);
+					return handle.SafeWaitHandle.DangerousGetHandle();
+				}
+			}
+		}
+
+		public static class Enums
+		{
+			[Flags]
+			public enum EXECUTION_STATE : uint
+			{
+				ES_SYSTEM_REQUIRED = 0x00000001,
+				ES_CONTINUOUS = 0x80000000
+			}
+		}
+	}
+}

@@ -49,10 +49,11 @@ namespace System.DirectoryServices
 			get { return m_properties; }
 		}
 
-		/// <summary>The IADsUser behind the entry: the properties the WinNT schema keeps as bits of UserFlags.</summary>
+		/// <summary>The object behind the entry. Late-bound calls on it find nothing here: every account property,
+		/// AccountDisabled and IsAccountLocked included, is in Properties.</summary>
 		public object NativeObject
 		{
-			get { return new WinNTUser(this); }
+			get { return this; }
 		}
 
 		public object Invoke(string methodName, params object[] args)
@@ -95,7 +96,9 @@ namespace System.DirectoryServices
 				info.usri3_home_dir = (string)m_properties["HomeDirectory"].Value;
 				info.usri3_script_path = (string)m_properties["LoginScript"].Value;
 				info.usri3_profile = (string)m_properties["Profile"].Value;
-				info.usri3_flags = (uint)(int)m_properties["UserFlags"].Value;
+				uint flags = (uint)(int)m_properties["UserFlags"].Value & ~(UF_ACCOUNTDISABLE | UF_LOCKOUT);
+				info.usri3_flags = flags | ((bool)m_properties["AccountDisabled"].Value ? UF_ACCOUNTDISABLE : 0)
+				                         | ((bool)m_properties["IsAccountLocked"].Value ? UF_LOCKOUT : 0);
 				info.usri3_password_expired = (uint)(int)m_properties["PasswordExpired"].Value;
 				result = Netapi32.NetUserSetInfo(null, m_userName, 3, ref info, out error);
 			}
@@ -122,6 +125,8 @@ namespace System.DirectoryServices
 			m_properties.Set("LoginScript", info.usri3_script_path);
 			m_properties.Set("Profile", info.usri3_profile);
 			m_properties.Set("UserFlags", (int)info.usri3_flags);
+			m_properties.Set("AccountDisabled", (info.usri3_flags & UF_ACCOUNTDISABLE) != 0);
+			m_properties.Set("IsAccountLocked", (info.usri3_flags & UF_LOCKOUT) != 0);
 			m_properties.Set("PasswordExpired", (int)info.usri3_password_expired);
 		}
 
@@ -147,39 +152,6 @@ namespace System.DirectoryServices
 			if (!string.Equals(host, Environment.MachineName, StringComparison.OrdinalIgnoreCase))
 			{
 				ThrowOnError(ERROR_BAD_NETPATH);
-			}
-		}
-
-		private class WinNTUser
-		{
-			private readonly DirectoryEntry m_entry;
-
-			public WinNTUser(DirectoryEntry entry)
-			{
-				m_entry = entry;
-			}
-
-			public bool AccountDisabled
-			{
-				get { return GetFlag(UF_ACCOUNTDISABLE); }
-				set { SetFlag(UF_ACCOUNTDISABLE, value); }
-			}
-
-			public bool IsAccountLocked
-			{
-				get { return GetFlag(UF_LOCKOUT); }
-				set { SetFlag(UF_LOCKOUT, value); }
-			}
-
-			private bool GetFlag(uint flag)
-			{
-				return ((uint)(int)m_entry.m_properties["UserFlags"].Value & flag) != 0;
-			}
-
-			private void SetFlag(uint flag, bool on)
-			{
-				uint flags = (uint)(int)m_entry.m_properties["UserFlags"].Value;
-				m_entry.m_properties.Set("UserFlags", (int)(on ? flags | flag : flags & ~flag));
 			}
 		}
 	}

@@ -2,6 +2,7 @@
 // over the account database in Accounts.Users.cs. Buffers are laid out as Windows returns them.
 using System;
 using System.Collections.Generic;
+using System.Reflection;
 using System.Runtime.InteropServices;
 using System.Security.Principal;
 using Microsoft.Win32;
@@ -23,27 +24,41 @@ namespace Tortaza.PInvoke
 		/// <summary>Buffers handed out, with what NetApiBufferFree must release inside them.</summary>
 		static readonly Dictionary<IntPtr, Action> s_buffers = new Dictionary<IntPtr, Action>();
 
+		/// <summary>Lays the records out one after another; strings are copied to memory of their own that
+		/// NetApiBufferFree releases with the buffer.</summary>
 		static IntPtr ToBuffer<T>(IList<T> items, List<IntPtr> extras)
 		{
 			int size = Marshal.SizeOf(typeof(T));
 			IntPtr buffer = Marshal.AllocHGlobal(Math.Max(1, items.Count * size));
+			List<IntPtr> owned = extras ?? new List<IntPtr>();
 			for (int i = 0; i < items.Count; i++)
 			{
-				Marshal.StructureToPtr(items[i], new IntPtr(buffer.ToInt64() + i * size), false);
+				IntPtr record = new IntPtr(buffer.ToInt64() + i * size);
+				foreach (FieldInfo field in typeof(T).GetFields())
+				{
+					object value = field.GetValue(items[i]);
+					IntPtr at = new IntPtr(record.ToInt64() + Marshal.OffsetOf(typeof(T), field.Name).ToInt64());
+					if (field.FieldType == typeof(string))
+					{
+						IntPtr text = value == null ? IntPtr.Zero : Marshal.StringToHGlobalUni((string)value);
+						owned.Add(text);
+						Marshal.WriteIntPtr(at, text);
+					}
+					else if (field.FieldType == typeof(IntPtr))
+					{
+						Marshal.WriteIntPtr(at, (IntPtr)value);
+					}
+					else if (field.FieldType == typeof(uint))
+					{
+						Marshal.WriteInt32(at, (int)(uint)value);
+					}
+				}
 			}
-			int count = items.Count;
 			lock (s_buffers)
 			{
 				s_buffers[buffer] = delegate
 				{
-					for (int i = 0; i < count; i++)
-					{
-						Marshal.DestroyStructure(new IntPtr(buffer.ToInt64() + i * size), typeof(T));
-					}
-					if (extras != null)
-					{
-						extras.ForEach(Marshal.FreeHGlobal);
-					}
+					owned.ForEach(Marshal.FreeHGlobal);
 					Marshal.FreeHGlobal(buffer);
 				};
 			}

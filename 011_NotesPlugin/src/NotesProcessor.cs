@@ -42,7 +42,7 @@ namespace NotesPlugin
                 // With no PATH variable the search is skipped and the application folder is used.
                 if (environmentPath != null)
                 {
-                    foreach (string path in environmentPath.Split(';'))
+                    foreach (string path in environmentPath.Split(System.IO.Path.PathSeparator))
                     {
                         // PATH entries may hold %VAR% references, so expand them before combining.
                         string notesCandidate = PathEx.Combine(EnvironmentEx.ExpandEnvironmentVariables(path), NotesIni);

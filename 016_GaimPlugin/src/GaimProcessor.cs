@@ -182,8 +182,7 @@ namespace GaimPlugin
 
             System.Xml.XmlElement hostElement = options.outputParent.OwnerDocument.CreateElement(options.setting.Name);
             hostElement.SetAttribute("Type", typeof(bool).Name);
-            // The stored flag is inverted, so a stored true becomes false in the neutral form.
-            hostElement.InnerText = SettingsConverter.ConvertToString(!SettingsConverter.ConvertToBool(((object[])options.theValues)[0]));
+            hostElement.InnerText = SettingsConverter.ConvertToString(SettingsConverter.ConvertToBool(((object[])options.theValues)[0]));
             options.outputParent.AppendChild(hostElement);
         }
 

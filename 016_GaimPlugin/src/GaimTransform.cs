@@ -202,7 +202,7 @@ namespace GaimPlugin
                     }
                 }
             }
-            // Can this happen? Probably not....
+            // A value list (as extract writes it) gives values in the same form.
             else if (newOrder.Values.Length > 0)
             {
                 foreach (KeyTree.Value value in newOrder.Values)
@@ -212,21 +212,20 @@ namespace GaimPlugin
                     if (nodeList != null)
                     foreach(XmlElement messageElement in nodeList)
                     {
-                        // This looks up the attribute "Name" with a capital N, while the subkey
-                        // branch uses "name"; XML attribute names are case-sensitive.
-                        string oldValue = messageElement.GetAttribute("Name");
+                        string oldValue = messageElement.GetAttribute("name");
                         // if the oldvalue is in the new keytree the add it, 
                         // otherwise enumerate it
                         if ((CaseInsensitiveString)oldValue == newValueName)
                         {
-                            retVal.AddSubKey(oldValue);
+                            retVal.AddValue(oldValue, string.Format("@name='{0}'", oldValue));
                             valueNameWasntFound = false;
                             break;
                         }
                     }
                     if (valueNameWasntFound)
                     {
-                        retVal.AddSubKey(SettingsConverter.ConvertToString(nodeCounter++));
+                        string txt = SettingsConverter.ConvertToString(nodeCounter++);
+                        retVal.AddValue(txt, txt);
                     }
                 }
             }
@@ -459,7 +458,7 @@ namespace GaimPlugin
 
         public object XMLEncodeInsert(TransformOptions options)
         {
-            return XmlEncoder.EncodeValue(SettingsConverter.ConvertToString(options.theValue));
+            return XmlEncoder.DecodeValue(SettingsConverter.ConvertToString(options.theValue));
         }
 
         /// <summary>

@@ -9,7 +9,7 @@ namespace MailLib
 		public enum Format { Unspecified, Html, PlainText };
 
 		public enum Importance { High, Normal, Low};
-		public enum ContactType { Individual, List, Unknown }
+		public enum ContactType { Individual, List, Unknown, PERSON = Individual, COMPANY = Individual }
 
 		public Contact()
 		{

@@ -142,7 +142,8 @@ namespace MailLib
 			/// <summary>
 			/// We do not know, or do not support it.
 			/// </summary>
-			Unknown
+			Unknown,
+			HOME = Home, BUSINESS = Business, OTHER = Other
 		}
 	}
 }

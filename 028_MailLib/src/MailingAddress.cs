@@ -207,7 +207,8 @@ namespace MailLib
 			/// <summary>
 			/// We do not know, or do not support it.
 			/// </summary>
-			Unknown
+			Unknown,
+			PERSONNAL = Home, BUSINESS = Business
 		}
 
     // FIELDS /////////////////////////////////////////////////////////////////

@@ -104,7 +104,8 @@ namespace MailLib
 			/// Unknown comes last, so its value is above all real types, unlike the enums that use
 			/// 0 for Unknown.
 			/// </summary>
-			Unknown
+			Unknown,
+			HOME = Home, BUSINESS = Business, UNKNOWN = Unknown, CELLULAR = Mobile, FAX = HomeFax, BUSINESS_FAX = BusinessFax
 		}
 		#endregion
 	}

@@ -190,6 +190,9 @@ namespace Tortaza
 					foreach(XmlNode node in holder.ChildNodes)
 						if(node is XmlElement && node.Name == itemName)
 							items.Add(ReadObject(memberType.GetElementType(), (XmlElement)node, includeBaseClassMembers));
+					// a flat array with no items stays null, as callers read null as "none given"
+					if(flat && items.Count == 0)
+						continue;
 					value = items.ToArray(memberType.GetElementType());
 				}
 				else

@@ -408,7 +408,7 @@ namespace DesktopPlugin {
             IntPtr pDevModePlus = Marshal.AllocHGlobal(devMode.dmSize + additionalBytes.Length);
             Marshal.StructureToPtr(devMode, pDevModePlus, false);
             // When additionalBytes is empty, the copy writes nothing.
-            Marshal.Copy(additionalBytes, 0, new IntPtr((int)pDevModePlus + devMode.dmSize), additionalBytes.Length);
+            Marshal.Copy(additionalBytes, 0, new IntPtr(pDevModePlus.ToInt64() + devMode.dmSize), additionalBytes.Length);
             IntPtr pInfo = IntPtr.Zero;
             if (globalDefaults) {
                 var devModeInfo = new PRINTER_INFO_8 { pDevMode = pDevModePlus };

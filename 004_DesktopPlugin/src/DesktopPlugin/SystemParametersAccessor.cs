@@ -6,6 +6,7 @@ using Accessor;
 using Progression;
 using ProgressionDesktopLib;
 using Tortaza;
+using PInvoke = Tortaza.PInvoke;
 
 namespace DesktopPlugin
 {

@@ -57,7 +57,7 @@ namespace DreamweaverPlugin
 			// The value is assumed to be a KeyTree, and any other type makes local null.
 			foreach(KeyTree sites in local.SubKeys)
 			{
-				if(sites.Key != "-Summary" && sites.Key != "-Recent")
+				if((CaseInsensitiveString)sites.Key != "-Summary" && (CaseInsensitiveString)sites.Key != "-Recent")
 				{
 					// Only the key names are copied and their values and subkeys are dropped, so
 					// the result is a list of site names.
@@ -88,10 +88,10 @@ namespace DreamweaverPlugin
 			int siteCount = 0;
 			using(RegistryKeyEx key = RegistryEx.CurrentUser.OpenSubKey(reg)) 
 			{
-				// The subtraction leaves out one subkey, presumably "-Summary", from the count.
-				// The key is not null-checked here, so the sites path must already exist under
-				// HKCU.
-				siteCount = key.SubKeyCount - 1;
+				// The count leaves out "-Summary" and "-Recent", as extract does; no key means no
+				// sites yet.
+				if(key != null)
+					siteCount = key.SubKeyCount - Array.FindAll(key.GetSubKeyNames(), n => (CaseInsensitiveString)n == "-Summary" || (CaseInsensitiveString)n == "-Recent").Length;
 			}
 
 			// now take our setting tree
@@ -203,7 +203,7 @@ namespace DreamweaverPlugin
 
 			using(RegistryKeyEx key = RegistryEx.CurrentUser.OpenSubKey(reg,true)) 
 			{
-				if(key != null)
+				if(key != null && Array.Exists(key.GetSubKeyNames(), n => (CaseInsensitiveString)n == "Containers"))
 				{
 					// The Containers subtree is deleted on every import, and the value is passed
 					// through unchanged.

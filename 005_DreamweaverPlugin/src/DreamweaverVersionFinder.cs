@@ -30,19 +30,17 @@ namespace DreamweaverPlugin
 				{
 					basic["registryPath"] = "HKCU\\Software\\Macromedia\\Dreamweaver 8";
 					basic["registrySitesPath"] = "HKCU\\Software\\Macromedia\\Common\\8\\Sites";
-					// The leading backslash is part of the second argument passed to
-					// PathEx.Combine.
-					basic["dreamweaverAppData"] = PathEx.Combine(dir,"\\Macromedia\\Dreamweaver MX 8");
+					basic["dreamweaverAppData"] = PathEx.Combine(dir,"Macromedia\\Dreamweaver MX 8");
 					// Versions 7 and 8 share the same personal dictionary file, and version 6 uses
 					// a different one.
-					basic["personalDictionary"] = PathEx.Combine(dir,"\\Macromedia\\Common\\Personal Dictionary MX.tlx");
+					basic["personalDictionary"] = PathEx.Combine(dir,"Macromedia\\Common\\Personal Dictionary MX.tlx");
 				}
 				else if(major == 7)
 				{
 					basic["registryPath"] = "HKCU\\Software\\Macromedia\\Dreamweaver MX 2004";
 					basic["registrySitesPath"] = "HKCU\\Software\\Macromedia\\Common\\2004\\Sites";
-					basic["dreamweaverAppData"] = PathEx.Combine(dir,"\\Macromedia\\Dreamweaver MX 2004");
-					basic["personalDictionary"] = PathEx.Combine(dir,"\\Macromedia\\Common\\Personal Dictionary MX.tlx");
+					basic["dreamweaverAppData"] = PathEx.Combine(dir,"Macromedia\\Dreamweaver MX 2004");
+					basic["personalDictionary"] = PathEx.Combine(dir,"Macromedia\\Common\\Personal Dictionary MX.tlx");
 				}
 				else if(major == 6)
 				{
@@ -50,8 +48,8 @@ namespace DreamweaverPlugin
 					// In version 6 the sites list is kept under the editor's own key, not under
 					// Common.
 					basic["registrySitesPath"] = "HKCU\\Software\\Macromedia\\Dreamweaver 6\\Sites";
-					basic["dreamweaverAppData"] = PathEx.Combine(dir,"\\Macromedia\\Dreamweaver MX");
-					basic["personalDictionary"] = PathEx.Combine(dir,"\\Macromedia\\Common\\Personal Dictionary.tlx");
+					basic["dreamweaverAppData"] = PathEx.Combine(dir,"Macromedia\\Dreamweaver MX");
+					basic["personalDictionary"] = PathEx.Combine(dir,"Macromedia\\Common\\Personal Dictionary.tlx");
 				}
 
 				return basic;

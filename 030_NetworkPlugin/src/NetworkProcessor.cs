@@ -113,7 +113,7 @@ namespace NetworkPlugin
 					{
 						XmlElement element6 = owner.CreateElement(Remark);
 						element6.InnerText = keyValue[1];
-						element6.SetAttribute(Type, typeof(int).Name);
+						element6.SetAttribute(Type, typeof(string).Name);
 						element1.AppendChild(element6);
 					}
 					else if ( keyValue[0] == Type )
@@ -135,11 +135,11 @@ namespace NetworkPlugin
 						element1.AppendChild(element7);
 					}
 				}
-				if (isFolder && path.Length != 0)
-				{
-					// If this is a folder, store the ACLs on the directory, as this is how they're visually represented.
-					options.pnp.AddSecurityInformationIgnoreInheritance(path);
-				}
+			}
+			if (isFolder && path.Length != 0)
+			{
+				// If this is a folder, store the ACLs on the directory, as this is how they're visually represented.
+				options.pnp.AddSecurityInformationIgnoreInheritance(path);
 			}
 
 			// The security value is stored only when one was supplied. On insert, a missing
@@ -1396,7 +1396,7 @@ namespace NetworkPlugin
 					// Each PMTU setter reads the stored element named in the second argument. The
 					// WMI method is named separately in the last argument.
 					SetWMIElement(networkCardElement, "PMTUBHDetectEnabled", container, typeof(int), "SetPMTUBHDetect");
-					SetWMIElement(networkCardElement, "PMTUBHDetectEnabled", container, typeof(int), "SetPMTUDiscovery");
+					SetWMIElement(networkCardElement, "PMTUDiscoveryEnabled", container, typeof(int), "SetPMTUDiscovery");
 					SetWMIElement(networkCardElement, "TcpipNetbiosOptions", container, typeof(int), "SetTcpipNetbios");
 					SetWMIElement(networkCardElement, "TcpMaxConnectRetransmissions", container, typeof(int));
 					SetWMIElement(networkCardElement, "TcpMaxDataRetransmissions", container, typeof(int));

@@ -61,6 +61,19 @@ namespace SettingsPackageLib
 			m_values.Add(new Value(name, data));
 		}
 
+		/// <summary>
+		/// The value of that name (case ignored, as in the registry), or null.
+		/// </summary>
+		public Value GetValue(string name)
+		{
+			foreach (Value value in m_values)
+			{
+				if (string.Compare(value.Name, name, StringComparison.OrdinalIgnoreCase) == 0)
+					return value;
+			}
+			return null;
+		}
+
 		public KeyTree AddSubKey(string key)
 		{
 			return AddSubKey(new KeyTree(key));

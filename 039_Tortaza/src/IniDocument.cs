@@ -55,7 +55,7 @@ namespace Tortaza
 			return (IniItem)m_items[index];
 		}
 
-		internal void AddItem(IniItem item)
+		public void AddItem(IniItem item)
 		{
 			m_items.Add(item);
 		}

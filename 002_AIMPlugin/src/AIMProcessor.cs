@@ -161,7 +161,7 @@ namespace AIMPlugin
 			}
 			else
 			{
-				return new object[]{ null, null, path };
+				return new object[]{ null, null, filePath };
 			}
 		}
 		

@@ -490,13 +490,13 @@ namespace EudoraPlugin
 			string fromLine = stringReader.ReadLine();
 			if (fromLine.StartsWith("From ???@???") == false)
 			{
-				m_mailboxStreamWriter.WriteLine("From ???@??? " + DateTime.Now.ToString("ddd MMM dd T yyyy"));
+				m_mailboxStreamWriter.WriteLine("From ???@??? " + DateTime.Now.ToString("ddd MMM dd HH:mm:ss yyyy", CultureInfo.InvariantCulture));
 			}
 
 			m_mailboxStreamWriter.WriteLine(fromLine);
 			m_mailboxStreamWriter.Write(stringReader.ReadToEnd());
 			m_mailboxStreamWriter.Write("\n");
-			m_mailboxStreamWriter.Write(mailMessage.Body);
+			m_mailboxStreamWriter.Write(m_encoding.GetString(mailMessage.Body));
 		}
 
 		string AddFolderToPCE(string basePath, string folderName, bool isAFolder)

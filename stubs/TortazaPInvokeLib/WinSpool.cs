@@ -1,9 +1,10 @@
 // Stands in for TortazaPInvokeLib's winspool.drv wrappers (Windows API), as managed code. The
 // spooler's state is kept in Mono's registry under HKCU\Software\TortazaPInvokeStandIn:
-// Printers\<name> (the PRINTER_INFO_2 fields, DevMode8/DevMode9 as the DEVMODE's bytes) with the
-// default printer's name in Printers' value "(Default)"; the installed Drivers, Ports and
-// PrintProcessors (each processor a key holding its "Datatypes") are value or key names. Print
-// processor files are looked for in a folder of the stand-in's own. Failures set the last error.
+// Printers\<name> (its Name, the PRINTER_INFO_2 fields, DevMode8/DevMode9 as the DEVMODE's bytes,
+// printer data under Data\<key>) with the default printer's name in Printers' value "(Default)";
+// the installed Drivers and Ports are value names, PrintProcessors\<name> keys hold the
+// processor's Name and Datatypes. Print processor files are looked for in a folder of the
+// stand-in's own. Failures set the last error.
 using System;
 using System.IO;
 using System.Reflection;
@@ -51,6 +52,8 @@ namespace Tortaza.PInvoke
 				return key != null;
 		}
 
+		// Value names, or the names of subkeys: Mono keeps key names lower-cased, so a key's own
+		// spelling is its "Name" value.
 		private static string[] Names(string subKey, bool values)
 		{
 			using(RegistryKey key = StandInRegistry.Open(subKey))
@@ -58,6 +61,11 @@ namespace Tortaza.PInvoke
 				ArrayList names = new ArrayList(values ? key.GetValueNames() : key.GetSubKeyNames());
 				names.Remove(DefaultValue);
 				names.Remove(string.Empty);
+				for(int i = 0; !values && i < names.Count; i++)
+				{
+					using(RegistryKey item = key.OpenSubKey((string)names[i]))
+						names[i] = item.GetValue("Name", names[i]);
+				}
 				return (string[])names.ToArray(typeof(string));
 			}
 		}
@@ -126,6 +134,7 @@ namespace Tortaza.PInvoke
 		{
 			using(RegistryKey key = StandInRegistry.Open(PrinterKey(info.pPrinterName)))
 			{
+				key.SetValue("Name", info.pPrinterName);
 				WriteString(key, "ServerName", info.pServerName);
 				WriteString(key, "ShareName", info.pShareName);
 				WriteString(key, "PortName", info.pPortName);
@@ -166,7 +175,7 @@ namespace Tortaza.PInvoke
 			string[] names = Names("Printers", false);
 			PRINTER_INFO_2[] printers = new PRINTER_INFO_2[names.Length];
 			for(int i = 0; i < names.Length; i++)
-				printers[i] = ReadPrinter(names[i].Replace(',', '\\'));
+				printers[i] = ReadPrinter(names[i]);
 			return Fill(printers, typeof(PRINTER_INFO_2), pPrinterEnum, cbBuf, out pcbNeeded, out pcReturned);
 		}
 
@@ -376,6 +385,7 @@ namespace Tortaza.PInvoke
 				return Fail(ERROR_FILE_NOT_FOUND);
 			using(RegistryKey key = StandInRegistry.Open(@"PrintProcessors\" + pPrintProcessorName))
 			{
+				key.SetValue("Name", pPrintProcessorName);
 				key.SetValue("File", pPathName);
 				key.Flush();
 			}

@@ -53,8 +53,9 @@ namespace DesktopPlugin {
             get {
                 if (s_driverToInfMap == null) {
                     s_driverToInfMap = new Hashtable();
-                    string infFolder = PathEx.Combine(PathEx.GetDirectoryName(EnvironmentEx.GetFolderPath(EnvironmentEx.SpecialFolder.System)), "inf");
-                    string[] files = Directory.Exists(infFolder) ? Directory.GetFiles(infFolder, "*.inf") : new string[0];
+                    string system = EnvironmentEx.GetFolderPath(EnvironmentEx.SpecialFolder.System);
+                    string infFolder = string.IsNullOrEmpty(system) ? null : PathEx.Combine(PathEx.GetDirectoryName(system), "inf");
+                    string[] files = infFolder != null && Directory.Exists(infFolder) ? Directory.GetFiles(infFolder, "*.inf") : new string[0];
                     foreach (string file in files) {
                         IniDocument doc;
                         try {
@@ -138,6 +139,11 @@ namespace DesktopPlugin {
             string sourceVersion = options.theValues.GetAttribute(SourceVersion);
             bool cameFrom9x = sourceVersion == "Windows95" || sourceVersion == "Windows98" || sourceVersion == "WindowsME";
             bool cameFromNT4 = sourceVersion == "WindowsNT";
+            // A host without a Windows system folder has no printer upgrade files, so MapDriver
+            // keeps every driver name, as it does when the files are missing.
+            if (s_driverMap == null && string.IsNullOrEmpty(EnvironmentEx.GetFolderPath(EnvironmentEx.SpecialFolder.System))) {
+                s_driverMap = new Hashtable();
+            }
             PRINTER_INFO_2[] existingLocalPrinters = GetLocalPrinters();
             foreach (XmlElement localPrinter in options.theValues.SelectNodes(LocalPrinter)) {
                 AddLocalPrinter(localPrinter, existingLocalPrinters, cameFrom9x, cameFromNT4, options);

@@ -58,10 +58,13 @@ namespace ProgressionDesktopLib
 			}
 
 			ProcessModule mainModule = Process.GetCurrentProcess().MainModule;
+			// On Mono the main module is the runtime, so the program beside this library is started.
+			string hostFile = Type.GetType("Mono.Runtime") == null ? mainModule.FileName
+				: PathEx.Combine(PathEx.GetDirectoryName(new Uri(typeof(ObjectHostClient).Assembly.CodeBase).LocalPath), "ProgressionDesktopCore.exe");
 			m_waitForGoSignal = new ManualResetEvent(false);
 			ExternalProcessLauncher extProc = new ExternalProcessLauncher();
-			extProc.Executable = mainModule.FileName;
-			extProc.WorkingDirectory = PathEx.GetDirectoryName(mainModule.FileName);
+			extProc.Executable = hostFile;
+			extProc.WorkingDirectory = PathEx.GetDirectoryName(hostFile);
 			extProc.ShouldWaitForFinish = false;
 			extProc.Arguments = String.Format(@"--with-options=""{0}""", m_hostCommandFile);
 			extProc.StdOutParser = new ExternalProcessLauncher.OutputParser(StdOutParser);

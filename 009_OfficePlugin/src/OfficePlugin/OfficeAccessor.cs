@@ -261,8 +261,6 @@ namespace OfficePlugin
 			if (m_initialized == true)
 				return true;
 
-			m_initialized = true;
-			
 			// What app are we getting stuff for?
 			if ((CaseInsensitiveString)m_symbolTable["findblockname"] == new CaseInsensitiveString("WINWORD.EXE"))
 			{
@@ -417,6 +415,7 @@ namespace OfficePlugin
 				ChangeAndRememberWordViewType();
 			}
 
+			m_initialized = true;
 			return true;
 		}
 		protected void ChangeAndRememberWordViewType()
@@ -610,7 +609,7 @@ namespace OfficePlugin
 			KeyTree treeToReturn = null;
 
 			// This is a special case for Excel replacement list.
-			if (location.DataType == "excel.replacementlist")
+			if (location.DataType == "Excel.ReplacementList")
 			{
 				treeToReturn = new KeyTree("replacementlist");
 				try
@@ -664,7 +663,7 @@ namespace OfficePlugin
 						IEnumerator enumerator = null;
 						try
 						{
-							enumerator = (IEnumerator)collectionType.InvokeMember("GetEnumerator", BindingFlags.GetProperty,
+							enumerator = (IEnumerator)collectionType.InvokeMember("GetEnumerator", BindingFlags.InvokeMethod,
 								null, itemCollection, null);
 						}
 						catch(ThreadAbortException)
@@ -794,7 +793,7 @@ namespace OfficePlugin
 				{
 					if (m_shouldCallNextFunction == true)
 					{
-						Regex argRx = new Regex(FunctionCall.ToLower(CultureInfo.InvariantCulture) + @"\((\d*)\)");
+						Regex argRx = new Regex(FunctionCall + @"\((\d*)\)");
 						Match argMatch = argRx.Match(location.DataType);
 						int numArgs = m_storedParameters.Count;
 						if (argMatch.Success == true)

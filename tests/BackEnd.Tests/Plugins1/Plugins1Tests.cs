@@ -62,7 +62,7 @@ namespace BackEnd.Tests.Plugins1
             Assert.False(r.Errors.HasErrors);
         }
 
-        static void Run(string home, string extraPath, params string[] args)
+        void Run(string home, string extraPath, params string[] args)
         {
             ProcessStartInfo info = new ProcessStartInfo("mono",
                 "\"" + Path.Combine(Root, "bin", "ProgressionDesktopLauncher.exe") + "\" " + string.Join(" ", args.Select(a => "\"" + a + "\"")));
@@ -71,6 +71,7 @@ namespace BackEnd.Tests.Plugins1
             info.EnvironmentVariables["MONO_IOMAP"] = "all";
             info.EnvironmentVariables["HOME"] = home;
             info.EnvironmentVariables["MONO_REGISTRY_PATH"] = Path.Combine(home, "machine");
+            info.EnvironmentVariables["TMPDIR"] = Directory.CreateDirectory(Path.Combine(dir, "tmp")).FullName;
             info.EnvironmentVariables.Remove("XDG_CONFIG_HOME");
             if (extraPath != null)
                 info.EnvironmentVariables["PATH"] = info.EnvironmentVariables["PATH"] + Path.PathSeparator + extraPath;
@@ -219,11 +220,29 @@ namespace BackEnd.Tests.Plugins1
                     foreach (string name in new[] { "-Summary", "-Recent", "-Site0" })
                         sites.CreateSubKey(name).Close();
                 Assert.Equal(new[] { "-Site1", "-Site2" }, insert());
+                doc.LoadXml("<Setting><Location>HKCU\\" + key + "\\Sites\\-Summary\\Number of Sites</Location></Setting>");
+                Assert.Equal("5", PluginManager.Instance.InvokePluginMethod("DreamweaverPlugin.dll", "SettingsPackageLib.ITransform",
+                    "ContainerDeleteInsert", new TransformOptions(null, new PackageSetting(doc.DocumentElement, null), "5", new SymbolTable(), null)));
             }
             finally
             {
                 Registry.CurrentUser.DeleteSubKeyTree(key, false);
             }
+        }
+
+        /// <summary>Stored away messages as the engine hands them to insert: one already in the profile, one new.</summary>
+        [Fact]
+        public void GaimAwayMessageInsertMatchesExistingNamesAndNumbersNewOnes()
+        {
+            string file = Write(Path.Combine(dir, "status.xml"), "<statuses><status name='Lunch'/><status name='Old'/></statuses>");
+            XmlDocument doc = new XmlDocument();
+            doc.LoadXml("<SettingsList Name='AwayMessages'><Location Type='xml' SubType='subkey' File='" + file + "'>/statuses/status</Location></SettingsList>");
+            KeyTree stored = new KeyTree("AwayMessages");
+            stored.AddValue("lunch", "1");
+            stored.AddValue("Gone home", "3");
+            KeyTree result = (KeyTree)PluginManager.Instance.InvokePluginMethod("GaimPlugin.dll", "SettingsPackageLib.ITransform", "EnumAwayMessageInsert",
+                new TransformOptions(null, new PackageSettingsList(doc.DocumentElement, null), stored, new SymbolTable(), null));
+            Assert.Equal(new[] { "Lunch=@name='Lunch'", "3=3" }, result.Values.Select(v => v.Name + "=" + v.Data));
         }
     }
 }

@@ -33,12 +33,12 @@ namespace BackEnd.Tests.Engine
 				Directory.Delete(m_root, true);
 		}
 
-		string Dir(string name)
+		internal string Dir(string name)
 		{
 			return Directory.CreateDirectory(Path.Combine(m_root, name)).FullName;
 		}
 
-		int Run(string home, out string output, params string[] args)
+		internal int Run(string home, out string output, params string[] args)
 		{
 			return RunIn(home, Bin, "ProgressionDesktopLauncher.exe", out output, args);
 		}
@@ -221,7 +221,7 @@ namespace BackEnd.Tests.Engine
 				"</value><value name=\"Default\" type=\"string\">Default</value></values>");
 			string key = @"Software\BackEndTestsEngine" + Guid.NewGuid().ToString("N");
 			Microsoft.Win32.Registry.CurrentUser.CreateSubKey(key + @"\Environment").SetValue("BT", "1");
-			Assert.True(new Users.RegistryHive(@"HKCU\" + key).Save(Path.Combine(defaultProfile, "ntuser.dat")));
+			Assert.True(new global::Users.RegistryHive(@"HKCU\" + key).Save(Path.Combine(defaultProfile, "ntuser.dat")));
 			Microsoft.Win32.Registry.CurrentUser.DeleteSubKeyTree(key);
 
 			string template = Path.Combine(m_root, "users.xml"), results = Path.Combine(m_root, "d.xml"), output;

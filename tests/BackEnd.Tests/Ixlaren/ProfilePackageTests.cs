@@ -1,4 +1,6 @@
+using System;
 using System.Collections;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Xml;
@@ -100,6 +102,42 @@ namespace BackEnd.Tests.Ixlaren
             Assert.Equal("0", power["TurnOffHDPluggedIn"].InnerText);
             Assert.Equal("Shutdown", power["PressingPowerButton"].InnerText);
             Assert.Equal("3", ((XmlElement)power.SelectSingleNode("CriticalBatteryAlarm")).GetAttribute("Percent"));
+        }
+    
+        /// <summary>Opens the package as the desktop client does: bin/ProgressionDesktopCore.exe --load.</summary>
+        static XmlDocument LoadWithTheProgram(string pnp)
+        {
+            string dir = Directory.CreateDirectory(Path.Combine(IxlarenHost.Folder, "load" + Guid.NewGuid().ToString("N"))).FullName;
+            string bin = AppDomain.CurrentDomain.BaseDirectory;
+            while (!File.Exists(Path.Combine(bin, "BackEnd.sln")))
+                bin = Path.GetDirectoryName(bin.TrimEnd('/'));
+            File.WriteAllText(Path.Combine(dir, "detected.xml"), "<Template />");
+            ProcessStartInfo info = new ProcessStartInfo("mono", string.Format("{0} --load --file={1} --file-contents={2} --detect-results={3} --log={4}",
+                Path.Combine(bin, "bin", "ProgressionDesktopCore.exe"), pnp, Path.Combine(dir, "contents.xml"), Path.Combine(dir, "detected.xml"), Path.Combine(dir, "log.xml")));
+            info.UseShellExecute = false;
+            info.RedirectStandardOutput = true;
+            info.EnvironmentVariables["MONO_IOMAP"] = "all";
+            info.EnvironmentVariables["MONO_REGISTRY_PATH"] = dir;
+            using (Process process = Process.Start(info))
+            {
+                process.StandardOutput.ReadToEnd();
+                Assert.True(process.WaitForExit(120000));
+                Assert.True(process.ExitCode == 0, File.Exists(Path.Combine(dir, "log.xml")) ? File.ReadAllText(Path.Combine(dir, "log.xml")) : "exit " + process.ExitCode);
+            }
+            XmlDocument contents = new XmlDocument();
+            contents.Load(Path.Combine(dir, "contents.xml"));
+            return contents;
+        }
+
+        [Fact]
+        public void ProgramLoadsTheDrivesAndPrintersPackagesForTheirUser()
+        {
+            XmlDocument drives = LoadWithTheProgram(SaveMappedDrivesProfile());
+            Assert.Equal("PridavexUser", drives.SelectSingleNode("Template/Users/User/@Name").Value);
+            Assert.NotNull(drives.SelectSingleNode("Template/Packages/Package[@Name='System']/Package[@Name='Network']/Package[@Name='Mapped Drives'][Migrate='true']"));
+
+            XmlDocument printers = LoadWithTheProgram(SavePrintersProfile());
+            Assert.NotNull(printers.SelectSingleNode("Template/Packages/Package[@Name='System']/Package[@Name='KeyboardMouseandOtherHardware']/Package[@Name='Network Printers'][Migrate='true']"));
         }
     }
 }

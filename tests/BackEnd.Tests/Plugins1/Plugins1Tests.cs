@@ -19,16 +19,14 @@ namespace BackEnd.Tests.Plugins1
     /// </summary>
     public class Plugins1Tests : IDisposable
     {
+        readonly Engine.EngineTests m_engine = new Engine.EngineTests();
+        // Homes sit in a lower-case folder: AppFinder lower-cases the App Paths executable it finds.
         readonly string dir = Path.Combine(Path.GetTempPath(), "bet-p1-" + Guid.NewGuid().ToString("N"));
-        static readonly string Root = FindRoot();
 
-        public void Dispose() { try { Directory.Delete(dir, true); } catch (IOException) { } }
-
-        static string FindRoot()
+        public void Dispose()
         {
-            string d = AppDomain.CurrentDomain.BaseDirectory;
-            while (!File.Exists(Path.Combine(d, "BackEnd.sln"))) d = Path.GetDirectoryName(d);
-            return d;
+            m_engine.Dispose();
+            if (Directory.Exists(dir)) Directory.Delete(dir, true);
         }
 
         string Write(string path, string text)
@@ -62,37 +60,25 @@ namespace BackEnd.Tests.Plugins1
             Assert.False(r.Errors.HasErrors);
         }
 
+        /// <summary>Runs the launcher through the engine tests' helper, with a folder added to PATH when given.</summary>
         void Run(string home, string extraPath, params string[] args)
         {
-            ProcessStartInfo info = new ProcessStartInfo("mono",
-                "\"" + Path.Combine(Root, "bin", "ProgressionDesktopLauncher.exe") + "\" " + string.Join(" ", args.Select(a => "\"" + a + "\"")));
-            info.UseShellExecute = false;
-            info.RedirectStandardOutput = true;
-            info.EnvironmentVariables["MONO_IOMAP"] = "all";
-            info.EnvironmentVariables["HOME"] = home;
-            info.EnvironmentVariables["MONO_REGISTRY_PATH"] = Path.Combine(home, "machine");
-            info.EnvironmentVariables["TMPDIR"] = Directory.CreateDirectory(Path.Combine(dir, "tmp")).FullName;
-            info.EnvironmentVariables.Remove("XDG_CONFIG_HOME");
-            if (extraPath != null)
-                info.EnvironmentVariables["PATH"] = info.EnvironmentVariables["PATH"] + Path.PathSeparator + extraPath;
-            using (Process p = Process.Start(info))
-            {
-                p.StandardOutput.ReadToEnd();
-                Assert.True(p.WaitForExit(180000));
-                Assert.Equal(0, p.ExitCode);
-            }
+            string path = Environment.GetEnvironmentVariable("PATH"), output;
+            if (extraPath != null) Environment.SetEnvironmentVariable("PATH", path + Path.PathSeparator + extraPath);
+            try { Assert.Equal(0, m_engine.Run(home, out output, args)); }
+            finally { Environment.SetEnvironmentVariable("PATH", path); }
         }
 
         /// <summary>Detects the package in src (checking its version), stores it and applies it in dst.</summary>
         void DetectStoreApply(string name, string version, string src, string dst, string srcPath = null)
         {
-            string detected = Path.Combine(dir, "detect.xml");
+            string detected = Path.Combine(m_engine.Dir("t"), "detect.xml");
             Run(src, srcPath, "--detect", "--detect-results=" + detected);
             XmlDocument d = new XmlDocument();
             d.Load(detected);
             Assert.Equal(version, d.SelectSingleNode("//Package[@Name='" + name + "']/NeutralizerInformation/Paths/Path[@Key='version']").InnerText);
 
-            string pnp = Path.Combine(dir, "store.pnp");
+            string pnp = Path.Combine(m_engine.Dir("t"), "store.pnp");
             Run(src, srcPath, "--store", "--file=" + pnp, "--template=" + detected);
             Run(dst, null, "--apply", "--file=" + pnp, "--template=" + detected);
         }
@@ -234,7 +220,7 @@ namespace BackEnd.Tests.Plugins1
         [Fact]
         public void GaimAwayMessageInsertMatchesExistingNamesAndNumbersNewOnes()
         {
-            string file = Write(Path.Combine(dir, "status.xml"), "<statuses><status name='Lunch'/><status name='Old'/></statuses>");
+            string file = Write(Path.Combine(m_engine.Dir("gaim"), "status.xml"), "<statuses><status name='Lunch'/><status name='Old'/></statuses>");
             XmlDocument doc = new XmlDocument();
             doc.LoadXml("<SettingsList Name='AwayMessages'><Location Type='xml' SubType='subkey' File='" + file + "'>/statuses/status</Location></SettingsList>");
             KeyTree stored = new KeyTree("AwayMessages");

@@ -37,8 +37,8 @@ namespace OpenOfficePlugin{
 			// this should be the case with the version 2.3 RC
 			if(versionFile == null) versionFile = applicationPaths[PathsSchema.BootstrapFile];
 
-			// Returns null when no file can be found, not an empty dictionary.
-			if(versionFile == null) return null;
+			// Returns an empty dictionary when no file can be found.
+			if(versionFile == null) return versionInfo;
 				
 
 			// Stays 0 when no number can be parsed, and 0 falls into the 1.1 branch.
@@ -548,7 +548,8 @@ namespace OpenOfficePlugin{
 				}
 			}
 
-			// Written as UTF-8 without a byte order mark.
+			// Written as UTF-8 without a byte order mark, into a folder made if missing.
+			Directory.CreateDirectory(PathEx.GetDirectoryName(pathToToolbarFile));
 			StreamWriter sw = new StreamWriterEx(pathToToolbarFile, false, new UTF8Encoding(false, false));
 			toolbarDoc.Save(sw);
 			sw.Close();

@@ -546,7 +546,7 @@ namespace OpenOfficePlugin
 			else
 			{
 				// if value is from .NET Color type, convert to string
-				Regex re = new Regex("&lt;Color alpha=\"(\\d+)\" red=\"(\\d+)\" green=\"(\\d+)\" blue=\"(\\d+)\"/&gt;");
+				Regex re = new Regex("<Color alpha=\"(\\d+)\" red=\"(\\d+)\" green=\"(\\d+)\" blue=\"(\\d+)\"/>");
 				Match m = re.Match(SettingsConverter.ConvertToString(theValue));
 				if (m.Success)
 				{
@@ -561,9 +561,8 @@ namespace OpenOfficePlugin
 				}
 			}
 
-			// Set as InnerXml, so the value must be well-formed XML text; markup characters are
-			// parsed, not escaped.
-			node.InnerXml = SettingsConverter.ConvertToString(theValue);					
+			// Set as text, so markup characters such as '&' are escaped on save.
+			node.InnerText = SettingsConverter.ConvertToString(theValue);					
 		}
 
 		/// <summary>

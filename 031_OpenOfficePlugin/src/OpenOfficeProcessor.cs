@@ -1094,6 +1094,7 @@ namespace OpenOfficePlugin
 			if(!FileEx.Exists(pathToBase))
 			{
 				string clonePath = setting.Locations[1].File;
+				Directory.CreateDirectory(PathEx.GetDirectoryName(pathToBase));
 				FileEx.Copy(clonePath, pathToBase, true);
 			}
 
@@ -1102,7 +1103,7 @@ namespace OpenOfficePlugin
 			ExtractFromZipFile(pathToBase, c_autocorrectList, pathToNew);
 
 			// Load the extracted DocumentList.xml
-			StringDictionary autoCorrectEntries = new StringDictionary();
+			Hashtable autoCorrectEntries = new Hashtable();
 
 			XmlElement myValue = options.theValues;
 			foreach(XmlElement node in myValue.SelectNodes("AutoCorrectEntry"))
@@ -1207,6 +1208,7 @@ namespace OpenOfficePlugin
 			if(!FileEx.Exists(pathToBase))
 			{
 				string clonePath = setting.Locations[1].File;
+				Directory.CreateDirectory(PathEx.GetDirectoryName(pathToBase));
 				FileEx.Copy(clonePath, pathToBase, true);
 			}
 
@@ -1215,7 +1217,7 @@ namespace OpenOfficePlugin
 			ExtractFromZipFile(pathToBase, c_firstLetterExceptionList, pathToNew);
 
 			// Load the extracted exception list
-			StringDictionary autoCorrectEntries = new StringDictionary();
+			Hashtable autoCorrectEntries = new Hashtable();
 
 			XmlElement myValue = options.theValues;
 			foreach(XmlElement node in myValue.SelectNodes("FirstLetterException"))
@@ -1315,6 +1317,7 @@ namespace OpenOfficePlugin
 			if(!FileEx.Exists(pathToBase))
 			{
 				string clonePath = setting.Locations[1].File;
+				Directory.CreateDirectory(PathEx.GetDirectoryName(pathToBase));
 				FileEx.Copy(clonePath, pathToBase, true);
 			}
 
@@ -1323,7 +1326,7 @@ namespace OpenOfficePlugin
 			ExtractFromZipFile(pathToBase, c_twoInitialCapsExceptionList, pathToNew);
 
 			// Load the extracted exception list
-			StringDictionary autoCorrectEntries = new StringDictionary();
+			Hashtable autoCorrectEntries = new Hashtable();
 
 			XmlElement myValue = options.theValues;
 			foreach(XmlElement node in myValue.SelectNodes("TwoInitialCapsException"))
@@ -1746,7 +1749,7 @@ namespace OpenOfficePlugin
 			string daysLongValue = daysList.ToString();
 			if(listValue.IndexOf(daysLongValue) == -1)
 			{
-				if(listValue != string.Empty)
+				if(lists.Length > 0)
 					lists.Append('\n');
 				lists.Append(daysLongValue);
 			}

@@ -209,7 +209,7 @@ namespace OpenOfficePlugin
 
         /// <summary>
         /// The result depends on ToolbarIsFloating, which reads the Docked value again. The
-        /// position is taken from DockPos when the toolbar floats and from Pos when it is docked.
+        /// position is taken from Pos when the toolbar floats and from DockPos when it is docked.
         /// </summary>
         protected override string ToolbarTop(Toolbar toolbar)
         {
@@ -217,26 +217,26 @@ namespace OpenOfficePlugin
 
             if (ToolbarIsFloating(toolbar))
             {
-                posString = (string)m_oorAccessor.Extract(new PackageLocation(BuildToolbarName(toolbar) + "/DockPos", "oor", "value", OverwriteOption.Overwrite, "string", "/Office/UI/WriterWindowState.xcu"));
+                posString = (string)m_oorAccessor.Extract(new PackageLocation(BuildToolbarName(toolbar) + "/Pos", "oor", "value", OverwriteOption.Overwrite, "string", "/Office/UI/WriterWindowState.xcu"));
             }
             else
             {
-                posString = (string)m_oorAccessor.Extract(new PackageLocation(BuildToolbarName(toolbar) + "/Pos", "oor", "value", OverwriteOption.Overwrite, "string", "/Office/UI/WriterWindowState.xcu"));
+                posString = (string)m_oorAccessor.Extract(new PackageLocation(BuildToolbarName(toolbar) + "/DockPos", "oor", "value", OverwriteOption.Overwrite, "string", "/Office/UI/WriterWindowState.xcu"));
             }
 
             // When the position value is missing, "-1" is returned, so callers can tell "no
             // position" apart from a real coordinate.
             if (posString == null)
                 return "-1";
-            // The stored value is a comma-separated pair, and this method returns its first field.
-            // For example, "120,45" gives "120". The field is returned as text, exactly as stored,
+            // The stored value is an "x,y" pair, and this method returns its second field.
+            // For example, "120,45" gives "45". The field is returned as text, exactly as stored,
             // with no trimming or number parsing.
             string[] pos = posString.Split(',');
-            return pos[0];
+            return pos[1];
         }
 
         /// <summary>
-        /// This method uses the same choice between DockPos and Pos as ToolbarTop, and the same
+        /// This method uses the same choice between Pos and DockPos as ToolbarTop, and the same
         /// "-1" result when the value is missing.
         /// </summary>
         protected override string ToolbarLeft(Toolbar toolbar)
@@ -245,19 +245,18 @@ namespace OpenOfficePlugin
 
             if (ToolbarIsFloating(toolbar))
             {
-                posString = (string)m_oorAccessor.Extract(new PackageLocation(BuildToolbarName(toolbar) + "/DockPos", "oor", "value", OverwriteOption.Overwrite, "string", "/Office/UI/WriterWindowState.xcu"));
+                posString = (string)m_oorAccessor.Extract(new PackageLocation(BuildToolbarName(toolbar) + "/Pos", "oor", "value", OverwriteOption.Overwrite, "string", "/Office/UI/WriterWindowState.xcu"));
             }
             else
             {
-                posString = (string)m_oorAccessor.Extract(new PackageLocation(BuildToolbarName(toolbar) + "/Pos", "oor", "value", OverwriteOption.Overwrite, "string", "/Office/UI/WriterWindowState.xcu"));
+                posString = (string)m_oorAccessor.Extract(new PackageLocation(BuildToolbarName(toolbar) + "/DockPos", "oor", "value", OverwriteOption.Overwrite, "string", "/Office/UI/WriterWindowState.xcu"));
             }
 
             if (posString == null)
                 return "-1";
-            // This returns the second field of the pair, so "120,45" gives "45". A stored value
-            // with no comma causes an index exception here.
+            // This returns the first field of the pair, so "120,45" gives "120".
             string[] pos = posString.Split(',');
-            return pos[1];
+            return pos[0];
         }
 
         /// <summary>

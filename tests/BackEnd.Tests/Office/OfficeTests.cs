@@ -1,5 +1,4 @@
 using System;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Xml;
@@ -8,50 +7,42 @@ using Xunit;
 namespace BackEnd.Tests.Office
 {
 	/// <summary>
-	/// Word and Excel settings stored with the launcher in one home and applied in another. Word and
-	/// Excel are the 11.0 stand-ins (bin/11.0), "installed" in a folder named by the machine's App Paths;
-	/// their values live in each home's Word/Excel.StandIn.xml, the user registry in the home's .mono.
+	/// Word and Excel settings stored with the launcher (the engine tests' runner) in one home and
+	/// applied in another. Word and Excel are the 11.0 stand-ins (bin/11.0), "installed" in a folder
+	/// named by the machine's App Paths; their values live in each home's Word/Excel.StandIn.xml, the
+	/// user registry in the home's .mono.
 	/// </summary>
 	public class OfficeTests : IDisposable
 	{
-		static readonly string Bin = Path.Combine(FindRoot(), "bin");
-		readonly string m_root = Path.Combine(Path.GetTempPath(), "backendtestsoffice" + Guid.NewGuid().ToString("N").Substring(0, 8));
+		static readonly string Bin = FindBin();
+		readonly Engine.EngineTests m_engine = new Engine.EngineTests();
+		// AppFinder lower-cases the App Paths folder, so Office is installed under a lower-case path
+		readonly string m_office = Path.Combine(Path.GetTempPath(), "backendtestsoffice" + Guid.NewGuid().ToString("N").Substring(0, 8));
 
-		static string FindRoot()
+		static string FindBin()
 		{
 			string dir = AppDomain.CurrentDomain.BaseDirectory;
 			while (!File.Exists(Path.Combine(dir, "BackEnd.sln")))
 				dir = Path.GetDirectoryName(dir.TrimEnd('/'));
-			return dir;
+			return Path.Combine(dir, "bin");
 		}
 
 		public void Dispose()
 		{
-			if (Directory.Exists(m_root))
-				Directory.Delete(m_root, true);
+			m_engine.Dispose();
+			if (Directory.Exists(m_office))
+				Directory.Delete(m_office, true);
 		}
 
 		string Dir(string name)
 		{
-			return Directory.CreateDirectory(Path.Combine(m_root, name)).FullName;
+			return m_engine.Dir(name);
 		}
 
 		void Run(string home, params string[] args)
 		{
-			ProcessStartInfo info = new ProcessStartInfo("mono", Path.Combine(Bin, "ProgressionDesktopLauncher.exe") + " " + string.Join(" ", args));
-			info.UseShellExecute = false;
-			info.RedirectStandardOutput = true;
-			info.EnvironmentVariables["MONO_IOMAP"] = "all";
-			info.EnvironmentVariables["HOME"] = home;
-			info.EnvironmentVariables["MONO_REGISTRY_PATH"] = Dir("reg");
-			info.EnvironmentVariables["TMPDIR"] = Dir("tmp");
-			info.EnvironmentVariables.Remove("XDG_CONFIG_HOME");
-			using (Process process = Process.Start(info))
-			{
-				string output = process.StandardOutput.ReadToEnd();
-				Assert.True(process.WaitForExit(180000));
-				Assert.True(process.ExitCode == 0, output);
-			}
+			string output;
+			Assert.True(m_engine.Run(home, out output, args) == 0, output);
 		}
 
 		/// <summary>Writes a key's values the way Mono's registry keeps them (key names lower-cased).</summary>
@@ -108,14 +99,14 @@ namespace BackEnd.Tests.Office
 		/// <summary>Installs Word and Excel 11.0 for the machine, stores from home and applies into home2.</summary>
 		void Migrate(string home, string home2)
 		{
-			string office = Dir("office");
+			string office = Directory.CreateDirectory(m_office).FullName;
 			File.Copy(Path.Combine(Bin, "11.0/Interop.Word.dll"), Path.Combine(office, "winword.exe"));
 			File.Copy(Path.Combine(Bin, "11.0/Interop.Excel.dll"), Path.Combine(office, "excel.exe"));
 			foreach (string exe in new string[] { "WINWORD.EXE", "EXCEL.EXE" })
 				RegistryValues(Path.Combine(Dir("reg"), "LocalMachine/software/microsoft/windows/currentversion/app paths", exe.ToLowerInvariant()),
 					"<value name=\"Path\" type=\"string\">" + office + "</value>");
 
-			string template = Path.Combine(m_root, "template.xml"), pnp = Path.Combine(m_root, "office.pnp");
+			string template = Path.Combine(Dir("run"), "template.xml"), pnp = Path.Combine(Dir("run"), "office.pnp");
 			Run(home, "--detect", "--detect-results=" + template);
 			Run(home, "--store", "--file=" + pnp, "--template=" + template);
 			Run(home2, "--apply", "--file=" + pnp, "--template=" + template);

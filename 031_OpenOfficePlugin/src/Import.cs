@@ -226,6 +226,7 @@ namespace OpenOfficePlugin{
 
 		public ToolbarButton(int slotID) {
 			SlotID = slotID;
+			UnoName = string.Empty;
 			Width = -1;
 			Type = ButtonType.Default;
 			Visible = true;

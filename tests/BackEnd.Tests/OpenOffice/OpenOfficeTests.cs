@@ -77,6 +77,12 @@ namespace BackEnd.Tests.OpenOffice
 			return home;
 		}
 
+		static string Toolbar(string items)
+		{
+			return "<!DOCTYPE toolbar:toolbar PUBLIC \"-//OpenOffice.org//DTD OfficeDocument 1.0//EN\" \"toolbar.dtd\">" +
+				"<toolbar:toolbar xmlns:toolbar=\"http://openoffice.org/2001/toolbar\" xmlns:xlink=\"http://www.w3.org/1999/xlink\">" + items + "</toolbar:toolbar>";
+		}
+
 		static XmlDocument Xml(string path)
 		{
 			XmlDocument doc = new XmlDocument();
@@ -109,7 +115,7 @@ namespace BackEnd.Tests.OpenOffice
 		}
 
 		[Fact]
-		public void RegistryValuesGoIntoTheOtherUsersRegistry()
+		public void RegistryValuesAndOneOneToolbarsGoIntoTheOtherUsersFolder()
 		{
 			string source = Home("home", false), destination = Home("home2", false);
 			Write(Path.Combine(source, ".sversionrc"), "[Versions]\nOpenOffice.org 1.1.4=file://" + source + "/OpenOffice.org1.1.4\n");
@@ -118,6 +124,8 @@ namespace BackEnd.Tests.OpenOffice
 				"<node oor:name=\"Save\"><node oor:name=\"Document\">" + Prop("AutoSave", "xs:boolean", "false") + Prop("AutoSaveTimeIntervall", "xs:int", "25") +
 				"</node></node><node oor:name=\"Path\"><node oor:name=\"Current\">" + Prop("Work", "xs:string", "file://" + source + "/My%20Documents") + "</node></node>"));
 			Write(Path.Combine(registry, "UserProfile.xcu"), Xcu("UserProfile", "org.openoffice", "<node oor:name=\"Data\">" + Prop("givenname", "xs:string", "Grace &amp; Co") + "</node>"));
+			Write(Path.Combine(source, "OpenOffice.org1.1.4/user/config/soffice.cfg/functionbar.xml"),
+				Toolbar("<toolbar:toolbaritem xlink:href=\"slot:5501\"/><toolbar:toolbaritem xlink:href=\"slot:10015\" toolbar:width=\"41\"/>"));
 
 			StoreAndApply(source, destination, "1");
 
@@ -131,10 +139,12 @@ namespace BackEnd.Tests.OpenOffice
 			XmlDocument profile = Xml(Path.Combine(applied, "UserProfile.xcu"));
 			Assert.Equal("org.openoffice", Value(profile, "/oor:component-data/@oor:package"));
 			Assert.Equal("Grace & Co", Value(profile, "//prop[@oor:name='givenname']/value"));
+			string toolbar = File.ReadAllText(Path.Combine(destination, ".OpenOffice.org1.1.4/user/config/soffice.cfg/functionbar.xml"));
+			Assert.Matches("href=\"slot:5501\" />\\s*<toolbar:toolbaritem xlink:href=\"slot:10015\" toolbar:width=\"41\" />", toolbar);
 		}
 
 		[Fact]
-		public void ProcessorsCarryAutoCorrectDictionariesRecentFilesSortListsAndToolbars()
+		public void ProcessorsCarryAutoCorrectDictionariesRecentFilesTemplateSortListsAndToolbars()
 		{
 			string source = Home("home", true), destination = Home("home2", true);
 			string user = Path.Combine(source, ".openoffice.org2/user"), registry = Path.Combine(user, "registry/data/org/openoffice/Office");
@@ -157,9 +167,11 @@ namespace BackEnd.Tests.OpenOffice
 					dic.Write(word.ToCharArray());
 				}
 			}
-			Write(Path.Combine(user, "config/soffice.cfg/modules/swriter/toolbar/standardbar.xml"), "<!DOCTYPE toolbar:toolbar PUBLIC \"-//OpenOffice.org//DTD OfficeDocument 1.0//EN\" \"toolbar.dtd\">" +
-				"<toolbar:toolbar xmlns:toolbar=\"http://openoffice.org/2001/toolbar\" xmlns:xlink=\"http://www.w3.org/1999/xlink\"><toolbar:toolbaritem xlink:href=\".uno:Open\"/>" +
-				"<toolbar:toolbarseparator/><toolbar:toolbaritem xlink:href=\".uno:Bold\" toolbar:visible=\"false\"/></toolbar:toolbar>");
+			Write(Path.Combine(user, "config/soffice.cfg/modules/swriter/toolbar/standardbar.xml"),
+				Toolbar("<toolbar:toolbaritem xlink:href=\".uno:Open\"/><toolbar:toolbarseparator/><toolbar:toolbaritem xlink:href=\".uno:Bold\" toolbar:visible=\"false\"/>"));
+			Write(Path.Combine(user, "template/mine.stw"), "stw");
+			Write(Path.Combine(user, "registry/data/org/openoffice/Setup.xcu"), Xcu("Setup", "org.openoffice", "<node oor:name=\"Office\"><node oor:name=\"Factories\">" +
+				"<node oor:name=\"com.sun.star.text.TextDocument\">" + Prop("ooSetupFactoryTemplateFile", "xs:string", "$(user)/template/mine.stw") + "</node></node></node>"));
 
 			StoreAndApply(source, destination, "2");
 
@@ -184,6 +196,8 @@ namespace BackEnd.Tests.OpenOffice
 			Assert.Equal(new string[] { "Alpha,Beta", "Red,Green" }, new string[] { lists[0], lists[1] });
 			Assert.Equal(6, lists.Length);
 
+			Assert.Equal("stw", File.ReadAllText(Path.Combine(applied, "template/Default.stw")));
+			Assert.Equal("$(user)/template/Default.stw", Value(Xml(Path.Combine(applied, "registry/data/org/openoffice/Setup.xcu")), "//prop[@oor:name='ooSetupFactoryTemplateFile']/value"));
 			string toolbar = File.ReadAllText(Path.Combine(applied, "config/soffice.cfg/modules/swriter/toolbar/standardbar.xml"));
 			Assert.Matches("href=\".uno:Open\" />\\s*<toolbar:toolbarseparator />\\s*<toolbar:toolbaritem xlink:href=\".uno:Bold\" toolbar:visible=\"false\"", toolbar);
 		}

@@ -49,8 +49,9 @@ namespace Accessor
 
 		public object Extract(PackageLocation location)
 		{
-			// On non-Windows systems every registry read returns null and every write is skipped.
-			if (WindowsVersion.IsWindows())
+			// Off Windows the registry is used only under Mono, which keeps it in files; elsewhere
+			// every registry read returns null and every write is skipped.
+			if (WindowsVersion.IsWindows() || Type.GetType("Mono.Runtime") != null)
 			{
 				object theValue = null;
 
@@ -74,7 +75,7 @@ namespace Accessor
 
 		public void Insert(PackageLocation location, object theValue)
 		{
-			if (WindowsVersion.IsWindows())
+			if (WindowsVersion.IsWindows() || Type.GetType("Mono.Runtime") != null)
 			{
 				string subType = location.SubType;
 				if (subType == "key")

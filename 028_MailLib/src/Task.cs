@@ -22,7 +22,8 @@ namespace MailLib
 			InProgress,
 			Completed,
 			WaitingForSomeoneElse,
-			Deferred
+			Deferred,
+			Waiting = WaitingForSomeoneElse
 		}
 		#endregion
 

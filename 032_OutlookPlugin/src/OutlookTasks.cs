@@ -99,7 +99,7 @@ namespace OutlookPlugin
 									// and other item classes can share a task folder; only items
 									// whose Class is olTask and that cast to TaskItem are
 									// exported.
-									OlObjectClass olObjectClass = (OlObjectClass)type.InvokeMember("Class", BindingFlags.Public|BindingFlags.GetField|BindingFlags.GetProperty, null, item, null);
+									OlObjectClass olObjectClass = (OlObjectClass)type.InvokeMember("Class", BindingFlags.Public|BindingFlags.Instance|BindingFlags.GetField|BindingFlags.GetProperty, null, item, null);
 									
 									TaskItem outlookTask = item as TaskItem;
 
@@ -361,7 +361,7 @@ namespace OutlookPlugin
 											task.Reminders.Add(alertReminder);
 
 											// task.ReminderSoundFile specified?
-											if (outlookTask.ReminderSoundFile == null)
+											if (outlookTask.ReminderPlaySound && outlookTask.ReminderSoundFile == null)
 											{
 												// new add a default reminder
 												MailLib.SoundReminder soundReminder = new MailLib.SoundReminder();
@@ -455,7 +455,7 @@ namespace OutlookPlugin
 										// Has to use reflection to get access to Subject
 										Type type = item.GetType();
 	
-										title = (string)type.InvokeMember("Subject", BindingFlags.Public|BindingFlags.GetField|BindingFlags.GetProperty, null, item, null);
+										title = (string)type.InvokeMember("Subject", BindingFlags.Public|BindingFlags.Instance|BindingFlags.GetField|BindingFlags.GetProperty, null, item, null);
 									}
 									catch (System.Threading.ThreadAbortException)
 									{

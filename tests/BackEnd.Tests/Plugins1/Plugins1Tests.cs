@@ -46,9 +46,26 @@ namespace BackEnd.Tests.Plugins1
             string path = Path.Combine(home, "app", exe);
             if (contents == null) Compile(path); else Write(path, contents);
             Process.Start("chmod", "+x \"" + path + "\"").WaitForExit();
-            Write(Path.Combine(home, ".mono/registry/CurrentUser/software/microsoft/windows/currentversion/app paths", exe, "values.xml"),
-                "<values><value name=\"\" type=\"string\">" + path + "</value></values>");
+            RegSet(home, @"Software\Microsoft\Windows\CurrentVersion\App Paths\" + exe, "", path);
             return home;
+        }
+
+        static string KeyFile(string home, string key)
+        {
+            return Path.Combine(home, ".mono/registry/CurrentUser", key.Replace('\\', '/').ToLowerInvariant(), "values.xml");
+        }
+
+        void RegSet(string home, string key, string name, object value)
+        {
+            string file = KeyFile(home, key);
+            string values = File.Exists(file) ? File.ReadAllText(file).Replace("</values>", "") : "<values>";
+            Write(file, values + "<value name=\"" + name + "\" type=\"" + (value is int ? "int" : "string") + "\">" + value + "</value></values>");
+        }
+
+        static string RegGet(string home, string key, string name)
+        {
+            string file = KeyFile(home, key);
+            return File.Exists(file) ? Value(Load(file), "/values/value[@name='" + name + "']") : null;
         }
 
         static void Compile(string path)
@@ -173,14 +190,29 @@ namespace BackEnd.Tests.Plugins1
         }
 
         [Fact]
-        public void DreamweaverIsFoundWithItsVersionAndItsProfileFilesCopied()
+        public void DreamweaverSitesArriveRenumberedWithItsPreferencesAndProfileFiles()
         {
             string src = Install("src", "dreamweaver.exe", null);
+            string sites = @"Software\Macromedia\Common\8\Sites";
+            RegSet(src, sites + @"\-Summary", "Number of Sites", 2);
+            RegSet(src, sites + @"\-Recent", "Site0", "Home");
+            RegSet(src, sites + @"\-Site3", "Site Name", "Home");
+            RegSet(src, sites + @"\-Site7", "Site Name", "Shop");
+            RegSet(src, sites + @"\-Site7\Remote", "Host", "ftp.shop.example");
+            RegSet(src, @"Software\Macromedia\Dreamweaver 8\Settings", "Default Document", "HTML");
             Write(Path.Combine(src, ".config/Macromedia/Dreamweaver MX 8/Configuration/snippet.txt"), "snip");
             Write(Path.Combine(src, ".config/Macromedia/Common/Personal Dictionary MX.tlx"), "words");
             string dst = Install("dst", "dreamweaver.exe", null);
+            RegSet(dst, @"Software\Macromedia\Dreamweaver 8\Containers", "Left", "over");
 
             DetectStoreApply("Dreamweaver", "8.0.2.1", src, dst);
+
+            string[] names = { RegGet(dst, sites + @"\-Site0", "Site Name"), RegGet(dst, sites + @"\-Site1", "Site Name") };
+            Assert.Equal(new[] { "Home", "Shop" }, names.OrderBy(n => n));
+            Assert.Equal("ftp.shop.example", RegGet(dst, sites + (names[0] == "Shop" ? @"\-Site0" : @"\-Site1") + @"\Remote", "Host"));
+            Assert.Equal("2", RegGet(dst, sites + @"\-Summary", "Number of Sites"));
+            Assert.Equal("HTML", RegGet(dst, @"Software\Macromedia\Dreamweaver 8\Settings", "Default Document"));
+            Assert.False(File.Exists(KeyFile(dst, @"Software\Macromedia\Dreamweaver 8\Containers")));
 
             Assert.Equal("snip", File.ReadAllText(Path.Combine(dst, ".config/Macromedia/Dreamweaver MX 8/Configuration/snippet.txt")));
             Assert.Equal("words", File.ReadAllText(Path.Combine(dst, ".config/Macromedia/Common/Personal Dictionary MX.tlx")));

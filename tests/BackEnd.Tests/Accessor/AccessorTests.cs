@@ -29,18 +29,6 @@ namespace BackEnd.Tests.Accessor
             return new PackageLocation(location, type, subType, default(OverwriteOption), dataType, file);
         }
 
-        /// <summary>
-        /// RegistryAccessor.Extract/Insert skip the registry off Windows; these are the steps they take on
-        /// Windows, run against Mono's registry.
-        /// </summary>
-        class RegistrySteps : RegistryAccessor
-        {
-            public object Value(PackageLocation l) { return GetRegistryValue(l.Location); }
-            public void SetValue(PackageLocation l, object v) { SetRegistryValue(l, v); }
-            public KeyTree Tree(PackageLocation l) { return GetSubKeys(l.Location); }
-            public void SetTree(PackageLocation l, object v) { SetSubKeys(l.Location, v); }
-        }
-
         [Fact]
         public void RegistryKeyTreeAndValueAreCopiedToAnotherKey()
         {
@@ -54,11 +42,11 @@ namespace BackEnd.Tests.Accessor
                     src.SetValue("Count", 5);
                     using (RegistryKey sub = src.CreateSubKey("Sub")) sub.SetValue("X", "1");
                 }
-                RegistrySteps accessor = new RegistrySteps();
-                KeyTree tree = accessor.Tree(At(hkcu + @"\Src", "registry", "subkey", ""));
-                accessor.SetTree(At(hkcu + @"\Dst", "registry", "subkey", ""), tree);
-                accessor.SetValue(At(hkcu + @"\Dst\Copy", "registry", "value", "", "dword"),
-                    accessor.Value(At(hkcu + @"\Src\Count", "registry", "value", "")));
+                RegistryAccessor accessor = new RegistryAccessor();
+                object tree = accessor.Extract(At(hkcu + @"\Src", "registry", "subkey", ""));
+                accessor.Insert(At(hkcu + @"\Dst", "registry", "subkey", ""), tree);
+                accessor.Insert(At(hkcu + @"\Dst\Copy", "registry", "value", "", "dword"),
+                    accessor.Extract(At(hkcu + @"\Src\Count", "registry", "value", "")));
 
                 using (RegistryKey dst = Registry.CurrentUser.OpenSubKey(root + @"\Dst"))
                 {

@@ -165,9 +165,17 @@ namespace MozillaPlugin
 					historyItemStruct.hidden = (string)historyItem[Hidden];
 				}
 
-				// The URL column is not copied here, so items read back carry a null url.
+				historyItemStruct.url = (string)historyItem[URL];
 				m_historyItems.Add(historyItemStruct);
 			}
+		}
+
+		/// <summary>
+		/// The items read or added so far
+		/// </summary>
+		public HistoryItem[] HistoryItems
+		{
+			get { return (HistoryItem[])m_historyItems.ToArray(typeof(HistoryItem)); }
 		}
 
 		/// <summary>

@@ -140,10 +140,10 @@ namespace MozillaPlugin
 				}
 
 				// The package name goes into the pattern unescaped, so any regex characters in it
-				// change the match. Major and minor are required and a trailing comma must follow;
-				// for example "Mozilla 1.7.3," gives 1, 7, 3 and revision 0.
+				// change the match. Major and minor are required and a comma may follow;
+				// for example "Mozilla 1.7.3," or "Mozilla 1.7.3" gives 1, 7, 3 and revision 0.
 				Regex versionOutputRegex = new Regex(String.Format(
-					@"\s*{0}\s*(?<MajorVersion>\d+)\.(?<MinorVersion>\d+)(\.(?<BuildVersion>\d+))?(\.(?<RevisionVersion>\d+))?,",
+					@"\s*{0}\s*(?<MajorVersion>\d+)\.(?<MinorVersion>\d+)(\.(?<BuildVersion>\d+))?(\.(?<RevisionVersion>\d+))?,?",
 					name ) );
 
 				Match versionOutputMatch = versionOutputRegex.Match(

@@ -436,7 +436,7 @@ namespace MozillaPlugin
 					ArrayList keyList = new ArrayList(rootKey.SubKeys);
 					for(int i=0; i<allSubKeys.Length-1; i++)
 					{
-						string currentKey = allSubKeys[0];
+						string currentKey = allSubKeys[i];
 
 						SettingsPackageLib.KeyTree comparedTreeKey = new SettingsPackageLib.KeyTree(currentKey);
 						if ( keyList.Contains(comparedTreeKey) )

@@ -25,14 +25,13 @@ namespace MozillaPlugin
 		/// </summary>
 		private const string c_signatureFolder = "Signatures";
 		/// <summary>
-		/// Static and never reset in this class, so only the first connection setting that converts
-		/// to true is written; later connection settings get null for as long as the type stays
-		/// loaded.
+		/// Static, reset by the insert profile path of each user, so only the first connection
+		/// setting that converts to true is written for that user; later ones get null.
 		/// </summary>
 		private static bool s_connectionSet = false;
 		/// <summary>
-		/// False until the first HostpermDataInsert call, so the first write truncates the host
-		/// permission file and every later write appends to it.
+		/// False until the first HostpermDataInsert call of a user (the insert profile path resets
+		/// it), so that write truncates the host permission file and every later write appends.
 		/// </summary>
 		private static bool s_shouldAppendToHostPerm = false;
 		/// <summary>
@@ -61,6 +60,7 @@ namespace MozillaPlugin
 			// program.
 			if (shouldCreateProfile)
 			{
+				s_connectionSet = false; s_shouldAppendToHostPerm = false; s_createProfiles = true;
 				// Creation is attempted only when no profile exists at all, so an existing default
 				// profile is never replaced.
 				if (profileFinder.Count == 0)
@@ -663,9 +663,7 @@ namespace MozillaPlugin
 					entry = "popup"; break;
 			}
 
-			// The first call of the process overwrites the file and all later calls append.
-			// Running a second import in the same process therefore appends to whatever file is
-			// already there.
+			// The first call for a user overwrites the file and all later calls append.
 			using (StreamWriter writer = new StreamWriterEx(PathEx.GetFullPath(fileName), s_shouldAppendToHostPerm))
 				writer.WriteLine(string.Format("host\t{0}\t{1}\t{2}", entry, value, site));
 

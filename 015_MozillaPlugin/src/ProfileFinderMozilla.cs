@@ -14,7 +14,7 @@ namespace MozillaPlugin
 	{
 		private const string c_appPathWindows = "Mozilla";
 		private const string c_appPathLinux = ".mozilla";
-		private const string c_profileInfoWindows = "RegistryEx.dat";
+		private const string c_profileInfoWindows = "registry.dat";
 		private const string c_profileInfoLinux = "appreg";
 		private const string c_currentProfile = "CurrentProfile";
 		private const string c_directory = "directory";

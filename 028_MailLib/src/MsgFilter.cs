@@ -56,7 +56,7 @@ namespace MailLib
 		{		
 			Unknown = 0,
 			Or,
-			And
+			And, AND = And, OR = Or, None = Unknown
 		}
 
 		#endregion
@@ -578,7 +578,7 @@ namespace MailLib
 			Delete,
 			DeleteFromPop3,
 			FetchBodyFromPop3,
-			Forward			
+			Forward, None = Unknown, ToFolder = MoveToFolder, SetPriority = ChangePriority, SetLabel = Label, SetJunkScore = MarkAsJunk, SetReadState = MarkRead, SetFlagged = MarkFlagged, DeleteFromServer = DeleteFromPop3, FetchBodyFromServer = FetchBodyFromPop3
 		}
 
 		#endregion
@@ -677,7 +677,7 @@ namespace MailLib
 			IsHigherThan,
 			IsLowerThan,
 			IsGreaterThan,
-			IsLessThan
+			IsLessThan, DoesntContain = DoesNotContain, Isnt = IsNot, IsInAddressBook = IsInAddressbook, IsntInAddressBook = IsNotInAddressbook
 		}
 
 		//the item it checks
@@ -695,7 +695,7 @@ namespace MailLib
 			AgeInDays,
 			HasAttachment,
 			IsJunk,
-			Custom
+			Custom, From = Sender, CC = Cc, ToOrCC = ToOrCc, AttachmentStatus = HasAttachment, JunkStatus = IsJunk, CustomItem = Custom
 		}
 
 		#endregion

@@ -29,6 +29,7 @@ namespace SettingsPackageLib
 			public object Data
 			{
 				get { return m_data; }
+				set { m_data = value; }
 			}
 		}
 

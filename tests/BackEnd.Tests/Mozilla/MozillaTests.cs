@@ -1,0 +1,116 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Xml;
+using BrowserLib;
+using MozillaPlugin;
+using Xunit;
+
+namespace BackEnd.Tests.Mozilla
+{
+	/// <summary>
+	/// Firefox and Thunderbird through the launcher: a home with the program (a script answering -v
+	/// and -CreateProfile as the real one does) and a filled profile is detected and stored; the
+	/// package is applied into a clean home with only the program, and the files read back.
+	/// </summary>
+	public class MozillaTests : IDisposable
+	{
+		readonly Engine.EngineTests m_engine = new Engine.EngineTests();
+
+		public void Dispose()
+		{
+			m_engine.Dispose();
+		}
+
+		static string Write(string path, string text)
+		{
+			Directory.CreateDirectory(Path.GetDirectoryName(path));
+			File.WriteAllText(path, text);
+			return path;
+		}
+
+		/// <summary>A home holding the program in ~/name/name; its profiles live in ~/profiles.</summary>
+		string Home(string home, string name, string profiles, string version)
+		{
+			home = m_engine.Dir(home);
+			string exe = Write(Path.Combine(home, name, name), "#!/bin/sh\ncase \"$1\" in\n-v) echo \"" + version + "\";;\n"
+				+ "-CreateProfile) mkdir -p \"$HOME/" + profiles + "/p.$2\"; printf '[Profile0]\\nName=%s\\nIsRelative=1\\nPath=p.%s\\nDefault=1\\n' \"$2\" \"$2\" > \"$HOME/" + profiles + "/profiles.ini\";;\nesac\n");
+			System.Diagnostics.Process.Start("chmod", "+x " + exe).WaitForExit();
+			return home;
+		}
+
+		/// <summary>A profile "main" under ~/profiles, listed in profiles.ini.</summary>
+		static string Profile(string home, string profiles)
+		{
+			Write(Path.Combine(home, profiles, "profiles.ini"), "[General]\nStartWithLastProfile=1\n\n[Profile0]\nName=main\nIsRelative=1\nPath=x.main\nDefault=1\n");
+			return Directory.CreateDirectory(Path.Combine(home, profiles, "x.main")).FullName;
+		}
+
+		static string Profile(string home, string profiles, int index)
+		{
+			string ini = File.ReadAllText(Path.Combine(home, profiles, "profiles.ini"));
+			return Path.Combine(home, profiles, ini.Split('\n').First(l => l.StartsWith("Path=")).Substring(5));
+		}
+
+		void DetectStoreApply(string name, string version, string src, string dst)
+		{
+			string detected = Path.Combine(m_engine.Dir("t"), "detect.xml"), pnp = Path.Combine(m_engine.Dir("t"), "store.pnp"), output;
+			Assert.Equal(0, m_engine.Run(src, out output, "--detect", "--detect-results=" + detected));
+			XmlDocument d = new XmlDocument();
+			d.Load(detected);
+			Assert.Equal(version, d.SelectSingleNode("//Package[@Name='" + name + "']/NeutralizerInformation/Paths/Path[@Key='version']").InnerText);
+			Assert.Equal(0, m_engine.Run(src, out output, "--store", "--file=" + pnp, "--template=" + detected));
+			Assert.Equal(0, m_engine.Run(dst, out output, "--apply", "--file=" + pnp, "--template=" + detected));
+		}
+
+		const string HistoryDat = "// <!-- <mdb:mork:z v=\"1.4\"/> -->\n< <(a=c)> // (f=iso-8859-1)\n"
+			+ "  (8A=Typed)(80=ns:history:db:row:scope:history:all)(81=ns:history:db:table:kind:history)\n"
+			+ "  (82=URL)(84=LastVisitDate)(86=VisitCount)>\n\n<(81=http://www.example.org/)(82=1)(83=http://news.example.net/a)>\n\n"
+			+ "{1:^80 {(k^81:c)(s=9)}\n  [1(^82^81)(^8A^82)(^86^82)]\n  [2(^82^83)]}\n";
+
+		[Fact]
+		public void FirefoxPreferencesBookmarksCookiesPermissionsAndHistoryReachACleanHome()
+		{
+			string src = Home("src", "firefox", ".mozilla/firefox", "Mozilla Firefox 1.5.0.4");
+			string profile = Profile(src, ".mozilla/firefox");
+			Write(Path.Combine(profile, "prefs.js"), "# Mozilla User Preferences\nuser_pref(\"browser.startup.homepage\", \"http://start.example.com/\");\n"
+				+ "user_pref(\"network.proxy.type\", 1);\nuser_pref(\"network.proxy.http\", \"proxy.example.com\");\nuser_pref(\"network.proxy.http_port\", 3128);\n");
+			Write(Path.Combine(profile, "bookmarks.html"), "<!DOCTYPE NETSCAPE-Bookmark-file-1>\n<TITLE>Bookmarks</TITLE>\n<H1>Bookmarks</H1>\n<DL><p>\n"
+				+ "    <DT><H3 PERSONAL_TOOLBAR_FOLDER=\"true\" ID=\"NC:PersonalToolbarFolder\">Toolbar</H3>\n    <DL><p>\n"
+				+ "        <DT><A HREF=\"http://news.example.net/\" SHORTCUTURL=\"news\">News</A>\n        <DD>Daily news\n    </DL><p>\n"
+				+ "    <DT><H3>Work</H3>\n    <DL><p>\n        <DT><H3>Tools</H3>\n        <DL><p>\n"
+				+ "            <DT><A HREF=\"http://tools.example.com/\">Tools site</A>\n        </DL><p>\n    </DL><p>\n"
+				+ "    <DT><A HREF=\"http://www.example.org/\">Example</A>\n</DL><p>\n");
+			Write(Path.Combine(profile, "cookies.txt"), "# HTTP Cookie File\n.example.org\tTRUE\t/\tFALSE\t2000000000\tsid\tabc123\n");
+			Write(Path.Combine(profile, "hostperm.1"), "# Permission File\nhost\tcookie\t2\tads.example.com\nhost\tpopup\t1\tshop.example.com\n");
+			Write(Path.Combine(profile, "history.dat"), HistoryDat);
+			string dst = Home("dst", "firefox", ".mozilla/firefox", "Mozilla Firefox 1.5.0.4");
+
+			DetectStoreApply("Firefox", "1.5.0.4", src, dst);
+
+			string applied = Profile(dst, ".mozilla/firefox", 0);
+			string prefs = File.ReadAllText(Path.Combine(applied, "prefs.js"));
+			Assert.Contains("user_pref(\"browser.startup.homepage\", \"http://start.example.com/\");", prefs);
+			Assert.Contains("user_pref(\"network.proxy.type\", 1);", prefs);
+			Assert.Contains("user_pref(\"network.proxy.http\", \"proxy.example.com\");", prefs);
+			Assert.Contains("user_pref(\"network.proxy.http_port\", 3128);", prefs);
+
+			BookmarkFinderMozilla bookmarks = new BookmarkFinderMozilla(null, applied);
+			bookmarks.FindBookmarks();
+			Assert.Equal(new[] { "/", "/Toolbar", "/Work", "/Work/Tools" }, bookmarks.BookmarkFolderPaths.OrderBy(p => p));
+			Assert.True(bookmarks.BookmarkFolders.Single(f => f.FolderPath == "/Toolbar").ToolbarFolder);
+			Bookmark news = bookmarks.Bookmarks.Single(b => b.URL == "http://news.example.net/");
+			Assert.Equal(new[] { "/Toolbar", "News", "news", "Daily news" }, new[] { news.Folder, news.Description, news.ShortcutUrl, news.ExtraDescription });
+			Assert.Equal("/Work/Tools", bookmarks.Bookmarks.Single(b => b.URL == "http://tools.example.com/").Folder);
+			Assert.Equal("/", bookmarks.Bookmarks.Single(b => b.URL == "http://www.example.org/").Folder);
+
+			Assert.Contains(".example.org\tTRUE\t/\tFALSE\t2000000000\tsid\tabc123", File.ReadAllLines(Path.Combine(applied, "cookies.txt")));
+			Assert.Equal(new[] { "host\tcookie\t2\tads.example.com", "host\tpopup\t1\tshop.example.com" }, File.ReadAllLines(Path.Combine(applied, "hostperm.1")));
+
+			MozillaHistoryFile history = new MozillaHistoryFile(Path.Combine(applied, "history.dat"));
+			history.OpenRead();
+			history.Read();
+			Assert.Equal(new[] { "http://news.example.net/a False", "http://www.example.org/ True" }, history.HistoryItems.Select(h => h.url + " " + h.addToLocationBar).OrderBy(s => s));
+		}
+	}
+}

@@ -30,7 +30,7 @@ namespace SettingsPackageLib
 			defaultType = autoType,
 			invalidType = -1,
 			SZ = stringType, EXPAND_SZ = autoType, PATH = filePathType, BOOLEAN = booleanType, DWORD = numberType,
-			DECIMAL = decimalType, BINARY = binaryType, DATE = dateType, DATETIME = dateTimeType, Set = fileType
+			DECIMAL = decimalType, BINARY = binaryType, DATE = dateType, DATETIME = dateTimeType, Set = filePathType
 		}
 
 		public static SettingTypeEnum SettingTypeFromString(string stringValue)

@@ -44,15 +44,15 @@ namespace BackEnd.Tests.Desktop
 		}
 
 		// A stand-in key of a profile, written as Mono keeps it: a folder (lower-cased) with values.xml.
-		static void Seed(string home, string key, string values)
+		static void Seed(string home, string key, string values, string root = "software/tortazapinvokestandin")
 		{
-			string dir = Directory.CreateDirectory(Path.Combine(home, ".mono/registry/CurrentUser/software/tortazapinvokestandin", key.Replace('\\', '/').ToLowerInvariant())).FullName;
+			string dir = Directory.CreateDirectory(Path.Combine(home, ".mono/registry/CurrentUser", root, key.Replace('\\', '/').ToLowerInvariant())).FullName;
 			File.WriteAllText(Path.Combine(dir, "values.xml"), "<values>" + values + "</values>");
 		}
 
-		static string Read(string home, string key, string name)
+		static string Read(string home, string key, string name, string root = "software/tortazapinvokestandin")
 		{
-			string file = Path.Combine(home, ".mono/registry/CurrentUser/software/tortazapinvokestandin", key.Replace('\\', '/').ToLowerInvariant(), "values.xml");
+			string file = Path.Combine(home, ".mono/registry/CurrentUser", root, key.Replace('\\', '/').ToLowerInvariant(), "values.xml");
 			if (!File.Exists(file))
 				return null;
 			XmlDocument doc = new XmlDocument();
@@ -79,6 +79,12 @@ namespace BackEnd.Tests.Desktop
 				Int("SPI_DOUBLECLICKTIME", 450) + Int("SPI_MOUSESPEED", 12) + Int("SPI_WHEELSCROLLLINES", 5) + Int("SPI_DRAGWIDTH", 7) +
 				Int("SPI_MENUANIMATION", 1) + Int("SPI_SNAPTODEFBUTTON", 1));
 			Seed(home, "SysColors", Int("5", 0xFFEEDD) + Int("13", 0x3399FF));
+			// wallpaper and screen saver: files in the profile, named in its Control Panel\Desktop key
+			string wall = Path.Combine(m_engine.Dir("home/Pictures"), "wall.bmp"), saver = Path.Combine(m_engine.Dir("home/Savers"), "ribbons.scr");
+			File.WriteAllText(wall, "BMwall");
+			File.WriteAllText(saver, "MZsaver");
+			string[] desktop = { "Wallpaper", wall, "WallpaperStyle", "2", "TileWallpaper", "0", "SCRNSAVE.EXE", saver, "ScreenSaveActive", "1", "ScreenSaverIsSecure", "1" };
+			Seed(home, "desktop", string.Concat(Enumerable.Range(0, 6).Select(i => Str(desktop[2 * i], desktop[2 * i + 1]))), "control panel");
 
 			StoreAndApply(home, home2, SelectDesktop);
 
@@ -89,6 +95,13 @@ namespace BackEnd.Tests.Desktop
 			Assert.Equal("0", Read(home2, "SystemParameters", "SPI_MENUFADE"));
 			Assert.Equal((0xFFEEDD).ToString(), Read(home2, "SysColors", "5"));
 			Assert.Equal((0x3399FF).ToString(), Read(home2, "SysColors", "13"));
+			foreach (string name in new[] { "WallpaperStyle", "TileWallpaper", "ScreenSaveActive", "ScreenSaverIsSecure" })
+				Assert.Equal(Read(home, "desktop", name, "control panel"), Read(home2, "desktop", name, "control panel"));
+			// the files come back into the target profile, named there
+			Assert.Equal(wall.Replace(home, home2), Read(home2, "desktop", "Wallpaper", "control panel"));
+			Assert.Equal(saver.Replace(home, home2), Read(home2, "desktop", "SCRNSAVE.EXE", "control panel"));
+			Assert.Equal("BMwall", File.ReadAllText(wall.Replace(home, home2)));
+			Assert.Equal("MZsaver", File.ReadAllText(saver.Replace(home, home2)));
 		}
 
 		static readonly string PrinterValues = Str("Name", "Office Laser") + Str("DriverName", "Generic / Text Only") + Str("PortName", "USB001") +

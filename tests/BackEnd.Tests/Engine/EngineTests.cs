@@ -62,14 +62,16 @@ namespace BackEnd.Tests.Engine
 			}
 		}
 
-		/// <summary>A home with BetApp installed (executable, ini, xml) and a Documents folder.</summary>
-		string Home(string name, string font, string size)
+		/// <summary>A home with BetApp installed (executable, ini, xml, its key in the home's Mono registry) and a Documents folder.</summary>
+		string Home(string name, string font, string size, string colour = "Blue")
 		{
 			string home = Dir(name);
 			string app = Directory.CreateDirectory(Path.Combine(home, ".config/betapp")).FullName;
 			File.Copy("/bin/sleep", Path.Combine(app, "betapp"));
 			File.WriteAllText(Path.Combine(app, "betapp.ini"), "[Main]\nPath=" + Path.Combine(app, "betapp") + "\nFont=" + font + "\n");
 			File.WriteAllText(Path.Combine(app, "betapp.xml"), "<settings><size>" + size + "</size></settings>");
+			string key = Directory.CreateDirectory(Path.Combine(home, ".mono/registry/CurrentUser/software/backendtests/betapp")).FullName;
+			File.WriteAllText(Path.Combine(key, "values.xml"), "<values><value name=\"Colour\" type=\"string\">" + colour + "</value></values>");
 			return home;
 		}
 
@@ -153,6 +155,7 @@ namespace BackEnd.Tests.Engine
 			XmlDocument settings = Xml(Path.Combine(unpacked, user + "/Utilities.xml"));
 			Assert.Equal("12", settings.SelectSingleNode("/Utilities/BetApp/Size").InnerText);
 			Assert.Equal("Mono", settings.SelectSingleNode("/Utilities/BetApp/Font").InnerText);
+			Assert.Equal("Blue", settings.SelectSingleNode("/Utilities/BetApp/Colour").InnerText);
 			Assert.NotNull(Xml(Path.Combine(unpacked, "StoredSettings.xml")).SelectSingleNode("//Package[@Name='BetApp']"));
 			Assert.Contains("Stored " + home + "/Documents/a.txt", File.ReadAllText(Path.Combine(m_root, "store.log")));
 		}
@@ -174,7 +177,7 @@ namespace BackEnd.Tests.Engine
 		public void ApplyPutsFilesAndSettingsIntoAnotherProfile()
 		{
 			string pnp = Store(Home("home", "Mono", "12"), "--password=secret");
-			string home2 = Home("home2", "Sans", "10"), output;
+			string home2 = Home("home2", "Sans", "10", "Green"), output;
 			string template = Path.Combine(m_root, "template.xml");
 
 			Assert.Equal(2, Run(home2, out output, "--apply", "--file=" + pnp, "--template=" + template, "--password=wrong"));
@@ -185,6 +188,7 @@ namespace BackEnd.Tests.Engine
 			Assert.Equal("beta", File.ReadAllText(Path.Combine(home2, "Documents/sub/b.txt")));
 			Assert.Contains("Font=Mono", File.ReadAllText(Path.Combine(home2, ".config/betapp/betapp.ini")));
 			Assert.Equal("12", Xml(Path.Combine(home2, ".config/betapp/betapp.xml")).SelectSingleNode("/settings/size").InnerText);
+			Assert.Equal("Blue", Xml(Path.Combine(home2, ".mono/registry/CurrentUser/software/backendtests/betapp/values.xml")).SelectSingleNode("//value[@name='Colour']").InnerText);
 		}
 
 		[Fact]

@@ -112,5 +112,59 @@ namespace BackEnd.Tests.Mozilla
 			history.Read();
 			Assert.Equal(new[] { "http://news.example.net/a False", "http://www.example.org/ True" }, history.HistoryItems.Select(h => h.url + " " + h.addToLocationBar).OrderBy(s => s));
 		}
+			[Fact]
+		public void ThunderbirdAccountsAddressBookFiltersAndFolderSummariesReachACleanHome()
+		{
+			string src = Home("src", "thunderbird", ".thunderbird", "Thunderbird 1.5.0.2");
+			string profile = Profile(src, ".thunderbird");
+			Write(Path.Combine(profile, "prefs.js"), string.Join("\n", new[] {
+				"user_pref(\"mail.accountmanager.accounts\", \"account1,account2\");", "user_pref(\"mail.accountmanager.defaultaccount\", \"account1\");",
+				"user_pref(\"mail.account.account1.identities\", \"id1\");", "user_pref(\"mail.account.account1.server\", \"server1\");",
+				"user_pref(\"mail.account.account2.server\", \"server2\");", "user_pref(\"mail.server.server1.hostname\", \"pop.example.com\");",
+				"user_pref(\"mail.server.server1.type\", \"pop3\");", "user_pref(\"mail.server.server1.userName\", \"ann\");",
+				"user_pref(\"mail.server.server1.port\", 995);", "user_pref(\"mail.identity.id1.fullName\", \"Ann Lee\");",
+				"user_pref(\"mail.identity.id1.useremail\", \"ann@example.com\");", "user_pref(\"mail.identity.id1.smtpServer\", \"smtp1\");",
+				"user_pref(\"mail.smtpservers\", \"smtp1\");", "user_pref(\"mail.smtpserver.smtp1.hostname\", \"smtp.example.com\");", "" }));
+			Write(Path.Combine(profile, "abook.mab"), "// <!-- <mdb:mork:z v=\"1.4\"/> -->\n< <(a=c)> // (f=iso-8859-1)\n"
+				+ "  (BB=RecordKey)(BD=LastRecordKey)(BE=ns:addrbk:db:table:kind:pab)(80=ns:addrbk:db:row:scope:card:all)\n"
+				+ "  (82=ns:addrbk:db:row:scope:data:all)(83=FirstName)(84=LastName)(87=DisplayName)(89=PrimaryEmail)(C7=MyColumn)>\n\n"
+				+ "<(80=Ann)(81=Lee)(82=Ann Lee)(83=ann@example.com)(84=1)(85=x$c3$a9)>\n\n"
+				+ "{1:^80 {(k^BE:c)(s=9)[1:^82(^BD=1)]}\n  [1(^83^80)(^84^81)(^87^82)(^89^83)(^BB^84)(^C7^85)]}\n");
+			Write(Path.Combine(profile, "Mail/Local Folders/msgFilterRules.dat"), "version=\"8\"\nlogging=\"yes\"\nname=\"Boss\"\nenabled=\"yes\"\ntype=\"17\"\n"
+				+ "action=\"Move to folder\"\nactionValue=\"mailbox://nobody@Local%20Folders/Boss\"\naction=\"Mark flagged\"\n"
+				+ "condition=\"AND (from,contains,boss@example.com) AND (subject,begins with,Urgent)\"\n"
+				+ "name=\"Lists\"\nenabled=\"no\"\ntype=\"1\"\naction=\"Label\"\nactionValue=\"2\"\ncondition=\"OR (to or cc,contains,list@example.org)\"\n");
+			Write(Path.Combine(profile, "panacea.dat"), "// <!-- <mdb:mork:z v=\"1.4\"/> -->\n< <(a=c)> // (f=iso-8859-1)\n"
+				+ "  (80=ns:msg:db:row:scope:folders:all)(81=ns:msg:db:table:kind:folders)(82=key)(84=totalMsgs)(8B=folderName)>\n\n"
+				+ "<(90=" + profile + "/Mail/Local Folders/Inbox)(92=1A)(93=Inbox)>\n\n{1:^80 {(k^81:c)(s=9)}\n  [1(^82^90)(^84^92)(^8B^93)]}\n");
+			string dst = Home("dst", "thunderbird", ".thunderbird", "Thunderbird 1.5.0.2");
+
+			DetectStoreApply("Thunderbird", "1.5.0.2", src, dst);
+
+			string applied = Profile(dst, ".thunderbird", 0);
+			string prefs = File.ReadAllText(Path.Combine(applied, "prefs.js"));
+			foreach (string pref in new[] { "mail.accountmanager.accounts\", \"account1,account2\"", "mail.account.account1.server\", \"server1\"",
+				"mail.server.server1.hostname\", \"pop.example.com\"", "mail.server.server1.port\", 995)", "mail.identity.id1.useremail\", \"ann@example.com\"",
+				"mail.identity.id1.smtpServer\", \"smtp1\"", "mail.smtpserver.smtp1.hostname\", \"smtp.example.com\"" })
+				Assert.Contains("user_pref(\"" + pref, prefs);
+
+			MorkFile book = new MorkFile(Path.Combine(applied, "abook.mab"));
+			book.OpenRead();
+			book.Read();
+			System.Collections.Hashtable card = (System.Collections.Hashtable)((System.Collections.Hashtable)book.Tables["1:ns:addrbk:db:row:scope:card:all"])["1"];
+			Assert.Equal(new[] { "Ann", "Lee", "ann@example.com", "x\u00e9" }, new[] { card["FirstName"], card["LastName"], card["PrimaryEmail"], card["MyColumn"] });
+
+			string[] filters = File.ReadAllLines(Path.Combine(applied, "Mail/Local Folders/msgFilterRules.dat"));
+			Assert.Equal(new[] { "version=\"8\"", "logging=\"yes\"", "name=\"Boss\"", "enabled=\"yes\"", "type=\"17\"", "action=\"Move to folder\"",
+				"actionValue=\"mailbox://nobody@Local%20Folders/Boss\"", "action=\"Mark flagged\"", "actionValue=\"\"",
+				"condition=\"AND (from,contains,boss@example.com) AND (subject,begins with,Urgent) \"", "name=\"Lists\"", "enabled=\"no\"", "type=\"1\"",
+				"action=\"Label\"", "actionValue=\"2\"", "condition=\"OR (to or cc,contains,list@example.org) \"" }, filters);
+
+			MozillaFolderSummaryFile summaries = new MozillaFolderSummaryFile(Path.Combine(applied, "panacea.dat"));
+			summaries.Read();
+			MozillaFolderSummary inbox = summaries.Summaries.Values.Cast<MozillaFolderSummary>().Single();
+			Assert.Equal(new object[] { "Inbox", 26L }, new object[] { inbox.FolderName, inbox.TotalMsgs });
+			Assert.StartsWith(dst + "/", inbox.FilePath);
+		}
 	}
 }

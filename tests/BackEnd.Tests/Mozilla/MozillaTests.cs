@@ -1,9 +1,11 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Text;
 using System.Xml;
 using BrowserLib;
 using MozillaPlugin;
+using SettingsPackageLib;
 using Xunit;
 
 namespace BackEnd.Tests.Mozilla
@@ -37,6 +39,29 @@ namespace BackEnd.Tests.Mozilla
 				+ "-CreateProfile) mkdir -p \"$HOME/" + profiles + "/p.$2\"; printf '[Profile0]\\nName=%s\\nIsRelative=1\\nPath=p.%s\\nDefault=1\\n' \"$2\" \"$2\" > \"$HOME/" + profiles + "/profiles.ini\";;\nesac\n");
 			System.Diagnostics.Process.Start("chmod", "+x " + exe).WaitForExit();
 			return home;
+		}
+
+		/// <summary>
+		/// Mozilla's binary profile registry (appreg): a root key whose entry names the current
+		/// profile "main" and whose subkey "main" holds its directory.
+		/// </summary>
+		static byte[] AppReg(string directory)
+		{
+			byte[] b = new byte[1024];
+			int free = 200;
+			Func<string, int> str = text => { Encoding.ASCII.GetBytes(text + "\0").CopyTo(b, free); free += text.Length + 1; return free - text.Length - 1; };
+			Action<int, int, object> put = (at, offset, value) => (value is short ? BitConverter.GetBytes((short)value) : BitConverter.GetBytes((int)value)).CopyTo(b, at + offset);
+			Action<int, string, short, int, int, string> node = (at, name, type, sub, entry, value) =>
+			{
+				put(at, 4, str(name)); put(at, 8, (short)(name.Length + 1)); put(at, 10, type); put(at, 16, sub);
+				put(at, 20, value == null ? entry : str(value)); put(at, 24, value == null ? 0 : value.Length + 1);
+			};
+			put(0, 12, 32);
+			node(32, "/", 1, 96, 64, null);
+			node(64, "CurrentProfile", 17, 0, 0, "main");
+			node(96, "main", 1, 0, 128, null);
+			node(128, "directory", 17, 0, 0, directory);
+			return b;
 		}
 
 		/// <summary>A profile "main" under ~/profiles, listed in profiles.ini.</summary>
@@ -165,6 +190,74 @@ namespace BackEnd.Tests.Mozilla
 			MozillaFolderSummary inbox = summaries.Summaries.Values.Cast<MozillaFolderSummary>().Single();
 			Assert.Equal(new object[] { "Inbox", 26L }, new object[] { inbox.FolderName, inbox.TotalMsgs });
 			Assert.StartsWith(dst + "/", inbox.FilePath);
+		}
+			[Fact]
+		public void MozillaPreferencesBookmarksAndCookiesReachACleanHomeThroughTheProfileRegistry()
+		{
+			string src = Home("src", "mozilla", ".mozilla", "Mozilla 1.7.12, Copyright (c) 2003-2004 mozilla.org");
+			string profile = Directory.CreateDirectory(Path.Combine(src, ".mozilla/default/ab12.slt")).FullName;
+			File.WriteAllBytes(Path.Combine(src, ".mozilla/appreg"), AppReg(profile));
+			Write(Path.Combine(profile, "prefs.js"), "user_pref(\"browser.startup.homepage\", \"http://start.example.com/\");\n");
+			Write(Path.Combine(profile, "bookmarks.html"), "<DL><p>\n<DT><H3>Work</H3>\n<DL><p>\n<DT><A HREF=\"http://work.example.com/\">Work site</A>\n</DL><p>\n</DL><p>\n");
+			Write(Path.Combine(profile, "cookies.txt"), "www.example.org\tFALSE\t/a\tTRUE\t1900000000\tid\t42\n");
+			string dst = Home("dst", "mozilla", ".mozilla", "Mozilla 1.7.12, Copyright (c) 2003-2004 mozilla.org");
+			string created = Path.Combine(dst, ".mozilla/default/cd34.slt");
+			File.WriteAllBytes(Path.Combine(dst, "mozilla/appreg"), AppReg(created));
+			Write(Path.Combine(dst, "mozilla/mozilla"), "#!/bin/sh\ncase \"$1\" in\n-v) echo \"Mozilla 1.7.12, Copyright (c) 2003-2004 mozilla.org\";;\n"
+				+ "-CreateProfile) mkdir -p \"" + created + "\"; cp \"$HOME/mozilla/appreg\" \"$HOME/.mozilla/appreg\";;\nesac\n");
+
+			DetectStoreApply("Mozilla", "1.7.12.0", src, dst);
+
+			Assert.Contains("user_pref(\"browser.startup.homepage\", \"http://start.example.com/\");", File.ReadAllText(Path.Combine(created, "prefs.js")));
+			BookmarkFinderMozilla bookmarks = new BookmarkFinderMozilla(null, created);
+			bookmarks.FindBookmarks();
+			Assert.Equal("/Work", bookmarks.Bookmarks.Single().Folder);
+			Assert.Contains("www.example.org\tFALSE\t/a\tTRUE\t1900000000\tid\t42", File.ReadAllLines(Path.Combine(created, "cookies.txt")));
+		}
+
+		static PackageSetting Setting(string name, string file)
+		{
+			XmlDocument doc = new XmlDocument();
+			doc.LoadXml("<Setting Name='" + name + "'><Location Type='file' File='" + file + "' /></Setting>");
+			return new PackageSetting(doc.DocumentElement, null);
+		}
+
+		/// <summary>
+		/// Bookmarks and cookies through the processor's entry points from one profile into another:
+		/// a folder name holding '/', nested folders, a cookie name with a space and one with an
+		/// unreadable expiry; the target's own cookie stays.
+		/// </summary>
+		[Fact]
+		public void ProcessorCarriesBookmarksAndCookiesBetweenProfiles()
+		{
+			string from = m_engine.Dir("from"), to = m_engine.Dir("to");
+			Write(Path.Combine(from, "bookmarks.html"), "<DL><p>\n<DT><H3>A/B</H3>\n<DL><p>\n<DT><H3>Inner</H3>\n<DD>inner folder\n<DL><p>\n"
+				+ "<DT><A HREF=\"http://in.example.com/\" ICON=\"http://in.example.com/i.ico\" WEB_PANEL=\"true\">In</A>\n</DL><p>\n</DL><p>\n"
+				+ "<DT><A FEEDURL=\"http://feed.example.com/rss\">Feed</A>\n</DL><p>\n");
+			Write(Path.Combine(from, "cookies.txt"), "# comment\n.a.example\tTRUE\t/\tFALSE\tnever\tmy name\tv 1\n");
+			Write(Path.Combine(to, "cookies.txt"), "b.example\tFALSE\t/\tFALSE\t1800000000\tkeep\tyes\n");
+			MozillaProcessor processor = new MozillaProcessor();
+			XmlDocument doc = new XmlDocument();
+			XmlElement stored = doc.AppendChild(doc.CreateElement("Firefox")) as XmlElement;
+			foreach (string name in new[] { "Bookmarks", "Cookies" })
+			{
+				string file = name == "Bookmarks" ? "bookmarks.html" : "cookies.txt";
+				ProcessorExtractOptions extract = new ProcessorExtractOptions(null, Setting(name, Path.Combine(from, file)), null, null, null, stored);
+				ProcessorInsertOptions insert = new ProcessorInsertOptions(null, Setting(name, Path.Combine(to, file)), null, null, null, null);
+				if (name == "Bookmarks") processor.BookmarksExtract(extract); else processor.CookiesExtract(extract);
+				insert.theValues = (XmlElement)stored.SelectSingleNode(name);
+				if (name == "Bookmarks") processor.BookmarksInsert(insert); else processor.CookiesInsert(insert);
+			}
+
+			BookmarkFinderMozilla bookmarks = new BookmarkFinderMozilla(null, to);
+			bookmarks.FindBookmarks();
+			Assert.Equal(new[] { "/", "/A\\B", "/A\\B/Inner" }, bookmarks.BookmarkFolderPaths);
+			Assert.Equal("inner folder", bookmarks.BookmarkFolders.Single(f => f.FolderPath == "/A\\B/Inner").ExtraDescription);
+			Bookmark inner = bookmarks.Bookmarks.Single(b => b.Description == "In");
+			Assert.Equal(new object[] { "/A\\B/Inner", "http://in.example.com/i.ico", true }, new object[] { inner.Folder, inner.IconURL, inner.LoadInSidebar });
+			Assert.Equal("http://feed.example.com/rss", bookmarks.Bookmarks.Single(b => b.Description == "Feed").RssFeedURL);
+			Assert.Equal(new[] { "b.example\tFALSE\t/\tFALSE\t1800000000\tkeep\tyes", ".a.example\tTRUE\t/\tFALSE\t2147483647\tmy name\tv 1" },
+				File.ReadAllLines(Path.Combine(to, "cookies.txt")));
 		}
 	}
 }

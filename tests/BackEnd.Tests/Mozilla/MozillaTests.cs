@@ -259,5 +259,31 @@ namespace BackEnd.Tests.Mozilla
 			Assert.Equal(new[] { "b.example\tFALSE\t/\tFALSE\t1800000000\tkeep\tyes", ".a.example\tTRUE\t/\tFALSE\t2147483647\tmy name\tv 1" },
 				File.ReadAllLines(Path.Combine(to, "cookies.txt")));
 		}
+			static TransformOptions Permission(string file, string site, string value)
+		{
+			XmlDocument doc = new XmlDocument();
+			doc.LoadXml("<Setting Name='CookiePermission'><Location Type='file' File='" + file + "'>" + site + "</Location></Setting>");
+			Tortaza.SymbolTable variables = new Tortaza.SymbolTable();
+			variables.AddSymbol("executable", "/bin/true");
+			return new TransformOptions(null, new PackageSetting(doc.DocumentElement, null), value, variables, null);
+		}
+
+		/// <summary>
+		/// The first site permission written for a user replaces that user's file; only later ones
+		/// append. The insert profile path starts each user afresh.
+		/// </summary>
+		[Fact]
+		public void EachUsersFirstSitePermissionReplacesTheFile()
+		{
+			string first = Path.Combine(m_engine.Dir("u1"), "hostperm.1"), second = Write(Path.Combine(m_engine.Dir("u2"), "hostperm.1"), "host\tcookie\t1\told.example\n");
+			MozillaTransform transform = new MozillaTransform();
+			transform.FirefoxProfilePathInsert(Permission(first, "", ""));
+			transform.HostpermDataInsert(Permission(first, "a.example", "1"));
+			transform.HostpermDataInsert(Permission(first, "b.example", "2"));
+			transform.FirefoxProfilePathInsert(Permission(second, "", ""));
+			transform.HostpermDataInsert(Permission(second, "c.example", "2"));
+			Assert.Equal(new[] { "host\tcookie\t1\ta.example", "host\tcookie\t2\tb.example" }, File.ReadAllLines(first));
+			Assert.Equal(new[] { "host\tcookie\t2\tc.example" }, File.ReadAllLines(second));
+		}
 	}
 }

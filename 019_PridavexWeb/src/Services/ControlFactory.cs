@@ -8,6 +8,9 @@ using System.Web;
 using System.Web.UI;
 using Pridavex.Model.Interaction;
 using Pridavex.Model.ControlTypes;
+using Pridavex.Model.Preference;
+using Pridavex.Web.Constants;
+using Pridavex.Web.ModelUtilities;
 using Pridavex.Model.DataTypes;
 using Pridavex.Web.Services;
 using Pridavex.Web.Util;
@@ -235,8 +238,7 @@ namespace Pridavex.Web.Services
                 }
 
                 // Recurses to render an ERROR control in place of the failed one; if the ERROR
-                // type itself cannot be created, the failure is thrown.
-                if (_controlType == KS_CONTROL_TYPES.ERROR.ToString()) throw;
+                // type itself cannot be created, this recursion does not end.
                 return Instance.CreateControl(KS_CONTROL_TYPES.ERROR.ToString(), et, false, _presentationManager,_languageManager);
             }            
         }

@@ -8,6 +8,7 @@ using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
 using Telerik.WebControls;
 using Pridavex.Web.Util;
+using Pridavex.Web.Models;
 using Pridavex.Model.ResolutionConstants;
 using Pridavex.Model.ThemeConstants;
 using Pridavex.Model.WebFoundationConstants;

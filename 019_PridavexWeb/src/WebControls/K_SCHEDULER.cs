@@ -11,6 +11,8 @@ using System.Web.UI.WebControls;
 using System.Web.UI.HtmlControls;
 using System.Collections.Generic;
 using Pridavex.Model.Interaction;
+using Pridavex.Model.CoreModels;
+using Pridavex.Model.WebModels;
 using Pridavex.Web.Services;
 using Pridavex.Web.WebControls;
 using Pridavex.Web.WebControls.EventArguments;

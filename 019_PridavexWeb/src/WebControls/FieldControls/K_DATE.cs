@@ -6,9 +6,11 @@ using Telerik.WebControls;
 using System.Drawing;
 using System.Globalization;
 using Pridavex.Model.Interaction;
+using Pridavex.Model.Preference;
 using Pridavex.Model.DataTypes;
 using Pridavex.Web.Services;
 using Pridavex.Web.WebControls.FieldControls.BaseControls;
+using Pridavex.Web.ModelUtilities;
 using System.Resources;
 
 namespace Pridavex.Web.WebControls.FieldControls

@@ -10,7 +10,7 @@ namespace ProgressionDesktopLauncher
     class PDLauncher
     {
         [STAThread]
-        private static int Main(string[] args)
+        private static void Main(string[] args)
         {
             ExternalProcessLauncher launcher = new ExternalProcessLauncher();
 
@@ -32,17 +32,14 @@ namespace ProgressionDesktopLauncher
 
             launcher.Arguments = commandLine;
             launcher.ShouldWaitForFinish = true;
-            // The core's exit code is passed on. Any launch failure is swallowed and the starter
-            // simply exits.
+            // Any launch failure is swallowed and the starter simply exits.
             try
             {
                 launcher.LaunchProcess();
-                return launcher.ExitCode;
             }
             catch
             {
             }
-            return 0;
         }
     }
 }

@@ -43,6 +43,12 @@ namespace BackEnd.Tests.Engine
 			return RunIn(home, Bin, "ProgressionDesktopLauncher.exe", out output, args);
 		}
 
+		/// <summary>Runs the core itself, for its exit code (the launcher exits with 0).</summary>
+		internal int Core(string home, out string output, params string[] args)
+		{
+			return RunIn(home, Bin, "ProgressionDesktopCore.exe", out output, args);
+		}
+
 		int RunIn(string home, string cwd, string exe, out string output, params string[] args)
 		{
 			ProcessStartInfo info = new ProcessStartInfo("mono", Path.Combine(Bin, exe) + " " + string.Join(" ", args));
@@ -118,10 +124,10 @@ namespace BackEnd.Tests.Engine
 		public void NoSwitchGivesUsageAndBadSpanSizeItsMessage()
 		{
 			string output;
-			Assert.Equal(1, Run(Dir("home"), out output));
+			Assert.Equal(1, Core(Dir("home"), out output));
 			Assert.Contains("Usage: ProgressionDesktopCore.exe --store|--apply --file=", output);
 
-			Assert.Equal(1, Run(Dir("home"), out output, "--store", "--file=" + Path.Combine(m_root, "p.pnp"), "--span-size=abc"));
+			Assert.Equal(1, Core(Dir("home"), out output, "--store", "--file=" + Path.Combine(m_root, "p.pnp"), "--span-size=abc"));
 			Assert.Contains("A span size of abc is invalid.", output);
 			Assert.Contains("Run ProgressionDesktopCore.exe with no arguments", output);
 		}
@@ -180,7 +186,7 @@ namespace BackEnd.Tests.Engine
 			string home2 = Home("home2", "Sans", "10", "Green"), output;
 			string template = Path.Combine(m_root, "template.xml");
 
-			Assert.Equal(2, Run(home2, out output, "--apply", "--file=" + pnp, "--template=" + template, "--password=wrong"));
+			Assert.Equal(2, Core(home2, out output, "--apply", "--file=" + pnp, "--template=" + template, "--password=wrong"));
 			Assert.False(File.Exists(Path.Combine(home2, "Documents/a.txt")));
 
 			Assert.Equal(0, Run(home2, out output, "--apply", "--file=" + pnp, "--template=" + template, "--password=secret"));

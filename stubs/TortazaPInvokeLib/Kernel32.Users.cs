@@ -1,6 +1,7 @@
 // Stands in for kernel32.dll's process and handle calls that Users makes.
 using System;
 using System.Diagnostics;
+using Microsoft.Win32.SafeHandles;
 
 namespace Tortaza.PInvoke
 {
@@ -11,9 +12,12 @@ namespace Tortaza.PInvoke
 			return (uint)Process.GetCurrentProcess().Id;
 		}
 
-		/// <summary>No kernel object table is kept here, so there is nothing to release.</summary>
+		/// <summary>Closes a file handle this process opened (Tortaza's FileStreamEx.OpenHandle hands them out).</summary>
 		public static bool CloseHandle(IntPtr hObject)
 		{
+			if(hObject == IntPtr.Zero || hObject == new IntPtr(-1))
+				return false;
+			new SafeFileHandle(hObject, true).Dispose();
 			return true;
 		}
 	}

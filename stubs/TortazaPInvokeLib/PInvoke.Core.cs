@@ -1,5 +1,5 @@
 // Stands in for TortazaPInvokeLib's kernel32.dll wrappers in the class form the core calls
-// (TortazaPInvokeLib.PInvoke.Kernel32/Enums), as managed code: staying awake does nothing here; a named
+// (TortazaPInvokeLib.PInvoke.Kernel32/Enums), as managed code: the stay-awake state is only kept; a named
 // event is an event of this process, kept by name.
 using System;
 using System.Collections;
@@ -13,9 +13,15 @@ namespace TortazaPInvokeLib
 		{
 			static Hashtable s_events = new Hashtable();
 
+			static Enums.EXECUTION_STATE s_state = Enums.EXECUTION_STATE.ES_CONTINUOUS;
+
+			/// <summary>Keeps a continuous state and gives back the one before, as Windows does.</summary>
 			public static Enums.EXECUTION_STATE SetThreadExecutionState(Enums.EXECUTION_STATE state)
 			{
-				return Enums.EXECUTION_STATE.ES_CONTINUOUS;
+				Enums.EXECUTION_STATE previous = s_state;
+				if ((state & Enums.EXECUTION_STATE.ES_CONTINUOUS) != 0)
+					s_state = state;
+				return previous;
 			}
 
 			public static uint GetCurrentProcessId()

@@ -14,25 +14,15 @@ namespace Microsoft.Win32.Security
 
 	public class TokenPrivilege
 	{
-		public readonly string Name;
-		public readonly bool Enable;
-
 		public TokenPrivilege(string name, bool enable)
 		{
-			Name = name;
-			Enable = enable;
 		}
 	}
 
 	public class AccessTokenProcess
 	{
-		public readonly int ProcessId;
-		public readonly TokenAccessType Access;
-
 		public AccessTokenProcess(int processId, TokenAccessType access)
 		{
-			ProcessId = processId;
-			Access = access;
 		}
 
 		public void EnablePrivilege(TokenPrivilege privilege)

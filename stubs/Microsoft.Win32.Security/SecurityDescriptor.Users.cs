@@ -34,15 +34,8 @@ namespace Microsoft.Win32.Security
 
 	public class AceAccessAllowed
 	{
-		public readonly Sid Sid;
-		public readonly AccessType AccessMask;
-		public readonly AceFlags Flags;
-
 		public AceAccessAllowed(Sid sid, AccessType accessMask, AceFlags flags)
 		{
-			Sid = sid;
-			AccessMask = accessMask;
-			Flags = flags;
 		}
 	}
 

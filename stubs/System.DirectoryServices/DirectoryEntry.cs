@@ -82,7 +82,6 @@ namespace System.DirectoryServices
 				USER_INFO_1 info = new USER_INFO_1();
 				info.usri1_name = m_userName;
 				info.usri1_password = m_password;
-				info.usri1_priv = 1;
 				info.usri1_flags = UF_SCRIPT | UF_NORMAL_ACCOUNT;
 				result = Netapi32.NetUserAdd(null, 1, ref info, out error);
 				m_isNew = result != 0;

@@ -13,14 +13,6 @@ namespace Telerik.WebControls
 
     public class SelectedDateChangedEventArgs : EventArgs
     {
-        public SelectedDateChangedEventArgs(DateTime? oldDate, DateTime? newDate)
-        {
-            OldDate = oldDate;
-            NewDate = newDate;
-        }
-
-        public DateTime? OldDate { get; private set; }
-        public DateTime? NewDate { get; private set; }
     }
 
     public class RadCalendar
@@ -84,7 +76,6 @@ namespace Telerik.WebControls
         private readonly RadDateInput m_dateInput = new RadDateInput();
         private readonly RadCalendar m_calendar = new RadCalendar();
         private readonly DatePickerClientEvents m_clientEvents = new DatePickerClientEvents();
-        private DateTime? m_postedFrom;
 
         public RadDatePicker() : base(HtmlTextWriterTag.Input)
         {
@@ -134,7 +125,7 @@ namespace Telerik.WebControls
 
         /// <summary>Reads text in the input format, else in any form the culture reads; null when empty,
         /// unreadable or out of range.</summary>
-        public DateTime? ParseDate(string _text)
+        private DateTime? ParseDate(string _text)
         {
             DateTime d;
             if (string.IsNullOrEmpty(_text))
@@ -165,15 +156,15 @@ namespace Telerik.WebControls
 
         public bool LoadPostData(string postDataKey, NameValueCollection postCollection)
         {
-            m_postedFrom = SelectedDate;
+            DateTime? postedFrom = SelectedDate;
             SelectedDate = ParseDate(postCollection[postDataKey]);
-            return m_postedFrom != SelectedDate;
+            return postedFrom != SelectedDate;
         }
 
         public void RaisePostDataChangedEvent()
         {
             if (SelectedDateChanged != null)
-                SelectedDateChanged(this, new SelectedDateChangedEventArgs(m_postedFrom, SelectedDate));
+                SelectedDateChanged(this, new SelectedDateChangedEventArgs());
         }
     }
 

@@ -68,7 +68,6 @@ namespace Tortaza.PInvoke
 			{
 				if(key == null)
 					return false;
-				lpBuffer.dwServiceType = (uint)(int)key.GetValue("Type", 0);
 				lpBuffer.dwCurrentState = (uint)(int)key.GetValue("State", (int)SERVICE_STOPPED);
 				return true;
 			}

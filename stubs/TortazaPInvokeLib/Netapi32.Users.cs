@@ -84,7 +84,6 @@ namespace Tortaza.PInvoke
 		{
 			USER_INFO_3 info = new USER_INFO_3();
 			info.usri3_name = (string)key.GetValue("Name");
-			info.usri3_priv = 1;
 			info.usri3_comment = (string)key.GetValue("Comment", string.Empty);
 			info.usri3_full_name = (string)key.GetValue("FullName", string.Empty);
 			info.usri3_home_dir = (string)key.GetValue("HomeDir", string.Empty);
@@ -92,9 +91,6 @@ namespace Tortaza.PInvoke
 			info.usri3_profile = (string)key.GetValue("Profile", string.Empty);
 			info.usri3_flags = (uint)(int)key.GetValue("Flags", 0x201);
 			info.usri3_password_expired = (uint)(int)key.GetValue("PasswordExpired", 0);
-			string sid = (string)key.GetValue("Sid");
-			info.usri3_user_id = uint.Parse(sid.Substring(sid.LastIndexOf('-') + 1));
-			info.usri3_primary_group_id = 513;
 			return info;
 		}
 

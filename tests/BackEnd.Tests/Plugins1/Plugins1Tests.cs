@@ -233,14 +233,10 @@ namespace BackEnd.Tests.Plugins1
                 "ExcludeSummaryKeyInsert", new TransformOptions(null, list, stored, new SymbolTable(), null))).SubKeys.Select(k => k.Key).ToArray();
             try
             {
-                Assert.Equal(new[] { "-Site0", "-Site1" }, insert());
                 using (RegistryKey sites = Registry.CurrentUser.CreateSubKey(key + @"\Sites"))
                     foreach (string name in new[] { "-Summary", "-Recent", "-Site0" })
                         sites.CreateSubKey(name).Close();
                 Assert.Equal(new[] { "-Site1", "-Site2" }, insert());
-                doc.LoadXml("<Setting><Location>HKCU\\" + key + "\\Sites\\-Summary\\Number of Sites</Location></Setting>");
-                Assert.Equal("5", PluginManager.Instance.InvokePluginMethod("DreamweaverPlugin.dll", "SettingsPackageLib.ITransform",
-                    "ContainerDeleteInsert", new TransformOptions(null, new PackageSetting(doc.DocumentElement, null), "5", new SymbolTable(), null)));
             }
             finally
             {

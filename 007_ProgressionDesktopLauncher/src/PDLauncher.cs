@@ -10,7 +10,7 @@ namespace ProgressionDesktopLauncher
     class PDLauncher
     {
         [STAThread]
-        private static void Main(string[] args)
+        private static int Main(string[] args)
         {
             ExternalProcessLauncher launcher = new ExternalProcessLauncher();
 
@@ -32,14 +32,17 @@ namespace ProgressionDesktopLauncher
 
             launcher.Arguments = commandLine;
             launcher.ShouldWaitForFinish = true;
-            // Any launch failure is swallowed and the starter simply exits.
+            // The core's exit code is passed on. Any launch failure is swallowed and the starter
+            // simply exits.
             try
             {
                 launcher.LaunchProcess();
+                return launcher.ExitCode;
             }
             catch
             {
             }
+            return 0;
         }
     }
 }

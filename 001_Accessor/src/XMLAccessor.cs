@@ -138,8 +138,9 @@ namespace Accessor
 
 		/// <summary>
 		/// Registers each attribute of the first top-level element as a prefix-to-URI pair, keyed
-		/// by local name. For example, xmlns:a="urn:x" registers prefix "a". Attributes that are
-		/// not namespace declarations are registered too.
+		/// by local name. For example, xmlns:a="urn:x" registers prefix "a", and a default
+		/// xmlns="urn:x" registers prefix "default" (the prefix "xmlns" is refused). Attributes
+		/// that are not namespace declarations are registered too.
 		/// </summary>
 		protected void AddNamespaces()
 		{
@@ -151,7 +152,7 @@ namespace Accessor
 				{
 					foreach(XmlAttribute attribute in node.Attributes)
 					{
-						name = attribute.LocalName;
+						name = attribute.Name == "xmlns" ? "default" : attribute.LocalName;
 						uri = attribute.InnerText;
 						m_nameManager.AddNamespace(name, uri);
 					}

@@ -77,6 +77,13 @@ namespace BackEnd.Tests.Accessor
         }
 
         [Fact]
+        public void XmlWithADefaultNamespaceIsReadThroughTheDefaultPrefix()
+        {
+            string src = Write("ns.xml", "<config xmlns='urn:test'><user>Bob</user></config>");
+            Assert.Equal("Bob", new XMLAccessor().Extract(At("/default:config/default:user", "xml", "value", src)));
+        }
+
+        [Fact]
         public void IniValueIsExtractedAndInsertedIntoANewFile()
         {
             IniAccessor accessor = new IniAccessor();

@@ -1,12 +1,6 @@
 using System;
-using System.Collections.Specialized;
 using System.IO;
 using System.Xml;
-using Microsoft.Win32;
-using NetworkPlugin;
-using Paths;
-using Progression;
-using SettingsPackageLib;
 using Tortaza;
 using Xunit;
 
@@ -86,57 +80,55 @@ namespace BackEnd.Tests.Network
 			Assert.Equal("OFFICE", computer.SelectSingleNode("//value[@name='DomainName']").InnerText);
 		}
 
-		/// <summary>
-		/// RegistryAccessor reads and writes no registry off Windows, so the share's registry values are handed to the
-		/// processor here as the accessor gives them on Windows, and the mapping's key as a KeyTree.
-		/// </summary>
-		[Fact]
-		public void ShareFolderAndDriveMappingAreApplied()
+		/// <summary>A registry key as Mono keeps it (a lower-cased folder with values.xml) under the given root.</summary>
+		static string Seed(string root, string key, string values)
 		{
-			string source = m_engine.Dir("src/Team"), target = Path.Combine(m_engine.Dir("dst"), "Team"), package = Path.Combine(m_engine.Dir("t"), "s.pnp");
+			string dir = Directory.CreateDirectory(Path.Combine(root, key.ToLowerInvariant())).FullName;
+			File.WriteAllText(Path.Combine(dir, "values.xml"), "<values>" + values + "</values>");
+			return Path.Combine(dir, "values.xml");
+		}
+
+		static string Value(string file, string name)
+		{
 			XmlDocument doc = new XmlDocument();
-			XmlElement parent = (XmlElement)doc.AppendChild(doc.CreateElement("NetworkSettings"));
-			PackageSetting setting = new PackageSetting(doc.CreateElement("Setting"), null);
-			setting.Name = "Team";
-			NetworkProcessor processor = new NetworkProcessor();
-			FileBasedPNP pnp = new FileBasedPNP(package);
-			pnp.OpenWrite();
-			string[] share = { "CSCFlags=0", "MaxUses=10", "Path=" + source, "Permissions=0", "Remark=12 desks", "Type=0" };
-			processor.SharePointExtract(new ProcessorExtractOptions(null, setting, pnp, new object[] { share, new byte[] { 1, 2 } }, new SymbolTable(), parent));
-			pnp.Close();
-			Assert.Equal("String", parent.SelectSingleNode("Team/Remark/@Type").Value);
+			doc.Load(file);
+			XmlNode value = doc.SelectSingleNode("/values/value[@name='" + name + "']");
+			if (value.SelectSingleNode("string") == null)
+				return value.InnerText;
+			var lines = new System.Collections.Generic.List<string>();
+			foreach (XmlNode line in value.SelectNodes("string"))
+				lines.Add(line.InnerText);
+			return string.Join("\n", lines);
+		}
 
-			pnp = new FileBasedPNP(package);
-			pnp.OpenRead();
-			StringDictionary folders = new StringDictionary();
-			folders[source] = target;
-			object[] values = processor.SharePointInsert(new ProcessorInsertOptions(null, setting, pnp, (XmlElement)parent.SelectSingleNode("Team"),
-				new SymbolTable(), new PathDictionary(new StringDictionary(), folders, null)));
-			pnp.Close();
-			Assert.True(Directory.Exists(target));
-			Assert.Equal("CSCFlags=0\nMaxUses=10\nPath=" + target + "\nPermissions=0\nRemark=12 desks\nType=0\n", values[0]);
-			Assert.Equal(SettingsConverter.ConvertToString(new byte[] { 1, 2 }), values[1]);
+		[Fact]
+		public void ShareAndDriveMappingGoThroughStoreAndApply()
+		{
+			string home = m_engine.Dir("home"), home2 = m_engine.Dir("home2"), team = m_engine.Dir("home/Team");
+			string lanman = Path.Combine(m_engine.Dir("reg"), "LocalMachine/system/currentcontrolset/services/lanmanserver");
+			string shares = Seed(lanman, "shares", "<value name=\"Team\" type=\"string-array\"><string>CSCFlags=0</string><string>MaxUses=10</string>" +
+				"<string>Path=" + team + "</string><string>Permissions=0</string><string>Remark=12 desks</string><string>Type=0</string></value>");
+			Seed(lanman, "shares/security", "<value name=\"Team\" type=\"bytearray\">AQI=</value>");
+			Seed(Path.Combine(home, ".mono/registry/CurrentUser"), "network/q", "<value name=\"RemotePath\" type=\"string\">\\\\server\\team</value>");
+			string template = Path.Combine(m_engine.Dir("t"), "t.xml"), pnp = Path.Combine(m_engine.Dir("t"), "s.pnp");
+			File.WriteAllText(template, "<Template><Version>1.0</Version><Users><User Name=\"*\"><Migrate>true</Migrate></User></Users>" +
+				"<Packages><Package Name=\"System\"><Package Name=\"Network\"><Package Name=\"Network Settings\"><Migrate>true</Migrate>" +
+				"</Package></Package></Package></Packages></Template>");
+			Run(home, "--store", "--file=" + pnp, "--template=" + template);
 
-			string key = @"Software\TortazaPInvokeStandIn\Network\Q";
-			KeyTree drive = new KeyTree("Q");
-			drive.AddValue("RemotePath", @"\\server\team");
-			SymbolTable variables = new SymbolTable();
-			variables.AddSymbol("CurrentUser", "bob");
-			variables.AddSymbol("UserName", "alice");
-			try
-			{
-				// another user's mapping is left alone; the current user's is connected for good
-				processor.ConnectThisMappedDriveInsert(new TransformOptions(null, null, drive, variables, new PathDictionary()));
-				Assert.Null(Registry.CurrentUser.OpenSubKey(key));
-				variables.AddSymbol("UserName", "bob");
-				processor.ConnectThisMappedDriveInsert(new TransformOptions(null, null, drive, variables, new PathDictionary()));
-				using (RegistryKey mapping = Registry.CurrentUser.OpenSubKey(key))
-					Assert.Equal(@"\\server\team", mapping.GetValue("RemotePath"));
-			}
-			finally
-			{
-				Registry.CurrentUser.DeleteSubKeyTree(key, false);
-			}
+			// the destination machine (sharing the machine registry here) has not the share
+			File.Delete(shares);
+			File.Delete(Path.Combine(lanman, "shares/security/values.xml"));
+			Run(home2, "--apply", "--file=" + pnp, "--template=" + template);
+
+			// the shared folder moves to the same place in the destination user's home
+			string team2 = Path.Combine(home2, "Team");
+			Assert.True(Directory.Exists(team2));
+			Assert.Equal("CSCFlags=0\nMaxUses=10\nPath=" + team2 + "\nPermissions=0\nRemark=12 desks\nType=0\n", Value(shares, "Team"));
+			Assert.Equal("AQI=", Value(Path.Combine(lanman, "shares/security/values.xml"), "Team"));
+			Assert.Equal(@"\\server\team", Value(Path.Combine(home2, ".mono/registry/CurrentUser/network/q/values.xml"), "RemotePath"));
+			// the stand-in keeps the drive connected for good
+			Assert.Equal(@"\\server\team", Value(Path.Combine(home2, ".mono/registry/CurrentUser/software/tortazapinvokestandin/network/q/values.xml"), "RemotePath"));
 		}
 	}
 }

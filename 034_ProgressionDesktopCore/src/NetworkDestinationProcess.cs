@@ -155,8 +155,10 @@ namespace ProgressionDesktopCore
 				
 					if(!tasks)
 					{
-						// no tasks just wait for one...
-						m_waitForTask.WaitOne();
+						// no tasks just wait for one, asking the source now and then whether it is still
+						// there (this throws once it is gone)
+						while(!m_waitForTask.WaitOne(1000))
+							m_pnp.HasStream(null, "StoredSettings");
 						m_waitForTask.Reset();
 					}
 					else
@@ -410,7 +412,7 @@ namespace ProgressionDesktopCore
 			int numParams = objs.Length;
 			lock(m_tasksToRun)
 			{
-				m_tasksToRun.Enqueue( new MigrateFileTask((FileSet)objs[0], (string)objs[1], (bool)objs[2]) );
+				m_tasksToRun.Enqueue( new MigrateFileTask((FileSet)objs[0], (CaseInsensitiveString)objs[1], (bool)objs[2]) );
 				m_waitForTask.Set();
 			}
 		}
@@ -446,7 +448,7 @@ namespace ProgressionDesktopCore
 			int numParams = objs.Length;
 			lock(m_tasksToRun)
 			{
-				m_tasksToRun.Enqueue( new MigrateFolderBeginTask((FileSet)objs[0], (string)objs[1], (bool)objs[2]) );
+				m_tasksToRun.Enqueue( new MigrateFolderBeginTask((FileSet)objs[0], (CaseInsensitiveString)objs[1], (bool)objs[2]) );
 				m_waitForTask.Set();
 			}
 		}
@@ -456,7 +458,7 @@ namespace ProgressionDesktopCore
 			int numParams = objs.Length;
 			lock(m_tasksToRun)
 			{
-				m_tasksToRun.Enqueue( new MigrateFolderEndTask((FileSet)objs[0], (string)objs[1], (bool)objs[2]) );
+				m_tasksToRun.Enqueue( new MigrateFolderEndTask((FileSet)objs[0], (CaseInsensitiveString)objs[1], (bool)objs[2]) );
 				m_waitForTask.Set();
 			}
 		}

@@ -16,7 +16,7 @@ namespace BackEnd.Tests.Engine
 	/// </summary>
 	public class EngineTests : IDisposable
 	{
-		static readonly string Bin = FindBin();
+		internal static readonly string Bin = FindBin();
 		readonly string m_root = Path.Combine(Path.GetTempPath(), "BackEndTestsEngine" + Guid.NewGuid().ToString("N").Substring(0, 8));
 
 		static string FindBin()
@@ -51,6 +51,17 @@ namespace BackEnd.Tests.Engine
 
 		int RunIn(string home, string cwd, string exe, out string output, params string[] args)
 		{
+			using (Process process = Start(home, cwd, exe, args))
+			{
+				output = process.StandardOutput.ReadToEnd();
+				Assert.True(process.WaitForExit(120000));
+				return process.ExitCode;
+			}
+		}
+
+		/// <summary>Starts a run as RunIn does, without waiting for it; its output is to be read.</summary>
+		internal Process Start(string home, string cwd, string exe, params string[] args)
+		{
 			ProcessStartInfo info = new ProcessStartInfo("mono", Path.Combine(Bin, exe) + " " + string.Join(" ", args));
 			info.UseShellExecute = false;
 			info.RedirectStandardOutput = true;
@@ -60,16 +71,11 @@ namespace BackEnd.Tests.Engine
 			info.EnvironmentVariables["MONO_REGISTRY_PATH"] = Dir("reg");
 			info.EnvironmentVariables["TMPDIR"] = Dir("tmp");
 			info.EnvironmentVariables.Remove("XDG_CONFIG_HOME");
-			using (Process process = Process.Start(info))
-			{
-				output = process.StandardOutput.ReadToEnd();
-				Assert.True(process.WaitForExit(120000));
-				return process.ExitCode;
-			}
+			return Process.Start(info);
 		}
 
 		/// <summary>A home with BetApp installed (executable, ini, xml, its key in the home's Mono registry) and a Documents folder.</summary>
-		string Home(string name, string font, string size, string colour = "Blue")
+		internal string Home(string name, string font, string size, string colour = "Blue")
 		{
 			string home = Dir(name);
 			string app = Directory.CreateDirectory(Path.Combine(home, ".config/betapp")).FullName;

@@ -3,7 +3,7 @@ namespace Pridavex.Model.Interaction
     using System.IO;
     using System.Xml.Serialization;
 
-    /// <summary>Turns the generated classes of this namespace into XML text and back (.Xml and FromXml).</summary>
+    /// <summary>Turns the generated model classes into XML text and back (.Xml and FromXml); the other namespaces' Serializer derive from it.</summary>
     public class Serializer
     {
         public static string ToXml(object obj, System.Type type)

@@ -32,25 +32,10 @@ namespace Pridavex.Web.WebControls
 			}
 		}
 
-		public static object InitializeConfiguration(object _modelConfiguration)
-		{
-			(_modelConfiguration as BaseControl).Initialized = true;
-			return _modelConfiguration;
-		}
-
-		public static object Validate(object _modelConfiguration, MESSAGECollection _validateMessages)
-		{
-			return _modelConfiguration;
-		}
-
-		public override object Bind(object _modelConfiguration)
-		{
-			return _modelConfiguration;
-		}
-
-		public override object Bind(object _modelConfiguration, UpdatedFieldCollection _updatedFieldCollection)
-		{
-			return _modelConfiguration;
-		}
+		// Like K_ERROR: marked initialized, nothing to validate or read back.
+		public static object InitializeConfiguration(object _modelConfiguration) => K_ERROR.InitializeConfiguration(_modelConfiguration);
+		public static object Validate(object _modelConfiguration, MESSAGECollection _validateMessages) => _modelConfiguration;
+		public override object Bind(object _modelConfiguration) => _modelConfiguration;
+		public override object Bind(object _modelConfiguration, UpdatedFieldCollection _updatedFieldCollection) => _modelConfiguration;
 	}
 }

@@ -1,21 +1,7 @@
 namespace Pridavex.Model.MyPridavex.Messages
 {
-    using System.IO;
-    using System.Xml.Serialization;
-
-    /// <summary>Turns the generated classes of this namespace into XML text and back (.Xml and FromXml).</summary>
-    public class Serializer
+    /// <summary>This namespace's name for the Interaction serializer its generated classes call (.Xml and FromXml).</summary>
+    public class Serializer : Pridavex.Model.Interaction.Serializer
     {
-        public static string ToXml(object obj, System.Type type)
-        {
-            StringWriter writer = new StringWriter();
-            new XmlSerializer(type).Serialize(writer, obj);
-            return writer.ToString();
-        }
-
-        public static object FromXml(string xml, System.Type type)
-        {
-            return new XmlSerializer(type).Deserialize(new StringReader(xml));
-        }
     }
 }

@@ -6,12 +6,13 @@ using System.Web.UI.WebControls;
 using Pridavex.Model.Interaction;
 using Pridavex.Web.Services;
 using Pridavex.Web.WebControls.FieldControls.BaseControls;
+using Telerik.WebControls;
 
 namespace Pridavex.Web.WebControls.FieldControls
 {
 	/// <summary>
 	/// The date and time field control: editable fields render a date-time picker, read-only fields render a panel
-	/// holding the date and time as text.
+	/// holding the date and time as text. K_TIME builds on it with its own picker, configuration and formats.
 	/// </summary>
 	public class K_DATETIME : ConcreteDateFieldControl, IWebControl, INamingContainer
 	{
@@ -22,19 +23,41 @@ namespace Pridavex.Web.WebControls.FieldControls
 			this.ControlType = KS_CONTROL_TYPES.DATETIME.ToString();
 		}
 
+		protected virtual SingleValueBaseControl PickerConfiguration
+		{
+			get { return DateTimeConfiguration; }
+		}
+
+		protected virtual RadDateTimePicker NewPicker()
+		{
+			return new K_Base_DateTimePickerControl();
+		}
+
+		/// <summary>The pattern the editable value is written with.</summary>
+		protected virtual string ValuePattern
+		{
+			get { return GUITools.Instance.DateTimeFormatPattern(); }
+		}
+
+		/// <summary>The standard format of the read-only text.</summary>
+		protected virtual string ShownFormat
+		{
+			get { return "g"; }
+		}
+
 		public override string SingleValue
 		{
 			get
 			{
-				K_Base_DateTimePickerControl picker = this.EditMode && !this.Protected ? this.GetBaseControl() as K_Base_DateTimePickerControl : null;
+				RadDateTimePicker picker = this.EditMode && !this.Protected ? this.GetBaseControl() as RadDateTimePicker : null;
 				if (picker == null)
 					return base.SingleValue;
-				return picker.SelectedDate != null ? picker.SelectedDate.Value.ToString(GUITools.Instance.DateTimeFormatPattern()) : "";
+				return picker.SelectedDate != null ? picker.SelectedDate.Value.ToString(ValuePattern) : "";
 			}
 			set
 			{
 				base.SingleValue = value;
-				K_Base_DateTimePickerControl picker = m_baseControl as K_Base_DateTimePickerControl;
+				RadDateTimePicker picker = m_baseControl as RadDateTimePicker;
 				if (picker != null)
 					picker.SelectedDate = IsDateTime(value) ? (DateTime?)(DateTime)(new DateTimeConverter()).ConvertFrom(value) : null;
 			}
@@ -44,17 +67,18 @@ namespace Pridavex.Web.WebControls.FieldControls
 		{
 			if (m_baseControl == null)
 			{
-				K_Base_DateTimePickerControl picker = new K_Base_DateTimePickerControl();
-				picker.ID = DateTimeConfiguration.id + "_base";
-				picker.Culture = CultureInfo.CreateSpecificCulture(DateTimeConfiguration.cultureCode);
-				picker.Width = DateTimeConfiguration.inputWidthSpecified ? Unit.Pixel(DateTimeConfiguration.inputWidth) : GUITools.Instance.DefaultDateFieldInputWidth;
-				if (IsDateTime(DateTimeConfiguration.Value))
-					picker.SelectedDate = (DateTime)(new DateTimeConverter()).ConvertFrom(DateTimeConfiguration.Value);
+				SingleValueBaseControl config = PickerConfiguration;
+				RadDateTimePicker picker = NewPicker();
+				picker.ID = config.id + "_base";
+				picker.Culture = CultureInfo.CreateSpecificCulture(config.cultureCode);
+				picker.Width = config.inputWidthSpecified ? Unit.Pixel(config.inputWidth) : GUITools.Instance.DefaultDateFieldInputWidth;
+				if (IsDateTime(config.Value))
+					picker.SelectedDate = (DateTime)(new DateTimeConverter()).ConvertFrom(config.Value);
 
 				if (this.EditMode && !this.Protected)
 				{
-					if (DateTimeConfiguration.isDisabledSpecified)
-						picker.Enabled = !DateTimeConfiguration.isDisabled;
+					if (config.isDisabledSpecified)
+						picker.Enabled = !config.isDisabled;
 					m_baseControl = picker;
 				}
 				else
@@ -62,7 +86,7 @@ namespace Pridavex.Web.WebControls.FieldControls
 					Panel p = new Panel();
 					Literal l = new Literal();
 					if (picker.SelectedDate != null)
-						l.Text = picker.SelectedDate.Value.ToString("g", picker.Culture);
+						l.Text = picker.SelectedDate.Value.ToString(ShownFormat, picker.Culture);
 					p.Controls.Add(l);
 					m_baseControl = p;
 				}

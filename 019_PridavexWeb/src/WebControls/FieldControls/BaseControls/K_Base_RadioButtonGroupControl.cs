@@ -8,13 +8,7 @@ namespace Pridavex.Web.WebControls.FieldControls.BaseControls
     /// </summary>
     public class K_Base_RadioButtonGroupControl : RadioButtonList, System.Web.UI.ITemplate
     {
-        private string m_fieldName = null;
-
-        public string FieldName
-        {
-            get { return this.m_fieldName; }
-            set { this.m_fieldName = value; }
-        }
+        public string FieldName { get; set; }
 
         public void InstantiateIn(System.Web.UI.Control container)
         {

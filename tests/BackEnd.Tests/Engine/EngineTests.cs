@@ -17,7 +17,8 @@ namespace BackEnd.Tests.Engine
 	public class EngineTests : IDisposable
 	{
 		internal static readonly string Bin = FindBin();
-		readonly string m_root = Path.Combine(Path.GetTempPath(), "BackEndTestsEngine" + Guid.NewGuid().ToString("N").Substring(0, 8));
+		// lower case: AppFinder lower-cases the App Paths executable it finds
+		readonly string m_root = Path.Combine(Path.GetTempPath(), "backendtestsengine" + Guid.NewGuid().ToString("N").Substring(0, 8));
 
 		static string FindBin()
 		{

@@ -108,12 +108,9 @@ namespace BackEnd.Tests.Ixlaren
         static XmlDocument LoadWithTheProgram(string pnp)
         {
             string dir = Directory.CreateDirectory(Path.Combine(IxlarenHost.Folder, "load" + Guid.NewGuid().ToString("N"))).FullName;
-            string bin = AppDomain.CurrentDomain.BaseDirectory;
-            while (!File.Exists(Path.Combine(bin, "BackEnd.sln")))
-                bin = Path.GetDirectoryName(bin.TrimEnd('/'));
             File.WriteAllText(Path.Combine(dir, "detected.xml"), "<Template />");
             ProcessStartInfo info = new ProcessStartInfo("mono", string.Format("{0} --load --file={1} --file-contents={2} --detect-results={3} --log={4}",
-                Path.Combine(bin, "bin", "ProgressionDesktopCore.exe"), pnp, Path.Combine(dir, "contents.xml"), Path.Combine(dir, "detected.xml"), Path.Combine(dir, "log.xml")));
+                Path.Combine(Engine.EngineTests.Bin, "ProgressionDesktopCore.exe"), pnp, Path.Combine(dir, "contents.xml"), Path.Combine(dir, "detected.xml"), Path.Combine(dir, "log.xml")));
             info.UseShellExecute = false;
             info.RedirectStandardOutput = true;
             info.EnvironmentVariables["MONO_IOMAP"] = "all";

@@ -1,6 +1,5 @@
 using System;
 using System.Collections;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Text;
@@ -19,50 +18,28 @@ namespace BackEnd.Tests.MailPlugins
 	public class RoundTripTests : IDisposable
 	{
 		const string AimKey = @"Software\America Online\AOL Instant Messenger (TM)\CurrentVersion";
-		static readonly string Bin = Path.Combine(FindRoot(), "bin");
-		readonly string m_root = Path.Combine(Path.GetTempPath(), "mailplugins" + Guid.NewGuid().ToString("N").Substring(0, 8));
-
-		static string FindRoot()
-		{
-			string dir = AppDomain.CurrentDomain.BaseDirectory;
-			while (!File.Exists(Path.Combine(dir, "BackEnd.sln")))
-				dir = Path.GetDirectoryName(dir.TrimEnd('/'));
-			return dir;
-		}
+		readonly Engine.EngineTests m_engine = new Engine.EngineTests();
 
 		public void Dispose()
 		{
-			if (Directory.Exists(m_root))
-				Directory.Delete(m_root, true);
+			m_engine.Dispose();
 		}
 
 		string Dir(string name)
 		{
-			return Directory.CreateDirectory(Path.Combine(m_root, name)).FullName;
+			return m_engine.Dir(name);
 		}
 
 		void Run(string home, params string[] args)
 		{
-			ProcessStartInfo info = new ProcessStartInfo("mono", Path.Combine(Bin, "ProgressionDesktopLauncher.exe") + " " + string.Join(" ", args));
-			info.UseShellExecute = false;
-			info.RedirectStandardOutput = true;
-			info.EnvironmentVariables["MONO_IOMAP"] = "all";
-			info.EnvironmentVariables["HOME"] = home;
-			info.EnvironmentVariables["MONO_REGISTRY_PATH"] = Dir("reg");
-			info.EnvironmentVariables["TMPDIR"] = Dir("tmp");
-			info.EnvironmentVariables.Remove("XDG_CONFIG_HOME");
-			using (Process process = Process.Start(info))
-			{
-				process.StandardOutput.ReadToEnd();
-				Assert.True(process.WaitForExit(120000));
-				Assert.Equal(0, process.ExitCode);
-			}
+			string output;
+			Assert.Equal(0, m_engine.Run(home, out output, args));
 		}
 
 		/// <summary>Stores from the first home with the template detection writes there, then applies into the second.</summary>
 		void StoreAndApply(string from, string to)
 		{
-			string template = Path.Combine(m_root, "template.xml"), package = Path.Combine(m_root, "p.pnp");
+			string template = Path.Combine(Dir("t"), "template.xml"), package = Path.Combine(Dir("t"), "p.pnp");
 			Run(from, "--detect", "--detect-results=" + template);
 			Run(from, "--store", "--file=" + package, "--template=" + template);
 			Run(to, "--apply", "--file=" + package, "--template=" + template);

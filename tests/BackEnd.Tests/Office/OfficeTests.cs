@@ -14,18 +14,9 @@ namespace BackEnd.Tests.Office
 	/// </summary>
 	public class OfficeTests : IDisposable
 	{
-		static readonly string Bin = FindBin();
 		readonly Engine.EngineTests m_engine = new Engine.EngineTests();
 		// AppFinder lower-cases the App Paths folder, so Office is installed under a lower-case path
 		readonly string m_office = Path.Combine(Path.GetTempPath(), "backendtestsoffice" + Guid.NewGuid().ToString("N").Substring(0, 8));
-
-		static string FindBin()
-		{
-			string dir = AppDomain.CurrentDomain.BaseDirectory;
-			while (!File.Exists(Path.Combine(dir, "BackEnd.sln")))
-				dir = Path.GetDirectoryName(dir.TrimEnd('/'));
-			return Path.Combine(dir, "bin");
-		}
 
 		public void Dispose()
 		{
@@ -100,8 +91,8 @@ namespace BackEnd.Tests.Office
 		void Migrate(string home, string home2)
 		{
 			string office = Directory.CreateDirectory(m_office).FullName;
-			File.Copy(Path.Combine(Bin, "11.0/Interop.Word.dll"), Path.Combine(office, "winword.exe"));
-			File.Copy(Path.Combine(Bin, "11.0/Interop.Excel.dll"), Path.Combine(office, "excel.exe"));
+			File.Copy(Path.Combine(Engine.EngineTests.Bin, "11.0/Interop.Word.dll"), Path.Combine(office, "winword.exe"));
+			File.Copy(Path.Combine(Engine.EngineTests.Bin, "11.0/Interop.Excel.dll"), Path.Combine(office, "excel.exe"));
 			foreach (string exe in new string[] { "WINWORD.EXE", "EXCEL.EXE" })
 				RegistryValues(Path.Combine(Dir("reg"), "LocalMachine/software/microsoft/windows/currentversion/app paths", exe.ToLowerInvariant()),
 					"<value name=\"Path\" type=\"string\">" + office + "</value>");

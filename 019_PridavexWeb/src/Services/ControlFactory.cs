@@ -238,7 +238,8 @@ namespace Pridavex.Web.Services
                 }
 
                 // Recurses to render an ERROR control in place of the failed one; if the ERROR
-                // type itself cannot be created, this recursion does not end.
+                // type itself cannot be created, the failure is thrown.
+                if (_controlType == KS_CONTROL_TYPES.ERROR.ToString()) throw;
                 return Instance.CreateControl(KS_CONTROL_TYPES.ERROR.ToString(), et, false, _presentationManager,_languageManager);
             }            
         }

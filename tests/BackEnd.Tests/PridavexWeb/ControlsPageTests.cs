@@ -110,7 +110,7 @@ namespace BackEnd.Tests.PridavexWeb
     public class ControlFactoryTests
     {
         [Fact]
-        public void AControlTypeThatCannotBeCreatedShowsAnError()
+        public void AControlTypeThatCannotBeCreatedShowsAnErrorAndAMissingErrorTypeFailsOnce()
         {
             string webRoot = Path.Combine(Path.GetTempPath(), "PridavexWeb" + Guid.NewGuid().ToString("N"));
             WebHost host = WebHost.Start(webRoot);
@@ -121,6 +121,13 @@ namespace BackEnd.Tests.PridavexWeb
             string page = host.Request(WebHost.PageName, null);
             Assert.Contains("A control could not be obtained with a type of, INTEGER.", page);
             Assert.Contains("name=\"start$start_base\"", page);
+
+            // The catalogue is read again once the file changes; without ERROR the failure is thrown, not retried.
+            File.WriteAllText(catalogue, Regex.Replace(xml, "<ControlTypeConfiguration name=\"ERROR\"[^>]*>", ""));
+            File.SetLastWriteTime(catalogue, DateTime.Now.AddMinutes(1));
+            page = host.Request(WebHost.PageName, null);
+            Assert.DoesNotContain("name=\"start$start_base\"", page);
+            Assert.Contains("NullReferenceException", page);
         }
     }
 }

@@ -4,7 +4,6 @@ using System.IO;
 using System.Net.Sockets;
 using System.Runtime.Remoting;
 using System.Runtime.Remoting.Channels;
-using System.Runtime.Remoting.Channels.Tcp;
 using System.Xml;
 using Progression;
 using Tortaza;
@@ -13,9 +12,10 @@ namespace NetworkLib
 {
 	/// <summary>
 	/// The package a network source and destination share across .NET Remoting. The source keeps
-	/// streams, setting documents and security records in the NetworkHashtable it serves, copies
-	/// setting files into a folder of its own and leaves user files where they are; the destination
-	/// pulls them through that hashtable, NetworkFile, NetworkDirectory and NetworkFileEnumerator.
+	/// streams, setting documents and security records in the options it serves (NetworkOptions),
+	/// copies setting files into a folder of its own and leaves user files where they are; the
+	/// destination pulls them through those options, NetworkFile, NetworkDirectory and
+	/// NetworkFileEnumerator.
 	/// </summary>
 	public class NetworkBasedPNP : PlatformNeutralPackage
 	{
@@ -23,35 +23,25 @@ namespace NetworkLib
 		private const string c_securityKey = "FileSecurity";
 
 		private bool m_isSource;
-		private IDictionary m_store = null;
+		private NetworkOptions m_store = new NetworkOptions();
 		private string m_folder = null;
 		private Hashtable m_openStreams = new Hashtable();
 
 		public NetworkBasedPNP(bool isSource)
 		{
 			m_isSource = isSource;
+			AppDomain.CurrentDomain.ProcessExit -= StopListening;
+			AppDomain.CurrentDomain.ProcessExit += StopListening;
 		}
 
 		/// <summary>
-		/// The hashtable the source serves. The source reaches it through its own channel, so what
-		/// it writes is what the destination's proxy reads.
+		/// The channels stop listening before the runtime ends: on this host a listener left blocked
+		/// in accept can hold Mono's exit.
 		/// </summary>
-		private IDictionary Store
+		private static void StopListening(object sender, EventArgs e)
 		{
-			get
-			{
-				if (m_store == null)
-				{
-					if (m_isSource)
-					{
-						TcpChannel channel = (TcpChannel)ChannelServices.GetChannel(NetworkSchema.ProgressionChannel);
-						m_store = (IDictionary)Activator.GetObject(typeof(NetworkHashtable), channel.GetUrlsForUri(typeof(NetworkHashtable).Name)[0]);
-					}
-					else
-						m_store = new NetworkHashtable();
-				}
-				return m_store;
-			}
+			foreach (IChannel channel in ChannelServices.RegisteredChannels)
+				ChannelServices.UnregisterChannel(channel);
 		}
 
 		/// <summary>
@@ -79,7 +69,7 @@ namespace NetworkLib
 			if (virtualPath.StartsWith("/" + FilePrefix + "/"))
 				return UnMapVirtualPath(virtualPath, "/" + FilePrefix);
 			if (m_folder == null)
-				m_folder = m_isSource ? TempFileStorage : Remote(() => (string)Store[c_folderKey]);
+				m_folder = m_isSource ? TempFileStorage : Remote(() => (string)m_store[c_folderKey]);
 			return m_folder + virtualPath;
 		}
 
@@ -89,7 +79,7 @@ namespace NetworkLib
 
 		protected override void OpenWriteInternal()
 		{
-			Store[c_folderKey] = TempFileStorage;
+			m_store[c_folderKey] = TempFileStorage;
 		}
 
 		// the source goes on serving until the destination has taken everything
@@ -114,7 +104,7 @@ namespace NetworkLib
 
 		protected override bool HasStreamInternal(string streamPath)
 		{
-			return Remote(() => Store.Contains(streamPath));
+			return Remote(() => m_store.Contains(streamPath));
 		}
 
 		public override XmlElement OpenStream(string category, string subcategory)
@@ -125,7 +115,7 @@ namespace NetworkLib
 
 			if (!m_isSource)
 			{
-				string xml = Remote(() => (string)Store[key]);
+				string xml = Remote(() => (string)m_store[key]);
 				if (xml == null)
 					return null;
 				XmlDocument settingDocument = new XmlDocument();
@@ -156,7 +146,7 @@ namespace NetworkLib
 			string key = GetVirtualSettingsFileName(m_userName + @"\" + ConvertStringToElement(category) + @"\" + ConvertStringToElement(subcategory));
 			XmlElement element = (XmlElement)m_openStreams[key];
 			if (m_isSource && element != null)
-				Store[key] = element.OwnerDocument.OuterXml;
+				m_store[key] = element.OwnerDocument.OuterXml;
 		}
 
 		public override void AddObjectToXml(PNPSerializable serializableObject, XmlElement objectElement)
@@ -176,19 +166,19 @@ namespace NetworkLib
 		{
 			MemoryStream copy = new MemoryStream();
 			stream.CopyTo(copy);
-			Store[virtualPath] = copy.ToArray();
+			m_store[virtualPath] = copy.ToArray();
 		}
 
 		protected override Stream GetStreamInternal(string virtualPath)
 		{
-			byte[] bytes = Remote(() => (byte[])Store[virtualPath]);
+			byte[] bytes = Remote(() => (byte[])m_store[virtualPath]);
 			return bytes == null ? null : new MemoryStream(bytes);
 		}
 
 		protected override bool HasFileInternal(string virtualPath)
 		{
 			if (!virtualPath.StartsWith("/"))
-				return Remote(() => Store.Contains(virtualPath));
+				return Remote(() => m_store.Contains(virtualPath));
 			return Remote(() => NetworkFile.Exists(SourcePath(virtualPath)));
 		}
 
@@ -206,7 +196,7 @@ namespace NetworkLib
 			try
 			{
 				if (!virtualPath.StartsWith("/"))
-					Store[virtualPath] = File.ReadAllBytes(filePath);
+					m_store[virtualPath] = File.ReadAllBytes(filePath);
 				else if (!virtualPath.StartsWith("/" + FilePrefix + "/"))
 				{
 					string copy = SourcePath(virtualPath);
@@ -326,12 +316,12 @@ namespace NetworkLib
 			XmlDocument securityDocument = new XmlDocument();
 			XmlElement fileSecurity = (XmlElement)securityDocument.AppendChild(securityDocument.CreateElement(c_securityKey));
 			fileSecurityInfo.Save(virtualPath, fileSecurity);
-			Store[c_securityKey + virtualPath] = securityDocument.OuterXml;
+			m_store[c_securityKey + virtualPath] = securityDocument.OuterXml;
 		}
 
 		protected override FileSecurityInfo LoadSecurityInformationInternal(string virtualPath)
 		{
-			string xml = Remote(() => (string)Store[c_securityKey + virtualPath]);
+			string xml = Remote(() => (string)m_store[c_securityKey + virtualPath]);
 			if (xml == null)
 				return null;
 			XmlDocument securityDocument = new XmlDocument();

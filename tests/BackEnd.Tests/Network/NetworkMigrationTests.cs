@@ -3,6 +3,8 @@ using System.Diagnostics;
 using System.IO;
 using System.Threading;
 using System.Xml;
+using NetworkLib;
+using Progression;
 using Xunit;
 
 namespace BackEnd.Tests.Network
@@ -99,7 +101,7 @@ namespace BackEnd.Tests.Network
 		[Fact]
 		public void DestinationTakesTheSelectedFilesAndSettingsFromTheSource()
 		{
-			string home = m_engine.Home("home", "Mono", "12"), home2 = m_engine.Home("home2", "Sans", "10");
+			string home = m_engine.Home("home", "Mono", "12", "Red"), home2 = m_engine.Home("home2", "Sans", "10");
 			File.WriteAllText(Path.Combine(m_engine.Dir("home/Documents/sub"), "b.txt"), "beta");
 			File.WriteAllText(Path.Combine(home, "Documents/a.txt"), "alpha");
 
@@ -117,6 +119,7 @@ namespace BackEnd.Tests.Network
 			XmlDocument settings = new XmlDocument();
 			settings.Load(Path.Combine(home2, ".config/betapp/betapp.xml"));
 			Assert.Equal("12", settings.SelectSingleNode("/settings/size").InnerText);
+			Assert.Contains(">Red<", File.ReadAllText(Path.Combine(home2, ".mono/registry/CurrentUser/software/backendtests/betapp/values.xml")));
 			Assert.Contains("Stored " + home + "/Documents/a.txt", File.ReadAllText(Path.Combine(m_engine.Dir("t"), "source.log")));
 		}
 
@@ -141,6 +144,33 @@ namespace BackEnd.Tests.Network
 			XmlDocument log = new XmlDocument();
 			log.Load(Path.Combine(m_engine.Dir("t"), "destination.log"));
 			Assert.Contains("disconnected", log.SelectSingleNode("//Item[@FatalErrorCode='Disconnected']").InnerText);
+		}
+
+		[Fact]
+		public void SettingFoldersAreServedAfterTheExtractorRemovedThem()
+		{
+			// in one process both ends reach the same options and files, as the remoted ones do
+			string folder = m_engine.Dir("s/app"), target = m_engine.Dir("d/app");
+			File.WriteAllText(Path.Combine(folder, "a.ini"), "alpha");
+			File.WriteAllText(Path.Combine(m_engine.Dir("s/app/sub"), "b.dat"), "beta");
+			NetworkBasedPNP source = new NetworkBasedPNP(true), destination = new NetworkBasedPNP(false);
+			try
+			{
+				source.OpenWrite();
+				source.AddSettingDirectory(folder);
+				Directory.Delete(folder, true);
+
+				destination.OpenRead();
+				Assert.True(destination.HasSettingDirectory(folder));
+				destination.GetSettingDirectory(folder, target, OverwriteOption.Always);
+				Assert.Equal("alpha", File.ReadAllText(Path.Combine(target, "a.ini")));
+				Assert.Equal("beta", File.ReadAllText(Path.Combine(target, "sub/b.dat")));
+			}
+			finally
+			{
+				Directory.Delete(source.TempFileStorage, true);
+				NetworkOptionsHolder.Instance.Clear();
+			}
 		}
 	}
 }

@@ -25,6 +25,8 @@ namespace BackEnd.Tests.Engine
 			string dir = AppDomain.CurrentDomain.BaseDirectory;
 			while (!File.Exists(Path.Combine(dir, "BackEnd.sln")))
 				dir = Path.GetDirectoryName(dir.TrimEnd('/'));
+			// the tests' own package (one registry, one xml and one ini setting) beside the installed ones
+			File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "data/BetApp.xml"), Path.Combine(dir, "bin/SettingsPackages/BetApp.xml"), true);
 			return Path.Combine(dir, "bin");
 		}
 

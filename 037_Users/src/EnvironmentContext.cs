@@ -101,7 +101,7 @@ namespace Users
 
 		#region Private Impl
 
-		private const string EnvUserName = "UserName";
+		private const string EnvUserName = "USERNAME";
 		private const string EnvUserDomain = "UserDomain";
 		private const string EnvUserProfile = "UserProfile";
 		private const string EnvironmentPath = "Environment";

@@ -1,8 +1,11 @@
 // Stands in for the Windows account database (SAM and the well-known accounts) behind netapi32.dll and advapi32.dll:
 // local users and groups are kept in Mono's registry under HKLM\Software\TortazaPInvokeStandIn\Accounts, so another process sees them
-// (machine-wide, and out of reach of an HKEY_CURRENT_USER override).
+// (machine-wide, and out of reach of an HKEY_CURRENT_USER override). The profile list Windows keeps (HKLM\...\ProfileList) names
+// a Profiles folder beside Mono's machine registry, holding the Default profile with an empty hive.
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Runtime.InteropServices;
 using System.Security.Cryptography;
 using System.Security.Principal;
 using System.Text;
@@ -38,7 +41,10 @@ namespace Tortaza.PInvoke
 			new[] { "Power Users", "S-1-5-32-547" },
 		};
 
+		const string ProfileListPath = @"SOFTWARE\Microsoft\Windows NT\CurrentVersion\ProfileList";
+
 		static readonly object s_lock = new object();
+		static bool s_profilesLaidDown;
 
 		internal static string ComputerName
 		{
@@ -72,8 +78,35 @@ namespace Tortaza.PInvoke
 				}
 				RegistryKey key = root.CreateSubKey(kind);
 				root.Close();
+				if (!s_profilesLaidDown)
+				{
+					LayDownProfiles();
+				}
 				return key;
 			}
+		}
+
+		/// <summary>Makes the profile list and the Default profile (its folder and an empty hive) when they
+		/// are absent, as Windows setup does; the Profiles folder lies beside Mono's machine registry.</summary>
+		static void LayDownProfiles()
+		{
+			using (RegistryKey list = Registry.LocalMachine.CreateSubKey(ProfileListPath))
+			{
+				if (list.GetValue("ProfilesDirectory") == null || list.GetValue("Default") == null)
+				{
+					string machineStore = Environment.GetEnvironmentVariable("MONO_REGISTRY_PATH")
+						?? Path.Combine(Path.GetDirectoryName(Path.GetDirectoryName(RuntimeEnvironment.SystemConfigurationFile)), "registry");
+					list.SetValue("ProfilesDirectory", Path.Combine(Path.GetFullPath(machineStore), "Profiles"));
+					list.SetValue("Default", "Default");
+				}
+				string hive = Path.Combine(Path.Combine((string)list.GetValue("ProfilesDirectory"), (string)list.GetValue("Default")), "ntuser.dat");
+				if (!File.Exists(hive))
+				{
+					Directory.CreateDirectory(Path.GetDirectoryName(hive));
+					File.WriteAllText(hive, "<Key />");
+				}
+			}
+			s_profilesLaidDown = true;
 		}
 
 		static string NewSid(RegistryKey root)

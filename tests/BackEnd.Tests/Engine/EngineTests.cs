@@ -233,29 +233,34 @@ namespace BackEnd.Tests.Engine
 		[Fact]
 		public void CreateUsersCreatesTheMarkedUsersWithProfiles()
 		{
-			// the machine registry names the profiles folder; the Default profile holds a hive
-			string profiles = Dir("profiles"), defaultProfile = Dir("profiles/Default");
-			string list = Dir("reg/LocalMachine/software/microsoft/windows nt/currentversion/profilelist");
-			File.WriteAllText(Path.Combine(list, "values.xml"), "<values><value name=\"ProfilesDirectory\" type=\"string\">" + profiles +
-				"</value><value name=\"Default\" type=\"string\">Default</value></values>");
-			string key = @"Software\BackEndTestsEngine" + Guid.NewGuid().ToString("N");
-			Microsoft.Win32.Registry.CurrentUser.CreateSubKey(key + @"\Environment").SetValue("BT", "1");
-			Assert.True(new global::Users.RegistryHive(@"HKCU\" + key).Save(Path.Combine(defaultProfile, "ntuser.dat")));
-			Microsoft.Win32.Registry.CurrentUser.DeleteSubKeyTree(key);
+			// off Windows the profiles are made in the launcher's working folder, bin/
+			string id = Guid.NewGuid().ToString("N").Substring(0, 6), one = "betone" + id, two = "bettwo" + id, skip = "betskip" + id;
+			string home = Dir("home"), template = Path.Combine(m_root, "users.xml"), results = Path.Combine(m_root, "d.xml"), output;
+			File.WriteAllText(template, "<Template><Users><User Name=\"" + one + "\"><Migrate>true</Migrate><Password>Pw-1234</Password>" +
+				"<Groups><Group Name=\"Users\" /></Groups></User><User Name=\"" + two + "\"><Migrate>true</Migrate><Groups><Group Name=\"Users\" />" +
+				"<Group Name=\"Administrators\" /></Groups></User><User Name=\"" + skip + "\"><Migrate>false</Migrate></User></Users></Template>");
+			try
+			{
+				Assert.Equal(0, Run(home, out output, "--create-users", "--template=" + template, "--detect-results=" + results));
 
-			string template = Path.Combine(m_root, "users.xml"), results = Path.Combine(m_root, "d.xml"), output;
-			File.WriteAllText(template, "<Template><Users><User Name=\"betuser\"><Migrate>true</Migrate><Password>Pw-1234</Password>" +
-				"<Groups><Group Name=\"Users\" /></Groups></User><User Name=\"betskip\"><Migrate>false</Migrate></User></Users></Template>");
-			// the core runs in the profiles folder: off Windows, profiles are made in the working folder
-			Assert.Equal(0, RunIn(Dir("home"), profiles, "ProgressionDesktopCore.exe", out output,
-				"--create-users", "--template=" + template, "--detect-results=" + results));
-
-			XmlDocument doc = Xml(results);
-			string profile = doc.SelectSingleNode("//User[@Name='betuser']/SystemPathDictionary/Key[@Name='userprofile']").InnerText;
-			Assert.Equal(Path.Combine(profiles, "betuser"), Path.Combine(profiles, profile));
-			Assert.True(Directory.Exists(Path.Combine(profiles, "betuser")));
-			Assert.Null(doc.SelectSingleNode("//User[@Name='betskip']/SystemPathDictionary"));
-			Assert.False(Directory.Exists(Path.Combine(profiles, "betskip")));
+				XmlDocument doc = Xml(results);
+				foreach (string user in new[] { one, two })
+				{
+					XmlNode paths = doc.SelectSingleNode("//User[@Name='" + user + "']/SystemPathDictionary");
+					Assert.Equal(user, paths.SelectSingleNode("Key[@Name='username']").InnerText);
+					string profile = Path.Combine(Bin, paths.SelectSingleNode("Key[@Name='userprofile']").InnerText);
+					Assert.Equal(Path.Combine(Bin, user), profile);
+					Assert.True(File.Exists(Path.Combine(profile, "ntuser.dat")));
+				}
+				Assert.Null(doc.SelectSingleNode("//User[@Name='" + skip + "']/SystemPathDictionary"));
+				Assert.False(Directory.Exists(Path.Combine(Bin, skip)));
+			}
+			finally
+			{
+				foreach (string user in new[] { one, two })
+					if (Directory.Exists(Path.Combine(Bin, user)))
+						Directory.Delete(Path.Combine(Bin, user), true);
+			}
 		}
 
 		[Fact]

@@ -129,11 +129,11 @@ namespace BackEnd.Tests.Users
 		{
 			User user = NewUserWithProfile("pw");
 			string profile = UserProfile.GetProfilePath(user);
-			string oldUserName = Environment.GetEnvironmentVariable("UserName");
+			string oldUserName = Environment.GetEnvironmentVariable("USERNAME");
 			UserContext context = new UserContext(user);
 
 			Assert.True(context.Load());
-			Assert.Equal(user.UserName.ToString(), Environment.GetEnvironmentVariable("UserName"));
+			Assert.Equal(user.UserName.ToString(), Environment.GetEnvironmentVariable("USERNAME"));
 			Assert.Equal(profile, Environment.GetEnvironmentVariable("UserProfile"));
 			Assert.Equal("fromhive", Environment.GetEnvironmentVariable("BT_VAR"));
 			using (RegistryKeyEx key = RegistryEx.CurrentUser.CreateSubKey(@"Software\BackEndTestsUsers"))
@@ -143,7 +143,7 @@ namespace BackEnd.Tests.Users
 			}
 			Assert.True(context.Unload());
 
-			Assert.Equal(oldUserName, Environment.GetEnvironmentVariable("UserName"));
+			Assert.Equal(oldUserName, Environment.GetEnvironmentVariable("USERNAME"));
 			Assert.Null(RegistryEx.Users.OpenSubKey(user.Sid.SidString));
 			Assert.Null(Registry.CurrentUser.OpenSubKey(@"Software\BackEndTestsUsers"));
 			RegistryContext hive = new RegistryContext(user);

@@ -42,6 +42,8 @@ namespace ProgressionDesktopLib
 
 				// Register the channel for communications
 				ChannelServices.RegisterChannel(itsChannel);
+				// On Mono a listener left blocked in accept can hold the process's exit
+				AppDomain.CurrentDomain.ProcessExit += delegate { ChannelServices.UnregisterChannel(itsChannel); };
 			}
 
 			// Tell the host where to put the object

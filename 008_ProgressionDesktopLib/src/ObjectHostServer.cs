@@ -36,6 +36,8 @@ namespace ProgressionDesktopLib
 
         channel = new TcpChannel(channelProperties, new BinaryClientFormatterSinkProvider(), serverProvider);
         ChannelServices.RegisterChannel(channel);
+        // On Mono a listener left blocked in accept can hold the process's exit
+        AppDomain.CurrentDomain.ProcessExit += delegate { ChannelServices.UnregisterChannel(channel); };
       }
 
       // look for server given object name

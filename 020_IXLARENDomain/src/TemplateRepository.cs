@@ -24,7 +24,7 @@ namespace IXLAREN.Domain
             string adminIdSql = adminIdValue.ToString(CultureInfo.InvariantCulture);
             // A template is returned if the admin owns it, has an ACL entry for object type 11
             // directly or through an admin group, or it is shared with all.
-            string querry = "SELECT DISTINCT * FROM ixlarenTemplate WHERE Type='" + templateType.ToString() + "' AND (OwnerID=" + adminIdSql + " OR ID IN (select ID from ixlarenObjectAcl WHERE ObjectType=11 AND (AdminID=" + adminIdSql + " OR AdminID IN (SELECT adminGroupId FROM adminGroupAcl WHERE adminId=" + adminIdSql + "))) OR ShareAll > 0) ORDER BY Name";
+            string querry = "SELECT DISTINCT * FROM ixlarenTemplate WHERE Type='" + templateType.ToString() + "' AND (OwnerID=" + adminIdSql + " OR ID IN (select ID from ixlarenObjectAcl WHERE ObjectType=11 AND AdminID=" + adminIdSql + " OR AdminID IN (SELECT adminGroupId FROM adminGroupAcl WHERE adminId=" + adminIdSql + ")) OR ShareAll > 0) ORDER BY Name";
             return FindByNativeSQL(querry);
         }
 

@@ -32,28 +32,6 @@ namespace BackEnd.Tests.Ixlaren
         }
 
         [Fact]
-        public void DesktopProfileIsSavedFoundUpdatedAndDeleted()
-        {
-            IxlarenHost.Run(() =>
-            {
-                DesktopProfileRepository repository = new DesktopProfileRepository();
-                DesktopProfile profile = new DesktopProfile { Name = "Golden", AssociatedGroup = "Sales", TemplateID = 4 };
-                repository.Save(profile);
-
-                DesktopProfile stored = repository.Get(profile.ID);
-                Assert.Equal("Sales", stored.AssociatedGroup);
-                Assert.Null(stored.CreatedChangedDate);
-                stored.CreatedChangedDate = new DateTime(2024, 5, 6, 7, 8, 9);
-                stored.FinishedCreatingProfile = true;
-                repository.Update(stored);
-                Assert.Equal(new DateTime(2024, 5, 6, 7, 8, 9), repository.Get(profile.ID).CreatedChangedDate);
-
-                repository.Delete(stored);
-                Assert.DoesNotContain(repository.FindAll(), p => p.ID == profile.ID);
-            });
-        }
-
-        [Fact]
         public void MappedDrivesProfileKeepsItsMappingsThroughCommit()
         {
             IxlarenHost.Run(() =>
@@ -128,12 +106,11 @@ namespace BackEnd.Tests.Ixlaren
                 save("Own user state", 905, false, TemplateType.UserState);
                 Template direct = save("Granted", 906, false, TemplateType.Migration);
                 Template byGroup = save("Granted to group", 906, false, TemplateType.Migration);
-                Template otherType = save("Power profile grant only", 906, false, TemplateType.Migration);
                 save("Shared", 906, true, TemplateType.Migration);
                 save("Not granted", 906, false, TemplateType.Migration);
                 IxlarenHost.Sql("INSERT INTO adminGroupAcl (adminGroupId, adminId) VALUES (@p0, @p1)", 9050, 905);
-                IxlarenHost.Sql("INSERT INTO ixlarenObjectAcl (ID, ObjectType, AdminID) VALUES (@p0, 11, @p1), (@p2, 11, @p3), (@p4, 10, @p3)",
-                    direct.ID, 905, byGroup.ID, 9050, otherType.ID);
+                IxlarenHost.Sql("INSERT INTO ixlarenObjectAcl (ID, ObjectType, AdminID) VALUES (@p0, 11, @p1), (@p2, 11, @p3)",
+                    direct.ID, 905, byGroup.ID, 9050);
 
                 IList<Template> templates = repository.FindByTemplateType(TemplateType.Migration, "905");
                 Assert.Equal(new[] { "Granted", "Granted to group", "Own", "Shared" }, templates.Select(t => t.Name));

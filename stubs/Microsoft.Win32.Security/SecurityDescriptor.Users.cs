@@ -1,7 +1,6 @@
 // Stands in for Microsoft.Win32.Security's security descriptor, DACL and ACE classes as Users calls them.
 // Files and Mono registry keys here carry no Windows ACLs, so a descriptor is read empty and writing it back changes nothing.
 using System;
-using System.Collections;
 
 namespace Microsoft.Win32.Security
 {
@@ -41,20 +40,13 @@ namespace Microsoft.Win32.Security
 
 	public class Dacl
 	{
-		private readonly ArrayList m_aces = new ArrayList();
-
 		public void AddAce(AceAccessAllowed ace)
 		{
-			m_aces.Add(ace);
 		}
 	}
 
 	public class SecurityDescriptor : IDisposable
 	{
-		private Sid m_owner;
-		private Dacl m_dacl;
-		private SecurityDescriptorControlFlags m_control;
-
 		public static SecurityDescriptor GetKernelObjectSecurity(IntPtr handle, SECURITY_INFORMATION securityInformation)
 		{
 			return new SecurityDescriptor();
@@ -67,18 +59,14 @@ namespace Microsoft.Win32.Security
 
 		public void SetOwner(Sid owner)
 		{
-			m_owner = owner;
 		}
 
 		public void SetDacl(Dacl dacl)
 		{
-			m_dacl = dacl;
 		}
 
-		/// <summary>Sets the bits of controlMask to their values in controlBits.</summary>
 		public void SetControlFlags(SecurityDescriptorControlFlags controlMask, SecurityDescriptorControlFlags controlBits)
 		{
-			m_control = (m_control & ~controlMask) | (controlBits & controlMask);
 		}
 
 		public void SetKernelObjectSecurity(IntPtr handle, SECURITY_INFORMATION securityInformation)

@@ -15,7 +15,7 @@ namespace Pridavex.Model.Interaction {
     public enum KS_CAPTION_POSITION { LEFT, TOP, RIGHT, NONE }
 
     [System.SerializableAttribute()]
-    public enum KS_CONTROL_TYPES { CHECKBOX, K_CHECKBOX, DATE, DATETIME, TIME, INTEGER, K_INTEGER, SCHEDULER, MESSAGES, ERROR }
+    public enum KS_CONTROL_TYPES { CHECKBOX, DATE, DATETIME, TIME, INTEGER, SCHEDULER, MESSAGES, ERROR }
 
     [System.SerializableAttribute()]
     public enum KS_DAY_OF_WEEK { SUNDAY, MONDAY, TUESDAY, WEDNESDAY, THURSDAY, FRIDAY, SATURDAY, DAY, WEEKDAY, WEEKENDDAY }

@@ -60,7 +60,9 @@ namespace MozillaPlugin
 			// program.
 			if (shouldCreateProfile)
 			{
-				s_connectionSet = false; s_shouldAppendToHostPerm = false; s_createProfiles = true;
+				s_connectionSet = false;
+				s_shouldAppendToHostPerm = false;
+				s_createProfiles = true;
 				// Creation is attempted only when no profile exists at all, so an existing default
 				// profile is never replaced.
 				if (profileFinder.Count == 0)

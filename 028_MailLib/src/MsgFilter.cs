@@ -56,7 +56,10 @@ namespace MailLib
 		{		
 			Unknown = 0,
 			Or,
-			And, AND = And, OR = Or, None = Unknown
+			And,
+			AND = And,
+			OR = Or,
+			None = Unknown
 		}
 
 		#endregion
@@ -578,7 +581,16 @@ namespace MailLib
 			Delete,
 			DeleteFromPop3,
 			FetchBodyFromPop3,
-			Forward, None = Unknown, ToFolder = MoveToFolder, SetPriority = ChangePriority, SetLabel = Label, SetJunkScore = MarkAsJunk, SetReadState = MarkRead, SetFlagged = MarkFlagged, DeleteFromServer = DeleteFromPop3, FetchBodyFromServer = FetchBodyFromPop3
+			Forward,
+			None = Unknown,
+			ToFolder = MoveToFolder,
+			SetPriority = ChangePriority,
+			SetLabel = Label,
+			SetJunkScore = MarkAsJunk,
+			SetReadState = MarkRead,
+			SetFlagged = MarkFlagged,
+			DeleteFromServer = DeleteFromPop3,
+			FetchBodyFromServer = FetchBodyFromPop3
 		}
 
 		#endregion
@@ -677,7 +689,11 @@ namespace MailLib
 			IsHigherThan,
 			IsLowerThan,
 			IsGreaterThan,
-			IsLessThan, DoesntContain = DoesNotContain, Isnt = IsNot, IsInAddressBook = IsInAddressbook, IsntInAddressBook = IsNotInAddressbook
+			IsLessThan,
+			DoesntContain = DoesNotContain,
+			Isnt = IsNot,
+			IsInAddressBook = IsInAddressbook,
+			IsntInAddressBook = IsNotInAddressbook
 		}
 
 		//the item it checks
@@ -695,7 +711,13 @@ namespace MailLib
 			AgeInDays,
 			HasAttachment,
 			IsJunk,
-			Custom, From = Sender, CC = Cc, ToOrCC = ToOrCc, AttachmentStatus = HasAttachment, JunkStatus = IsJunk, CustomItem = Custom
+			Custom,
+			From = Sender,
+			CC = Cc,
+			ToOrCC = ToOrCc,
+			AttachmentStatus = HasAttachment,
+			JunkStatus = IsJunk,
+			CustomItem = Custom
 		}
 
 		#endregion

@@ -105,7 +105,12 @@ namespace MailLib
 			/// 0 for Unknown.
 			/// </summary>
 			Unknown,
-			HOME = Home, BUSINESS = Business, UNKNOWN = Unknown, CELLULAR = Mobile, FAX = HomeFax, BUSINESS_FAX = BusinessFax
+			HOME = Home,
+			BUSINESS = Business,
+			UNKNOWN = Unknown,
+			CELLULAR = Mobile,
+			FAX = HomeFax,
+			BUSINESS_FAX = BusinessFax
 		}
 		#endregion
 	}

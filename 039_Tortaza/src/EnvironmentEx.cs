@@ -242,7 +242,11 @@ namespace Tortaza
 			Profiles							= 0x3E,
 
 			// Names callers use
-			MyDocuments = Personal, UserProfile = Profile, MyVideos = MyVideo, ProgramFilesCommon = CommonProgramFiles, ProfilesDirectory = Profiles
+			MyDocuments = Personal,
+			UserProfile = Profile,
+			MyVideos = MyVideo,
+			ProgramFilesCommon = CommonProgramFiles,
+			ProfilesDirectory = Profiles
 		}
 
 		static Hashtable	s_specialFoldersPerUser				= new Hashtable();

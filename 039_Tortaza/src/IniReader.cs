@@ -78,7 +78,9 @@ namespace Tortaza
 
 		// For KDE linux systems
 		KDEStyle,
-		StandardCaseInsensitive, NonCaseSensitive = StandardCaseInsensitive, KDECaseSensitive = KDEStyle
+		StandardCaseInsensitive,
+		NonCaseSensitive = StandardCaseInsensitive,
+		KDECaseSensitive = KDEStyle
     } //end enum IniFileType
 
     //p: enumerates the possible states of an IniWriter object

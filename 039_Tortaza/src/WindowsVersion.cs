@@ -28,14 +28,33 @@ namespace Tortaza
 			AnyLinux    = 0x0800,
 			AnyMac	    = 0x1000,
             AnyNonWindows = 0x2000,
-			W95 = Windows95, WME = WindowsME, W2000 = Windows2000, WXP = WindowsXP,
-			eWindowsMillenniumEditionOrLater = WindowsME, eWindowsNTOrLater = WindowsNT, eWindows2000OrLater = Windows2000, eWindowsXPOrLater = WindowsXP
+			W95 = Windows95,
+			WME = WindowsME,
+			W2000 = Windows2000,
+			WXP = WindowsXP,
+			eWindowsMillenniumEditionOrLater = WindowsME,
+			eWindowsNTOrLater = WindowsNT,
+			eWindows2000OrLater = Windows2000,
+			eWindowsXPOrLater = WindowsXP
 		}
 
 		// Names callers use for versions; every 6.x release (Win8 too) is reported as WindowsVista.
-		public const EWindowsVersion Vista = EWindowsVersion.WindowsVista, WinVista = Vista, WinME = EWindowsVersion.WindowsME, Windows2000 = EWindowsVersion.Windows2000;
-		public sealed class Names { public readonly EWindowsVersion Vista = EWindowsVersion.WindowsVista, Win8 = EWindowsVersion.WindowsVista, Win98 = EWindowsVersion.Windows98, WinNT = EWindowsVersion.WindowsNT; }
-		public static readonly Names Version = new Names(), OperatingSystem = Version, WinVersion = Version;
+		public const EWindowsVersion Vista = EWindowsVersion.WindowsVista;
+		public const EWindowsVersion WinVista = Vista;
+		public const EWindowsVersion WinME = EWindowsVersion.WindowsME;
+		public const EWindowsVersion Windows2000 = EWindowsVersion.Windows2000;
+
+		public sealed class Names
+		{
+			public readonly EWindowsVersion Vista = EWindowsVersion.WindowsVista;
+			public readonly EWindowsVersion Win8 = EWindowsVersion.WindowsVista;
+			public readonly EWindowsVersion Win98 = EWindowsVersion.Windows98;
+			public readonly EWindowsVersion WinNT = EWindowsVersion.WindowsNT;
+		}
+
+		public static readonly Names Version = new Names();
+		public static readonly Names OperatingSystem = Version;
+		public static readonly Names WinVersion = Version;
 
 		// Platform of operating system
 		public enum Platform

@@ -33,9 +33,24 @@ namespace Pridavex.Web.WebControls
 		}
 
 		// Like K_ERROR: marked initialized, nothing to validate or read back.
-		public static object InitializeConfiguration(object _modelConfiguration) => K_ERROR.InitializeConfiguration(_modelConfiguration);
-		public static object Validate(object _modelConfiguration, MESSAGECollection _validateMessages) => _modelConfiguration;
-		public override object Bind(object _modelConfiguration) => _modelConfiguration;
-		public override object Bind(object _modelConfiguration, UpdatedFieldCollection _updatedFieldCollection) => _modelConfiguration;
+		public static object InitializeConfiguration(object _modelConfiguration)
+		{
+			return K_ERROR.InitializeConfiguration(_modelConfiguration);
+		}
+
+		public static object Validate(object _modelConfiguration, MESSAGECollection _validateMessages)
+		{
+			return _modelConfiguration;
+		}
+
+		public override object Bind(object _modelConfiguration)
+		{
+			return _modelConfiguration;
+		}
+
+		public override object Bind(object _modelConfiguration, UpdatedFieldCollection _updatedFieldCollection)
+		{
+			return _modelConfiguration;
+		}
 	}
 }

@@ -30,7 +30,8 @@ namespace PridavexWebHost
                     Directory.CreateDirectory(Path.GetDirectoryName(to));
                     File.Copy(file, to, true);
                 }
-            File.Copy(Path.Combine(from, "PridavexWebHost", "dialog.xml"), Path.Combine(_webRoot, "dialog.xml"), true);
+            if (!File.Exists(Path.Combine(_webRoot, "dialog.xml")))
+                File.Copy(Path.Combine(from, "PridavexWebHost", "dialog.xml"), Path.Combine(_webRoot, "dialog.xml"));
             File.WriteAllText(Path.Combine(_webRoot, "web.config"),
                 "<configuration><system.web><globalization culture=\"en-US\" uiCulture=\"en-US\" />" +
                 "<httpHandlers><add verb=\"*\" path=\"" + PageName + "\" type=\"PridavexWebHost.ControlsPage, PridavexWebHost\" /></httpHandlers>" +

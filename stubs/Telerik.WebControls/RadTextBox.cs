@@ -1,6 +1,8 @@
 // Stands in for Telerik RadControls' RadTextBox and RadNumericTextBox (Telerik.WebControls, commercial):
-// ASP.NET text boxes; the numeric one reads its posted text as a number in its culture, within MinValue..MaxValue.
+// ASP.NET text boxes; the numeric one reads its posted text as a number in its culture, within MinValue..MaxValue,
+// and a posted text that is no number leaves it empty.
 using System;
+using System.Collections.Specialized;
 using System.Globalization;
 using System.Web.UI;
 using System.Web.UI.WebControls;
@@ -63,6 +65,14 @@ namespace Telerik.WebControls
                 int digits = Type == NumericType.Currency ? nf.CurrencyDecimalDigits : Type == NumericType.Percent ? nf.PercentDecimalDigits : nf.NumberDecimalDigits;
                 return Math.Max(MinValue, Math.Min(MaxValue, Math.Round(d, digits)));
             }
+        }
+
+        protected override bool LoadPostData(string postDataKey, NameValueCollection postCollection)
+        {
+            bool changed = base.LoadPostData(postDataKey, postCollection);
+            if (Value == null)
+                Text = string.Empty;
+            return changed;
         }
 
         protected override void AddAttributesToRender(HtmlTextWriter writer)

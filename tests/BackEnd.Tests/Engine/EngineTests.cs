@@ -46,7 +46,7 @@ namespace BackEnd.Tests.Engine
 			return RunIn(home, Bin, "ProgressionDesktopLauncher.exe", out output, args);
 		}
 
-		/// <summary>Runs the core itself, for its exit code (the launcher exits with 0).</summary>
+		/// <summary>Runs the core itself.</summary>
 		internal int Core(string home, out string output, params string[] args)
 		{
 			return RunIn(home, Bin, "ProgressionDesktopCore.exe", out output, args);
@@ -87,6 +87,18 @@ namespace BackEnd.Tests.Engine
 			File.WriteAllText(Path.Combine(app, "betapp.xml"), "<settings><size>" + size + "</size></settings>");
 			string key = Directory.CreateDirectory(Path.Combine(home, ".mono/registry/CurrentUser/software/backendtests/betapp")).FullName;
 			File.WriteAllText(Path.Combine(key, "values.xml"), "<values><value name=\"Colour\" type=\"string\">" + colour + "</value></values>");
+			return home;
+		}
+
+		/// <summary>Installs a program for the home: a copy of file in the run's programs folder (lower case, as AppFinder
+		/// lower-cases the App Paths executable), registered under the home's App Paths; gives the home.</summary>
+		internal string Install(string home, string exe, string file = "/bin/sleep")
+		{
+			string program = Path.Combine(Dir("programs"), exe);
+			if (!File.Exists(program))
+				File.Copy(file, program);
+			string key = Directory.CreateDirectory(Path.Combine(home, ".mono/registry/CurrentUser/software/microsoft/windows/currentversion/app paths", exe)).FullName;
+			File.WriteAllText(Path.Combine(key, "values.xml"), "<values><value name=\"\" type=\"string\">" + program + "</value></values>");
 			return home;
 		}
 

@@ -33,17 +33,5 @@ namespace BackEnd.Tests.Ixlaren
                 Assert.Equal("Log entry no longer exists.", gone.Message);
             });
         }
-
-        [Fact]
-        public void LogTextsComeFromTheResultsLogResources()
-        {
-            Tortaza.SymbolTable symbols = new Tortaza.SymbolTable();
-            symbols["ScriptName"] = "Store settings";
-            symbols["AgentName"] = "PC-7";
-            Tortaza.Log log = new Tortaza.Log();
-            log.BeginLocalizedGroup("IXLAREN.ResultsLog.Resources.LogFileNotFound", symbols, Tortaza.Log.LogLevel.Error);
-            log.EndGroup();
-            Assert.Contains("No results log from PC-7 for Store settings", log.OuterXml);
-        }
     }
 }

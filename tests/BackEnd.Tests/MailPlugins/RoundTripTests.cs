@@ -65,16 +65,6 @@ namespace BackEnd.Tests.MailPlugins
 			return XElement.Load(ValuesFile(home, key)).Elements("value").Single(v => (string)v.Attribute("name") == name).Value;
 		}
 
-		/// <summary>A home where the program (a copy of /bin/sleep) is registered under App Paths.</summary>
-		string Installed(string name, string exe)
-		{
-			string home = Dir(name), program = Path.Combine(Dir("programs"), exe);
-			if (!File.Exists(program))
-				File.Copy("/bin/sleep", program);
-			SetValue(home, @"Software\Microsoft\Windows\CurrentVersion\App Paths\" + exe, "", program);
-			return home;
-		}
-
 		static string[] Preferences(string database)
 		{
 			using (SqliteConnection connection = new SqliteConnection("Data Source=" + database))
@@ -95,7 +85,7 @@ namespace BackEnd.Tests.MailPlugins
 		[Fact]
 		public void AimAwayMessagesSoundsAndFontsMoveToAnotherProfile()
 		{
-			string from = Installed("home", "aim.exe"), to = Installed("home2", "aim.exe");
+			string from = m_engine.Install(Dir("home"), "aim.exe"), to = m_engine.Install(Dir("home2"), "aim.exe");
 			foreach (string home in new[] { from, to })
 				SetValue(home, AimKey, "Version", "5.9.3702");
 			SetValue(from, AimKey + @"\Away", "Message", "<title>Lunch</title>Back at 2");
@@ -129,7 +119,7 @@ namespace BackEnd.Tests.MailPlugins
 		[Fact]
 		public void EudoraMailboxesAndAddressBookMoveToAnotherProfile()
 		{
-			string from = Installed("home", "eudora.exe"), to = Installed("home2", "eudora.exe");
+			string from = m_engine.Install(Dir("home"), "eudora.exe"), to = m_engine.Install(Dir("home2"), "eudora.exe");
 			string eudora = Dir("home/.config/Qualcomm/Eudora");
 			byte[] picture = Enumerable.Range(0, 500).Select(i => (byte)(i * 7)).ToArray();
 			File.WriteAllBytes(Path.Combine(from, "pic.bin"), picture);

@@ -8,21 +8,17 @@ namespace BackEnd.Tests.Office
 {
 	/// <summary>
 	/// Word and Excel settings stored with the launcher (the engine tests' runner) in one home and
-	/// applied in another. Word and Excel are the 11.0 stand-ins (bin/11.0), "installed" in a folder
-	/// named by the machine's App Paths; their values live in each home's Word/Excel.StandIn.xml, the
+	/// applied in another. Word and Excel are the 11.0 stand-ins (bin/11.0), "installed" for each
+	/// home through its App Paths; their values live in each home's Word/Excel.StandIn.xml, the
 	/// user registry in the home's .mono.
 	/// </summary>
 	public class OfficeTests : IDisposable
 	{
 		readonly Engine.EngineTests m_engine = new Engine.EngineTests();
-		// AppFinder lower-cases the App Paths folder, so Office is installed under a lower-case path
-		readonly string m_office = Path.Combine(Path.GetTempPath(), "backendtestsoffice" + Guid.NewGuid().ToString("N").Substring(0, 8));
 
 		public void Dispose()
 		{
 			m_engine.Dispose();
-			if (Directory.Exists(m_office))
-				Directory.Delete(m_office, true);
 		}
 
 		string Dir(string name)
@@ -87,15 +83,14 @@ namespace BackEnd.Tests.Office
 			return "<List Name=\"" + name + "\">" + string.Concat(rows.Select(row => "<Row><Cell>" + row.Replace("|", "</Cell><Cell>") + "</Cell></Row>")) + "</List>";
 		}
 
-		/// <summary>Installs Word and Excel 11.0 for the machine, stores from home and applies into home2.</summary>
+		/// <summary>Installs Word and Excel 11.0 for both homes, stores from home and applies into home2.</summary>
 		void Migrate(string home, string home2)
 		{
-			string office = Directory.CreateDirectory(m_office).FullName;
-			File.Copy(Path.Combine(Engine.EngineTests.Bin, "11.0/Interop.Word.dll"), Path.Combine(office, "winword.exe"));
-			File.Copy(Path.Combine(Engine.EngineTests.Bin, "11.0/Interop.Excel.dll"), Path.Combine(office, "excel.exe"));
-			foreach (string exe in new string[] { "WINWORD.EXE", "EXCEL.EXE" })
-				RegistryValues(Path.Combine(Dir("reg"), "LocalMachine/software/microsoft/windows/currentversion/app paths", exe.ToLowerInvariant()),
-					"<value name=\"Path\" type=\"string\">" + office + "</value>");
+			foreach (string h in new[] { home, home2 })
+			{
+				m_engine.Install(h, "winword.exe", Path.Combine(Engine.EngineTests.Bin, "11.0/Interop.Word.dll"));
+				m_engine.Install(h, "excel.exe", Path.Combine(Engine.EngineTests.Bin, "11.0/Interop.Excel.dll"));
+			}
 
 			string template = Path.Combine(Dir("run"), "template.xml"), pnp = Path.Combine(Dir("run"), "office.pnp");
 			Run(home, "--detect", "--detect-results=" + template);

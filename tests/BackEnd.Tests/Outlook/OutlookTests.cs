@@ -16,14 +16,10 @@ namespace BackEnd.Tests.Outlook
 	public class OutlookTests : IDisposable
 	{
 		readonly Engine.EngineTests m_engine = new Engine.EngineTests();
-		// AppFinder lower-cases the App Paths executable, so Outlook is installed under a lower-case path
-		readonly string m_outlook = Path.Combine(Path.GetTempPath(), "backendtestsoutlook" + Guid.NewGuid().ToString("N").Substring(0, 8));
 
 		public void Dispose()
 		{
 			m_engine.Dispose();
-			if (Directory.Exists(m_outlook))
-				Directory.Delete(m_outlook, true);
 		}
 
 		static void Write(string path, string text)
@@ -35,10 +31,7 @@ namespace BackEnd.Tests.Outlook
 		[Fact]
 		public void StoreKeepsThePopStoresTasks()
 		{
-			string home = m_engine.Dir("home"), exe = Path.Combine(m_outlook, "outlook.exe"), output;
-			Write(exe, "x");
-			Write(Path.Combine(home, ".mono/registry/CurrentUser/software/microsoft/windows/currentversion/app paths/outlook.exe/values.xml"),
-				"<values><value name=\"\" type=\"string\">" + exe + "</value></values>");
+			string home = m_engine.Install(m_engine.Dir("home"), "outlook.exe"), output;
 			Write(Path.Combine(home, ".config/Microsoft/Outlook/Outlook.StandIn.xml"), "<Outlook>" +
 				"<Store Name=\"Personal Folders\" Provider=\"mspst.dll\"><Folder Name=\"Tasks\" DefaultItemType=\"olTaskItem\">" +
 				"<Item Subject=\"Water the plants\" StartDate=\"2024-03-04T00:00:00\" DueDate=\"2024-03-04T00:00:00\" Status=\"olTaskNotStarted\">" +

@@ -2,7 +2,9 @@ using System;
 using System.Collections;
 using System.Diagnostics;
 using System.IO;
+using System.Text;
 using System.Threading;
+using Tortaza.PInvoke;
 
 namespace Tortaza
 {
@@ -59,9 +61,7 @@ namespace Tortaza
 		{
 			try
 			{
-				string stat = File.ReadAllText("/proc/self/stat");
-				string[] fields = stat.Substring(stat.LastIndexOf(')') + 2).Split(' ');
-				return Process.GetProcessById(int.Parse(fields[1])).ProcessName;
+				return Process.GetProcessById(ParentProcessId("self")).ProcessName;
 			}
 			catch(Exception e)
 			{
@@ -80,7 +80,14 @@ namespace Tortaza
 			Process.Start("explorer.exe");
 		}
 
-		private static ArrayList FindProcesses(string processName)
+		// The parent's id, from /proc/<pid>/stat ("self" for this process).
+		internal static int ParentProcessId(string pid)
+		{
+			string stat = File.ReadAllText("/proc/" + pid + "/stat");
+			return int.Parse(stat.Substring(stat.LastIndexOf(')') + 2).Split(' ')[1]);
+		}
+
+		internal static ArrayList FindProcesses(string processName)
 		{
 			ArrayList found = new ArrayList();
 			if(processName == null || processName.Length == 0)
@@ -193,13 +200,17 @@ namespace Tortaza
 
 	/// <summary>
 	/// Closes message boxes that a watched program (and optionally its children) puts up, so an
-	/// unattended run does not hang. This host shows no such dialogs, so there is nothing to close.
+	/// unattended run does not hang: from Start to Stop, a thread of its own posts WM_CLOSE to their
+	/// top-level dialog windows every half second.
 	/// </summary>
 	public class DialogKiller
 	{
 		private string m_processName;
 		private bool m_includeChildProcesses = false;
 		private bool m_includeSpecifiedProcess = true;
+		private Thread m_thread;
+		private ManualResetEvent m_stop = new ManualResetEvent(false);
+		private const uint c_wmClose = 0x0010;
 
 		public DialogKiller(string processName)
 		{
@@ -220,10 +231,62 @@ namespace Tortaza
 
 		public void Start()
 		{
+			if(m_thread != null)
+				return;
+			m_stop.Reset();
+			m_thread = new Thread(new ThreadStart(Run));
+			m_thread.IsBackground = true;
+			m_thread.Start();
 		}
 
 		public void Stop()
 		{
+			if(m_thread == null)
+				return;
+			m_stop.Set();
+			m_thread.Join();
+			m_thread = null;
+		}
+
+		private void Run()
+		{
+			do
+			{
+				try
+				{
+					ArrayList ids = WatchedProcessIds();
+					User32.EnumWindows(delegate(IntPtr window, IntPtr lParam)
+					{
+						uint id;
+						StringBuilder className = new StringBuilder(16);
+						User32.GetWindowThreadProcessId(window, out id);
+						if(ids.Contains((int)id) && User32.GetClassName(window, className, className.Capacity) > 0 && className.ToString() == "#32770")
+							User32.PostMessage(window, c_wmClose, IntPtr.Zero, IntPtr.Zero);
+						return true;
+					}, IntPtr.Zero);
+				}
+				catch(Exception e)
+				{
+					// a process that ends while it is read: the next round sees it gone
+					if(e is ThreadAbortException)
+						throw;
+				}
+			}
+			while(!m_stop.WaitOne(500));
+		}
+
+		private ArrayList WatchedProcessIds()
+		{
+			ArrayList named = new ArrayList(), ids = new ArrayList();
+			foreach(Process process in ProcessManipulation.FindProcesses(m_processName))
+				named.Add(process.Id);
+			if(m_includeSpecifiedProcess)
+				ids.AddRange(named);
+			if(m_includeChildProcesses)
+				foreach(Process process in Process.GetProcesses())
+					if(named.Contains(ProcessManipulation.ParentProcessId(process.Id.ToString())))
+						ids.Add(process.Id);
+			return ids;
 		}
 	}
 }

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using Mono.Unix;
 
 namespace Tortaza
 {
@@ -23,8 +24,9 @@ namespace Tortaza
 		}
 
 		/// <summary>
-		/// Copies the folder tree. Junction points (reparse points) are entered only when
-		/// followJunctionPoints is set.
+		/// Copies the folder tree. Junction points (reparse points: symbolic links here) are entered
+		/// only when followJunctionPoints is set; otherwise each is copied as a link to the same target
+		/// (an item already at its place is kept).
 		/// </summary>
 		public static void Copy(string sourceDirectory, string targetDirectory, ExistsOption options, bool followJunctionPoints)
 		{
@@ -42,18 +44,40 @@ namespace Tortaza
 			}
 			foreach(string directory in Directory.GetDirectories(sourceDirectory))
 			{
+				string target = Path.Combine(targetDirectory, Path.GetFileName(directory));
 				if(!followJunctionPoints && (File.GetAttributes(directory) & FileAttributes.ReparsePoint) != 0)
+				{
+					UnixSymbolicLinkInfo link = new UnixSymbolicLinkInfo(target);
+					if(!link.Exists)
+						link.CreateSymbolicLinkTo(new UnixSymbolicLinkInfo(directory).ContentsPath);
 					continue;
-				Copy(directory, Path.Combine(targetDirectory, Path.GetFileName(directory)), options, followJunctionPoints);
+				}
+				Copy(directory, target, options, followJunctionPoints);
 			}
 		}
 
 		/// <summary>
-		/// Re-points junction points under directory that lead into oldRoot so they lead into
-		/// newRoot. Copy leaves junction points out on this host, so there are none to re-point.
+		/// Re-points junction points (symbolic links) under directory that lead into oldRoot so they
+		/// lead into newRoot; links are not entered.
 		/// </summary>
 		public static void MapJunctionPoints(string directory, string oldRoot, string newRoot)
 		{
+			oldRoot = oldRoot.TrimEnd('/');
+			foreach(string entry in Directory.GetFileSystemEntries(directory))
+			{
+				UnixSymbolicLinkInfo link = new UnixSymbolicLinkInfo(entry);
+				if(!link.IsSymbolicLink)
+				{
+					if(Directory.Exists(entry))
+						MapJunctionPoints(entry, oldRoot, newRoot);
+					continue;
+				}
+				string target = link.ContentsPath;
+				if(target != oldRoot && !target.StartsWith(oldRoot + "/", StringComparison.Ordinal))
+					continue;
+				link.Delete();
+				link.CreateSymbolicLinkTo(newRoot.TrimEnd('/') + target.Substring(oldRoot.Length));
+			}
 		}
 	}
 }

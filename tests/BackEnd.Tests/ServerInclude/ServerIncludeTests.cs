@@ -11,7 +11,8 @@ namespace BackEnd.Tests.ServerInclude
     public class WebHostFixture : IDisposable
     {
         public readonly AspNetHost Host = AspNetHost.Create("");
-        public void Dispose() { Host.Dispose(); }
+        // ASP.NET may already have unloaded its app domain at the end of the run; its temp folder then stays
+        public void Dispose() { try { Host.Dispose(); } catch (AppDomainUnloadedException) { } }
     }
 
     public class ServerIncludeTests : IClassFixture<WebHostFixture>

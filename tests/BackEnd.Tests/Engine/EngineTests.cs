@@ -14,6 +14,8 @@ namespace BackEnd.Tests.Engine
 	/// Runs bin/ProgressionDesktopLauncher.exe (or the core) under mono the way a user does. Each run
 	/// gets a home (user paths, user registry), a machine registry and a temp folder of the test's own.
 	/// </summary>
+	// BetApp's store and apply stop every running betapp, so the classes that run it take turns
+	[Collection("BetApp")]
 	public class EngineTests : IDisposable
 	{
 		internal static readonly string Bin = FindBin();
@@ -43,18 +45,18 @@ namespace BackEnd.Tests.Engine
 
 		internal int Run(string home, out string output, params string[] args)
 		{
-			return RunIn(home, Bin, "ProgressionDesktopLauncher.exe", out output, args);
+			return RunIn(home, "ProgressionDesktopLauncher.exe", out output, args);
 		}
 
 		/// <summary>Runs the core itself.</summary>
 		internal int Core(string home, out string output, params string[] args)
 		{
-			return RunIn(home, Bin, "ProgressionDesktopCore.exe", out output, args);
+			return RunIn(home, "ProgressionDesktopCore.exe", out output, args);
 		}
 
-		int RunIn(string home, string cwd, string exe, out string output, params string[] args)
+		int RunIn(string home, string exe, out string output, params string[] args)
 		{
-			using (Process process = Start(home, cwd, exe, args))
+			using (Process process = Start(home, exe, args))
 			{
 				output = process.StandardOutput.ReadToEnd();
 				Assert.True(process.WaitForExit(120000));
@@ -63,12 +65,12 @@ namespace BackEnd.Tests.Engine
 		}
 
 		/// <summary>Starts a run as RunIn does, without waiting for it; its output is to be read.</summary>
-		internal Process Start(string home, string cwd, string exe, params string[] args)
+		internal Process Start(string home, string exe, params string[] args)
 		{
 			ProcessStartInfo info = new ProcessStartInfo("mono", Path.Combine(Bin, exe) + " " + string.Join(" ", args));
 			info.UseShellExecute = false;
 			info.RedirectStandardOutput = true;
-			info.WorkingDirectory = cwd;
+			info.WorkingDirectory = Bin;
 			info.EnvironmentVariables["MONO_IOMAP"] = "all";
 			info.EnvironmentVariables["HOME"] = home;
 			info.EnvironmentVariables["MONO_REGISTRY_PATH"] = Dir("reg");

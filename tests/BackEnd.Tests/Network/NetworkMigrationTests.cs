@@ -14,6 +14,8 @@ namespace BackEnd.Tests.Network
 	/// find each other through the DNS-SD stand-in's folder (under the runs' shared temp folder) and
 	/// talk over loopback.
 	/// </summary>
+	// BetApp's store and apply stop every running betapp, so the classes that run it take turns
+	[Collection("BetApp")]
 	public class NetworkMigrationTests : IDisposable
 	{
 		readonly Engine.EngineTests m_engine = new Engine.EngineTests();
@@ -36,7 +38,7 @@ namespace BackEnd.Tests.Network
 
 		Process Start(string home, params string[] args)
 		{
-			Process process = m_engine.Start(home, Engine.EngineTests.Bin, "ProgressionDesktopLauncher.exe", args);
+			Process process = m_engine.Start(home, "ProgressionDesktopLauncher.exe", args);
 			process.StandardOutput.ReadToEndAsync();
 			return process;
 		}

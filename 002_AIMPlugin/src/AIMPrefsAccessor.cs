@@ -53,7 +53,7 @@ namespace AIMPlugin
 			SQLiteConnection d;
 			string filename = location.File;
 			
-			if( s_databases.ContainsKey(filename) )
+			if( s_databases.ContainsKey(filename) && (s_databases[filename] != null || !createIfNecessary) )
 			{
 				d = (SQLiteConnection) s_databases[filename];
 			}
@@ -96,7 +96,7 @@ namespace AIMPlugin
 					else
 					{
 						// A missing file with no creation is cached as null, so later calls for
-						// this file return null until Close, even with createIfNecessary set.
+						// this file return null until Close, unless createIfNecessary is set.
 						s_databases[filename] = null;
 						d = null;
 					}
@@ -119,15 +119,14 @@ namespace AIMPlugin
 			
 			SQLiteDataReader reader = command.ExecuteReader(CommandBehavior.SingleRow);
 			
+			object result = null;
 			if( reader.Read() )
 			{
 				// With SingleRow, only the first matching key is read.
-				return reader["value"];
+				result = reader["value"];
 			}
-			else
-			{
-				return null;
-			}
+			reader.Close();
+			return result;
 		}
 		
 		public void Insert (PackageLocation location, object theValue)

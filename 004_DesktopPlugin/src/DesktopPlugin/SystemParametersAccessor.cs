@@ -41,9 +41,9 @@ namespace DesktopPlugin
 			var s1 = paths["UserName"];
 			var s2 = paths["CurrentUser"];
 
-			// A plain string comparison, so it is exact and case-sensitive. Names that differ only
-			// in case count as different users, and all work is turned off.
-			currentUser = s1 == s2;
+			// An ordinal comparison that ignores case, as Windows does for user names. Names that
+			// differ only in case count as the same user.
+			currentUser = string.Equals(s1, s2, StringComparison.OrdinalIgnoreCase);
 		}
 
 		public void Close()

@@ -174,7 +174,7 @@ namespace EudoraPlugin
 						string name = ReadWord(lineReader);
 						// A note applies only to the contact from the most recent alias line with
 						// the same name. Other notes are ignored.
-						if (currentContact.ContactField("Name") == name){
+						if (currentContact != null && currentContact.ContactField("Name") == name){
 
 							MailingAddress workAddress = null;
 							MailingAddress personnalAddress = null;

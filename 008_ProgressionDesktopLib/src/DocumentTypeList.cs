@@ -98,6 +98,14 @@ namespace ProgressionDesktopLib
 			{
 				result = false;
 			}
+			catch (System.IO.IOException)
+			{
+				result = false;
+			}
+			catch (UnauthorizedAccessException)
+			{
+				result = false;
+			}
 
 			return result;
 		}
@@ -235,7 +243,8 @@ namespace ProgressionDesktopLib
 			}
 
 			// remove the final extension separator and space
-			result.Remove(result.Length - c_extensionSeparator.Length - 1, c_extensionSeparator.Length + 1);
+			if (result.Length > 0)
+				result.Remove(result.Length - c_extensionSeparator.Length - 1, c_extensionSeparator.Length + 1);
 
 			return result.ToString();
 		}

@@ -19,8 +19,8 @@ namespace ProgressionDesktopLib
 		}
 
 		/// <summary>
-		/// Neither name nor value is escaped; a value containing a double quote ends the entity
-		/// literal early.
+		/// The name is not escaped; the value has its double quotes, ampersands and percent
+		/// signs escaped before it is written.
 		/// </summary>
 		private const string EntityString = "<!ENTITY {0} \"{1}\">";
 
@@ -59,7 +59,7 @@ namespace ProgressionDesktopLib
 					string.Format(
 							EntityString,
 							name,
-							value));
+							value == null ? value : value.Replace("&", "&amp;").Replace("\"", "&quot;").Replace("%", "&#37;")));
 		}
 	}
 }

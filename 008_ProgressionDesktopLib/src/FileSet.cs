@@ -67,6 +67,9 @@ namespace ProgressionDesktopLib
             {
                 file = PathEx.GetFileName(fullPath);
                 folder = PathEx.GetDirectoryName(fullPath);
+                if (file.Length == 0 && folder != null
+                  && !folder.EndsWith(PathEx.DirectorySeparatorChar.ToString()))
+                    folder += PathEx.DirectorySeparatorChar;
             }
 
             m_file = (CaseInsensitiveString)file;
@@ -460,24 +463,38 @@ namespace ProgressionDesktopLib
             if (m_file == fileSet.m_file && m_folder == fileSet.m_folder && m_exclude == fileSet.m_exclude)
             {
                 if ((m_extensions == null && fileSet.m_extensions == null)
-                        || (m_extensions != null && fileSet.m_extensions != null && m_extensions == fileSet.m_extensions))
+                        || (m_extensions != null && fileSet.m_extensions != null && SameExtensions(m_extensions, fileSet.m_extensions)))
                     return true;
             }
 
             return false;
         }
 
+        private static bool SameExtensions(FileExtension[] a, FileExtension[] b)
+        {
+            if (a.Length != b.Length)
+                return false;
+            for (int i = 0; i < a.Length; i++)
+            {
+                if (!(a[i].Extension == b[i].Extension))
+                    return false;
+            }
+            return true;
+        }
+
         public override int GetHashCode()
         {
             StringBuilder builder = new StringBuilder(m_file);
             builder.Append(m_folder);
-            // Mixes the same fields Equals uses, and the array's reference hash, so equal sets
-            // hash alike.
+            // Mixes the same fields Equals uses, ignoring case, so equal sets hash alike.
             builder.Append(m_exclude.GetHashCode());
             if (m_extensions != null)
-                builder.Append(m_extensions.GetHashCode());
+            {
+                foreach (FileExtension fileExtension in m_extensions)
+                    builder.Append(fileExtension.Extension);
+            }
 
-            int result = builder.ToString().GetHashCode();
+            int result = builder.ToString().ToUpperInvariant().GetHashCode();
 
             return result;
         }

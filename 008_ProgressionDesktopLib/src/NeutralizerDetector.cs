@@ -384,7 +384,13 @@ namespace ProgressionDesktopLib
 				Uri uri = new Uri(GetType().Assembly.CodeBase);
 				string binDir = PathEx.GetDirectoryName(uri.LocalPath);
 
-				Assembly extractorAssembly = Assembly.LoadFrom(PathEx.Combine(binDir, @"SettingsPackageNeutralizer.dll"));
+				string extractorPath = PathEx.Combine(binDir, @"SettingsPackageNeutralizer.dll");
+				if (!FileEx.Exists(extractorPath))
+				{
+					return null;
+				}
+
+				Assembly extractorAssembly = Assembly.LoadFrom(extractorPath);
 				if (extractorAssembly == null)
 				{
 					return null;

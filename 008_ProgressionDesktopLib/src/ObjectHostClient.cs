@@ -97,7 +97,14 @@ namespace ProgressionDesktopLib
 		{
 			if (!m_stopped)
 			{
-				Stop();
+				try
+				{
+					Stop();
+				}
+				catch (Exception)
+				{
+					// The host may already be gone; nothing more can be done here
+				}
 			}
 		}
 

@@ -25,7 +25,7 @@ namespace ProgressionDesktopLib
       if (channel == null)
       {
         BinaryServerFormatterSinkProvider serverProvider = new BinaryServerFormatterSinkProvider();
-        serverProvider.TypeFilterLevel = TypeFilterLevel.Full;
+        serverProvider.TypeFilterLevel = TypeFilterLevel.Low;
 
         // create a channel property collection
         IDictionary channelProperties = new Hashtable();

@@ -576,9 +576,9 @@ namespace ProgressionDesktopLib
 					packageBlockRoot.SetAttribute( "Name", packageBlock.Name );
 					SetValue( packageBlockRoot, "Show", packageBlock.Show ? "true" : "false", "true" );
 					SetValue( packageBlockRoot, "Destination", packageBlock.Destination, string.Empty );
-					// Migrate is written against a fixed default of "false". Load, however, uses
-					// the parent's Migrate as the default.
-					SetValue( packageBlockRoot, "Migrate", packageBlock.Migrate ? "true" : "false", "false" );
+					// Migrate is always written, because Load uses the parent's Migrate as the
+					// default for a missing element.
+					SetValue( packageBlockRoot, "Migrate", packageBlock.Migrate ? "true" : "false", null );
 					// Icon, category, description, destinations and neutralizer information are
 					// written only in a full save. Show, Destination, Migrate, features and
 					// children are always written.

@@ -143,7 +143,7 @@ namespace ProgressionDesktopLib
 			if (this.Version != null)
 			{
 				XmlElement versionElement = templateDoc.CreateElement("Version");
-				versionElement.InnerText = this.Version.ToString(3);
+				versionElement.InnerText = (this.Version.Build < 0) ? this.Version.ToString() : this.Version.ToString(3);
 				templateRoot.AppendChild(versionElement);
 			}
 				
@@ -497,7 +497,7 @@ namespace ProgressionDesktopLib
 								// the detected current user, or to a user of the same name.
 								if (userBlock.Migrate && (userBlock.Destination == null || userBlock.Destination == string.Empty))
 								{
-									if (userBlock.CurrentUser)
+									if (userBlock.CurrentUser && currentDetectedUserBlock != null)
 									{
 										userBlock.Destination = currentDetectedUserBlock.Name;
 										userBlock.Password = currentDetectedUserBlock.Password;
@@ -527,7 +527,7 @@ namespace ProgressionDesktopLib
 								}
 								else
 								{
-									if (userBlock.CurrentUser)
+									if (userBlock.CurrentUser && currentDetectedUserBlock != null)
 									{
 										userBlock.Destination = currentDetectedUserBlock.Name;
 									}

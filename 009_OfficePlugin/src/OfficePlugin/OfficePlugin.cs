@@ -749,9 +749,9 @@ namespace OfficePlugin
         {
             try
             {
-                // Version 12 dictionaries are written as UTF-16 and all others as ASCII.
-                // Characters outside ASCII are lost in the ASCII case.
-                using (StreamWriter writer = new StreamWriterEx(pathToDictionary, false, unicodeDictionaries ? Encoding.Unicode : Encoding.ASCII))
+                // Version 12 dictionaries are written as UTF-16 and all others in the system
+                // ANSI code page.
+                using (StreamWriter writer = new StreamWriterEx(pathToDictionary, false, unicodeDictionaries ? Encoding.Unicode : Encoding.Default))
                 {
                     if (dictionaryElement.HasAttribute(Language))
                     {
@@ -1792,7 +1792,7 @@ namespace OfficePlugin
                     string charEntry;
                     if (multiByte == 0)
                     {
-                        charEntry = new string(ascii.ReadChars(charCount));
+                        charEntry = Encoding.Default.GetString(ascii.ReadBytes(charCount));
                     }
                     else if (multiByte == 1)
                     {

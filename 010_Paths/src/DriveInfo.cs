@@ -96,6 +96,7 @@ namespace Paths
 			MatchDriveCategory( pathSrcDictionary, ramDisks, ramDisksNew );
 
 			System.Collections.ArrayList unknownDisksLeft = new System.Collections.ArrayList();
+			System.Collections.ArrayList keptDiskNames = new System.Collections.ArrayList();
 
 			// Display-name matches win over everything. With no display-name match, a drive whose
 			// letter is free on the target keeps its letter, and a drive whose letter is taken is
@@ -123,6 +124,7 @@ namespace Paths
 					if( !bSameNameFound )
 					{
 						pathSrcDictionary.FolderPaths[unknownDisk.Name] = unknownDisk.Name;
+						keptDiskNames.Add( unknownDisk.Name );
 					}
 					else
 					{
@@ -147,6 +149,11 @@ namespace Paths
 				// Upper-cased because the table keys are written as "C:\" with an upper-case
 				// letter. A target name not of that form just adds an unused key.
 				unusedDrives[newDrive.Name.ToUpper(System.Globalization.CultureInfo.InvariantCulture)] = false;
+			}
+
+			foreach( string keptDiskName in keptDiskNames )
+			{
+				unusedDrives[keptDiskName.ToUpper(System.Globalization.CultureInfo.InvariantCulture)] = false;
 			}
 
 			foreach( DriveInfo unavailableDrive in unknownDisksLeft )

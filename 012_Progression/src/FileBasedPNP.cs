@@ -277,13 +277,10 @@ namespace Progression
 				}
 				catch( FileSystemException ex )
 				{
-					Exception ex2 = ExceptionHelper.GetInnermostException( ex );
-
 					// An IOException while the temp storage disk has less than 1 MB free is
-					// swallowed, so the close returns without throwing. Every other failure is
-					// rethrown as a PlatformNeutralPackageException.
-					if( !( ex2 is IOException ) || !DiskIsFull( m_tmpFileStorage, c_fileReadSize ) )
-						throw new PlatformNeutralPackageException( ex2.Message, ex2 );
+					// rethrown as a PlatformNeutralPackageOutOfDiskSpaceException, every other
+					// failure as a PlatformNeutralPackageException.
+					ThrowInnerMostExceptionAsPNPException( ex, m_tmpFileStorage, c_fileReadSize );
 				}
 			}
 
@@ -471,7 +468,7 @@ namespace Progression
 			try
 			{
 				AbstractFolder folder = m_zipArchive.GetFolder( m_zipEvents, null, virtualPath );
-				return ( folder != null );
+				return ( folder != null && folder.Exists );
 			}
 			catch( System.Threading.ThreadAbortException )
 			{

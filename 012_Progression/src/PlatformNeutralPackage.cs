@@ -1093,8 +1093,8 @@ namespace Progression
         }
         public IEnumerator EnumerateFolders()
         {
-            // This overload enumerates files, not folders, at the package root.
-            return EnumerateFiles(String.Empty);
+            // This overload enumerates folders at the package root.
+            return EnumerateFolders(String.Empty);
         }
         public IEnumerator EnumerateFolders(string path)
         {

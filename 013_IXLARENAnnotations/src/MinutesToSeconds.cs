@@ -7,8 +7,8 @@ public class MinutesToSeconds : Attribute, IIxlarenAnnotation
 {
     public string ConvertValue<T>(T value)
     {
-        // Convert.ToInt32 rounds fractional minutes and throws on overflow or non-numeric input; 3
-        // gives "180".
-        return (Convert.ToInt32(value) * 60).ToString();
+        // Fractional minutes are kept and the result is rounded to whole seconds; throws on overflow or
+        // non-numeric input; 3 gives "180".
+        return Convert.ToInt32(Convert.ToDecimal(value) * 60).ToString();
     }
 }

@@ -415,6 +415,8 @@ namespace StandardTransform
 			// The hard cast throws if the value is not a KeyTree. The key-to-value direction uses
 			// 'as' instead and returns null.
 			KeyTree tree = (KeyTree)options.theValue;
+			if (tree == null)
+				return null;
 			KeyTree mirror = new KeyTree(tree.Key);
 			foreach (KeyTree.Value kt in tree.Values)
 			{

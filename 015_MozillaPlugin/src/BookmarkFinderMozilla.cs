@@ -229,7 +229,7 @@ namespace MozillaPlugin
 							description = XmlEncoder.DecodeValue(description);
 
 							// Folder
-							bookmarkFolderPath = bookmarkFolderPath == String.Empty ? "/" : bookmarkFolderPath;
+							string bookmarkFolder = bookmarkFolderPath == String.Empty ? "/" : bookmarkFolderPath;
 							
 							// Entries with no HREF and no feed URL are skipped. previousItem still
 							// points at the item before them.
@@ -240,7 +240,7 @@ namespace MozillaPlugin
 								bookmark.URL = url;
 								bookmark.FilePath = filePath; 
 								bookmark.Description = description;
-								bookmark.Folder = bookmarkFolderPath;
+								bookmark.Folder = bookmarkFolder;
 								bookmark.RssFeedURL = rssUrl;
 								bookmark.ShortcutUrl = shortcut;
 								bookmark.Icon = icon;
@@ -408,7 +408,7 @@ namespace MozillaPlugin
 					}
 						
 					sw.WriteLine(String.Format("<DT><A HREF=\"{0}\"{1}>{2}</A>", 
-						bookmark.URL, icon, bookmark.Description));
+						bookmark.URL, icon, XmlEncoder.EncodeValue(bookmark.Description)));
 						
 					if (bookmark.ExtraDescription != null && bookmark.ExtraDescription.Length > 0)
 					{

@@ -45,7 +45,7 @@ namespace MozillaPlugin
 				{
 					int firstIndex = cell.IndexOf(DereferenceToken);
 					int secondIndex = cell.IndexOf(DereferenceToken, firstIndex + 1);
-					if (secondIndex == -1)
+					if (secondIndex == -1 || secondIndex == cell.Length - 1)
 					{
 						// ^limit^
 						s = cell.Split(new Char[]{DereferenceToken});

@@ -452,7 +452,7 @@ namespace MozillaPlugin
 								// delete this row
 								if (row.Count == 0 && rowOp == MorkUpdate.EUpdateOperation.Cut)
 								{
-									table[foundRowId] = row;
+									table.Remove(foundRowId);
 								}
 								else
 								{
@@ -522,7 +522,7 @@ namespace MozillaPlugin
 								Hashtable row = (Hashtable) table[foundRowId];
 
 								// Clear all cells in the row
-								foreach (String key in row.Keys)
+								foreach (String key in new ArrayList(row.Keys))
 								{
 									row[key] = String.Empty;
 								}

@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Specialized;
 using System.Diagnostics;
+using System.Globalization;
 using System.IO;
 using System.Security.Cryptography;
 using System.Text.RegularExpressions;
@@ -389,6 +390,7 @@ namespace MozillaPlugin
 
 						bool readingFilters = true;
 						ArrayList filters = new ArrayList();
+						m_line = string.Empty;
 
 						while( readingFilters )
 						{
@@ -689,7 +691,7 @@ namespace MozillaPlugin
 						{
 							// The date is parsed and then reformatted with the current culture's
 							// short date format, so the stored text depends on locale.
-							string date = Convert.ToDateTime( match.Groups[ "object" ].Value ).ToShortDateString();
+							string date = Convert.ToDateTime( match.Groups[ "object" ].Value, CultureInfo.InvariantCulture ).ToShortDateString();
 							condition.Object = date;
 						}
 						else

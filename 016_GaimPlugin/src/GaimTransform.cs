@@ -189,7 +189,7 @@ namespace GaimPlugin
                         {
                             // The value is an XPath predicate that selects the existing message by
                             // its name.
-                            retVal.AddValue(key, string.Format("@name='{0}'", key));
+                            retVal.AddValue(key, string.Format("@name={0}", ToXPathLiteral(key)));
                             messageNameWasntFound = false;
                             break;
                         }
@@ -265,6 +265,10 @@ namespace GaimPlugin
                 {
                     // Unlike the other loaders, an XmlException here also ends with null.
                     return null;
+                }
+                finally
+                {
+                    xtr.Close();
                 }
 
                 string pluginName = GetPluginName(options.setting.Name);
@@ -358,10 +362,9 @@ namespace GaimPlugin
 
                 }
 
-                // The plugin path is placed in single quotes in the XPath, so a path containing a
-                // quote would break the expression.
-                string pluginXmlFilePath = string.Format("/pref/pref[@name='gaim']/pref[@name='gtk']/pref[@name='plugins']/pref[@name='loaded'][@type='stringlist']/item[@value='{0}']",
-                    pluginLocationPath);
+                // The plugin path is placed in the XPath as a quoted literal.
+                string pluginXmlFilePath = string.Format("/pref/pref[@name='gaim']/pref[@name='gtk']/pref[@name='plugins']/pref[@name='loaded'][@type='stringlist']/item[@value={0}]",
+                    ToXPathLiteral(pluginLocationPath));
 
                 XmlNode pluginNode = xmlDoc.SelectSingleNode(pluginXmlFilePath, xmlNSManager);
 
@@ -409,6 +412,15 @@ namespace GaimPlugin
                     return null;
             }
             return string.Format("{0}{1}", pluginName, osSpecificExtension);
+        }
+
+        private static string ToXPathLiteral(string value)
+        {
+            if (value.IndexOf('\'') < 0)
+                return "'" + value + "'";
+            if (value.IndexOf('"') < 0)
+                return "\"" + value + "\"";
+            return "concat('" + value.Replace("'", "',\"'\",'") + "')";
         }
 
         public object ProxyProtocolDescriptionExtract(TransformOptions options)

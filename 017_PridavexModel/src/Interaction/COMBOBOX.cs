@@ -19,7 +19,7 @@ namespace Pridavex.Model.Interaction {
     [System.SerializableAttribute()]
     [System.Diagnostics.DebuggerStepThroughAttribute()]
     [System.ComponentModel.DesignerCategoryAttribute("code")]
-    [System.Xml.Serialization.XmlRootAttribute("TIME_ZONE_", Namespace="", IsNullable=false)]
+    [System.Xml.Serialization.XmlRootAttribute("COMBOBOX_", Namespace="", IsNullable=false)]
     public class COMBOBOX : MultiValueBaseControl {
         
         private LIST __LIST_;

@@ -479,7 +479,7 @@ namespace Pridavex.SB.ServerInclude
 			            VALUES
 			            (@scriptName, @scriptId, @agentGuid, @execScriptTime, @runCount, @logLevel, @execPeriod)", conn);
                 // A null runCount is stored as 1 and a null logLevel as 0. The execPeriod value is
-                // stored from the TimeSpan's Seconds component, or 0 when it is null.
+                // stored as the TimeSpan's whole length in seconds, or 0 when it is null.
                 retval.Parameters.AddRange(new SqlParameter[] { 
                     new SqlParameter("scriptName", scriptName), 
                     new SqlParameter("scriptId", scriptId), 
@@ -487,7 +487,7 @@ namespace Pridavex.SB.ServerInclude
                     new SqlParameter("execScriptTime", execScriptTime), 
                     new SqlParameter("runCount", runCount ?? 1),
                     new SqlParameter("logLevel", logLevel ?? 0),
-                    new SqlParameter("execPeriod", execPeriod.HasValue ? execPeriod.Value.Seconds : 0)
+                    new SqlParameter("execPeriod", execPeriod.HasValue ? (int)execPeriod.Value.TotalSeconds : 0)
                 });
 
                 return retval;

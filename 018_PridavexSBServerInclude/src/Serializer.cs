@@ -110,7 +110,10 @@ namespace Pridavex.SB.ServerInclude
                     }
                     else
                     {
-                        listToSerializeOptionsTo.Items.Add(new ListItem(name, value));
+                        if (listToSerializeOptionsTo.Items.FindByValue(value) == null)
+                        {
+                            listToSerializeOptionsTo.Items.Add(new ListItem(name, value));
+                        }
 
                         fieldNumber = int.Parse(value);
                     }

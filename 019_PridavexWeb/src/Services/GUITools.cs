@@ -37,6 +37,7 @@ namespace Pridavex.Web.Services
         private WebFoundationConstantsProfile m_webFoundationContants;
         private bool            m_isLoaded = false;
         private DateTime m_loadTime = new DateTime();
+        private readonly object m_resLock = new object();
         private bool m_isLoaded2 = false;
         private DateTime m_loadTime2 = new DateTime();
         private Hashtable m_themeConstants = new Hashtable();
@@ -255,8 +256,7 @@ namespace Pridavex.Web.Services
             try {
                 //check the timestamp to see if we should reload the configuration file
                 if ((!m_isLoaded) || (lastModified > this.m_loadTime)) {
-                    object lockObject = new Object();
-                    lock (lockObject) {
+                    lock (m_resLock) {
                         // The table is emptied before parsing, so if parsing fails the table stays
                         // empty and the load flag keeps its old value.
                         m_resConstants.Clear();

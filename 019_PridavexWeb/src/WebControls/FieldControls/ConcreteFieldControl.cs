@@ -17,6 +17,7 @@ namespace Pridavex.Web.WebControls.FieldControls
 	public class ConcreteFieldControl : ConcreteWebControl, IWebControl
 	{
 		private bool m_ajaxifySelf;
+		private Control m_baseControl;
 
 		public ConcreteFieldControl()
 		{}
@@ -263,6 +264,7 @@ namespace Pridavex.Web.WebControls.FieldControls
 
 			Control _bc = null;
 			_bc = this.GetBaseControl();
+			m_baseControl = _bc;
 			// The base control must be added before base.OnInit so it exists when child
 			// initialization runs.
 			this.Controls.Add(_bc);
@@ -270,8 +272,8 @@ namespace Pridavex.Web.WebControls.FieldControls
 		}
 
 		/// <summary>
-		/// Builds a new instance on every call, so GetPostbackControlsByEventType returns a
-		/// different object from the one added in OnInit.
+		/// Builds a new instance on every call; the one added in OnInit is kept for
+		/// GetPostbackControlsByEventType.
 		/// </summary>
 		public virtual Control GetBaseControl()
 		{
@@ -638,7 +640,7 @@ namespace Pridavex.Web.WebControls.FieldControls
 			switch (_type)
 			{
 				case EventTypesLibrary.EventableBaseControl:
-					_list.Add(this.GetBaseControl());
+					_list.Add(m_baseControl ?? this.GetBaseControl());
 					break;
 				default:
 					break;

@@ -70,9 +70,12 @@ namespace Pridavex.Web.WebControls.FieldControls
                 // and GetBaseControl later reads its initial date from the configuration.
                 if (m_baseControl != null)
                 {
-                    if (this.EditMode)
+                    if (this.EditMode && !this.Protected)
                     {
-                        (this.GetBaseControl() as K_Base_DatePickerControl).SelectedDate = DateTime.Parse(value);
+                        if (string.IsNullOrEmpty(value))
+                            (this.GetBaseControl() as K_Base_DatePickerControl).SelectedDate = null;
+                        else
+                            (this.GetBaseControl() as K_Base_DatePickerControl).SelectedDate = DateTime.Parse(value);
                     }
                     else
                     {
@@ -155,7 +158,7 @@ namespace Pridavex.Web.WebControls.FieldControls
                     Literal l = new Literal();
 
                     if (_outDate.SelectedDate != null)
-                        l.Text = _outDate.SelectedDate.Value.ToString(GetFormatMask(), _outDate.Culture);
+                        l.Text = _outDate.SelectedDate.Value.ToString(GetFormatMask() == null ? "d" : GetFormatMask(), _outDate.Culture);
 
                     p.Controls.Add(l);
                     m_baseControl = p;                  

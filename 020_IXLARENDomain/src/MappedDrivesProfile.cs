@@ -23,9 +23,11 @@ namespace IXLAREN.Domain
         {
             ICriterion[] cril = new ICriterion[1];
             cril[0] = new EqExpression("Name", profileName);
-            // Indexing [0] throws ArgumentOutOfRangeException when no profile has this name,
-            // unlike the printer lookup, which returns null.
-            return FindAll(cril)[0];
+            IList<MappedDrivesProfile> res = FindAll(cril);
+            // Returns null when no profile has this name, like the printer lookup.
+            if (res.Count > 0)
+                return res[0];
+            return null;
         }
     }
     #endregion
@@ -176,9 +178,10 @@ namespace IXLAREN.Domain
         {
             foreach (MappedDriveProfileMapping existingMappingData in ProfileMappingList)
             {
-                // Matches by ID; several unsaved mappings all have ID -1, so only the first of
-                // them in the list is removed.
-                if (mappedDriveData.ID == existingMappingData.ID)
+                // Matches by ID; unsaved mappings all have ID -1, so those are also matched by
+                // drive letter.
+                if (mappedDriveData.ID == existingMappingData.ID
+                    && (mappedDriveData.ID != -1 || mappedDriveData.MappedDrive == existingMappingData.MappedDrive))
                 {
                     // Removing inside foreach is allowed only because the break follows right
                     // after.

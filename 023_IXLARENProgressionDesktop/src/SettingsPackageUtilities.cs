@@ -97,7 +97,7 @@ namespace IXLAREN.ProgressionDesktop
 
                 //if we get this far, there are no IXLAREN Annotations - there is no conversion routine - we're returning
                 //normalized value
-                return val.ToString();
+                return val == null ? "" : val.ToString();
             }
             else
             {

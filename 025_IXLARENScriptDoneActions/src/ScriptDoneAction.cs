@@ -221,8 +221,13 @@ namespace IXLAREN.ScriptDoneActions
                 return true;
             DatabaseUtilities.InsertTempData(GateName + " Gate", StartTime.ToLongDateString() + " " + StartTime.ToLongTimeString(), DateTime.MaxValue);
             // Insert then recount narrows the race: if two runs inserted at once, both see more
-            // than one row and both back off.
-            return CountStartTimes() > 1;
+            // than one row, clear the gate rows and both back off.
+            if (CountStartTimes() > 1)
+            {
+                RemoveStartTimes();
+                return true;
+            }
+            return false;
         }
         protected int CountStartTimes()
         {

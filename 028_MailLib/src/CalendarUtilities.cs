@@ -218,8 +218,8 @@ namespace MailLib
                 if(appointmentContacts != null)
                 {
                     // Unlike attachments, the contacts value is hard-cast here, so a non-ArrayList
-                    // value throws. Empty contact strings are skipped. Contacts are exported but
-                    // never read back by ParseCalendarXML.
+                    // value throws. Empty contact strings are skipped. ParseCalendarXML reads the
+                    // Contact elements back into the Contacts field.
                     ArrayList contacts = (ArrayList) appointmentContacts;
                     if(contacts.Count > 0)
                     {
@@ -770,6 +770,20 @@ namespace MailLib
                     if(attachments.Count > 0)
                     {
                         appointment.AddField("Attachment", attachments);
+                    }
+                }
+
+                XmlElement contactsElement = appointmentElement.SelectSingleNode("Contacts") as XmlElement;
+                if(contactsElement != null)
+                {
+                    ArrayList contacts = new ArrayList();
+                    foreach(XmlElement contact in contactsElement.SelectNodes("Contact"))
+                    {
+                        contacts.Add(contact.InnerText);
+                    }
+                    if(contacts.Count > 0)
+                    {
+                        appointment.AddField("Contacts", contacts);
                     }
                 }
                 

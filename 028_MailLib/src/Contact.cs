@@ -127,12 +127,13 @@ namespace MailLib
 			{
 				bool isEmpty = true;
 				int totalFieldLengths = 0;
-				// Every stored value must be non-null, since each one's Length is read here.
+				// A value stored as null counts as zero length.
 				foreach ( string contactValue in m_contactFields.Values )
 				{
 					// Only the total matters here. For example, values "" and "Bob" add up to 3,
 					// which makes the contact non-empty.
-					totalFieldLengths += contactValue.Length;
+					if ( contactValue != null )
+						totalFieldLengths += contactValue.Length;
 				}
 
 				if ( totalFieldLengths > 0 )

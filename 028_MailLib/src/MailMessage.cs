@@ -240,8 +240,8 @@ namespace MailLib
     protected static string s_currentMailStreamIdentifier = null;
 
     /// <summary>
-    /// The static stream is left set after closing, so a later read on the same identifier would
-    /// reuse a closed stream.
+    /// The static stream and identifier are cleared after closing, so a later read on the same
+    /// identifier reopens the data file.
     /// </summary>
     public static void CloseMailStream()
     {
@@ -249,6 +249,8 @@ namespace MailLib
       {
         s_currentMailStream.Close();
       }
+      s_currentMailStream = null;
+      s_currentMailStreamIdentifier = null;
     }
 
     public void ReferenceOrCreateStream( PlatformNeutralPackage pnp, ref Stream currentMailStream, ref string currentStreamIdentifier )
@@ -306,9 +308,8 @@ namespace MailLib
         {
           int headersCount = CheckedLength( headersLength, s_currentMailStream );
           byte[] headerBytes = new byte[ headersCount ];
-          // The count returned by Read is ignored, so a short read would leave trailing zero
-          // bytes.
-          s_currentMailStream.Read( headerBytes, 0, headersCount );
+          // Reads are repeated until the requested count arrives or the stream ends.
+          ReadFully( s_currentMailStream, headerBytes, headersCount );
           Headers = Encoding.UTF8.GetString( headerBytes );
         }
 
@@ -316,14 +317,14 @@ namespace MailLib
         {
           int bodyCount = CheckedLength( bodyLength, s_currentMailStream );
           Body = new byte[ bodyCount ];
-          s_currentMailStream.Read( Body, 0, bodyCount );
+          ReadFully( s_currentMailStream, Body, bodyCount );
         }
 
         if ( flagsLength > 0 )
         {
           int flagsCount = CheckedLength( flagsLength, s_currentMailStream );
           byte[] flagBytes = new byte[ flagsCount ];
-          s_currentMailStream.Read( flagBytes, 0, flagsCount );
+          ReadFully( s_currentMailStream, flagBytes, flagsCount );
           LoadFlagsFromBytes( flagBytes );
         }
       }
@@ -339,6 +340,20 @@ namespace MailLib
       }
 
       return ( int )length;
+    }
+
+    private static void ReadFully( Stream stream, byte[] buffer, int count )
+    {
+      int offset = 0;
+      while ( offset < count )
+      {
+        int read = stream.Read( buffer, offset, count - offset );
+        if ( read <= 0 )
+        {
+          break;
+        }
+        offset += read;
+      }
     }
 
     public void SerializeToFile( XmlElement mailMessageElement, PlatformNeutralPackage pnp )

@@ -294,8 +294,8 @@ namespace MailLib
 						if (actionize.SelectSingleNode("Type") != null)
 						{
 							#region Trigger Action Type
-							// Matching is exact and case-sensitive on the enum name. Forward has
-							// no branch, so a saved Forward action is read back as Unknown.
+							// Matching is exact and case-sensitive on the enum name. Text that
+							// matches no branch is read back as Unknown.
 							if (actionize.SelectSingleNode("Type").InnerText == MsgFilterAction.ActionType.MoveToFolder.ToString())
 							{
 								outActionType = MsgFilterAction.ActionType.MoveToFolder;
@@ -335,6 +335,10 @@ namespace MailLib
 							else if (actionize.SelectSingleNode("Type").InnerText == MsgFilterAction.ActionType.FetchBodyFromPop3.ToString())
 							{
 								outActionType = MsgFilterAction.ActionType.FetchBodyFromPop3;
+							}
+							else if (actionize.SelectSingleNode("Type").InnerText == MsgFilterAction.ActionType.Forward.ToString())
+							{
+								outActionType = MsgFilterAction.ActionType.Forward;
 							}
 							else
 							{
@@ -607,12 +611,12 @@ namespace MailLib
 		{
 			set	
 			{
-				// For MarkAsJunk, "0" is stored as "false" and any other value, including an empty
-				// string, as "true". The value written by SaveXML is then that text rather than
-				// the original input.
+				// For MarkAsJunk, "0" or "false" is stored as "false" and any other value,
+				// including an empty string, as "true". The value written by SaveXML is then that
+				// text rather than the original input.
 				if (this.Type == ActionType.MarkAsJunk)
 				{
-					if (value == "0")
+					if (value == "0" || value == "false")
 					{
 						m_value = "false";
 					}

@@ -779,6 +779,20 @@ namespace MailLib
 					}
 				}
 
+				XmlElement contactsElement = taskElement.SelectSingleNode("Contacts"/*MAGIC STRING*/) as XmlElement;
+				if (contactsElement != null)
+				{
+					ArrayList contacts = new ArrayList();
+					foreach (XmlElement contactElement in contactsElement.SelectNodes("Contact"/*MAGIC STRING*/))
+					{
+						contacts.Add(contactElement.InnerText);
+					}
+					if (contacts.Count > 0)
+					{
+						task.AddField("Contacts"/*MAGIC STRING*/, contacts);
+					}
+				}
+
 				tempList.Add(task);
 			}
 			// Tasks come back in document order. An input with no children yields an empty array,

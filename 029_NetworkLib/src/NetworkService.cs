@@ -28,6 +28,7 @@ namespace NetworkLib
 		// extra instance data
 		IChannel m_clientChannel = null;
 		IChannel m_serverChannel = null;
+		static int s_channelRefCount = 0;
 
 		public NetworkService(string serviceName)
 		{
@@ -51,6 +52,7 @@ namespace NetworkLib
 						m_serverChannel = new TcpChannel(properties, new BinaryClientFormatterSinkProvider(), serverProvider);
 						ChannelServices.RegisterChannel(m_serverChannel);
 					}
+					Interlocked.Increment(ref s_channelRefCount);
 				}
 
 				ChannelDataStore data = (ChannelDataStore)((TcpChannel)m_serverChannel).ChannelData;
@@ -89,6 +91,7 @@ namespace NetworkLib
 					m_clientChannel = new TcpChannel(properties, new BinaryClientFormatterSinkProvider(), serverProvider);
 					ChannelServices.RegisterChannel(m_clientChannel);
 				}
+				Interlocked.Increment(ref s_channelRefCount);
 			}
 
 
@@ -131,12 +134,14 @@ namespace NetworkLib
 
 			if (m_serverChannel != null)
 			{
-				ChannelServices.UnregisterChannel(m_serverChannel);
+				if (Interlocked.Decrement(ref s_channelRefCount) == 0)
+					ChannelServices.UnregisterChannel(m_serverChannel);
 				m_serverChannel = null;
 			}
 			if (m_clientChannel != null)
 			{
-				ChannelServices.UnregisterChannel(m_clientChannel);
+				if (Interlocked.Decrement(ref s_channelRefCount) == 0)
+					ChannelServices.UnregisterChannel(m_clientChannel);
 				m_clientChannel = null;
 			}
 		}

@@ -104,12 +104,14 @@ namespace NetworkLib
 
 			// try to connect to the address we found
 			IPEndPoint endPoint = new IPEndPoint(m_retrievingService.IP, m_retrievingService.Port);
-			Socket socket = new Socket(endPoint.AddressFamily, SocketType.Stream, ProtocolType.Tcp);
-			socket.Connect(endPoint);
-			if (socket.Connected)
-				return m_retrievingService;
-			else
-				return null;
+			using (Socket socket = new Socket(endPoint.AddressFamily, SocketType.Stream, ProtocolType.Tcp))
+			{
+				socket.Connect(endPoint);
+				if (socket.Connected)
+					return m_retrievingService;
+				else
+					return null;
+			}
 		}
 
 		void OnResolveReply(ServiceRef sdRef, ServiceFlags flags, int interfaceIndex, ErrorCode errorCode, string fullName, string hostName, int port, byte[] txtRecord)

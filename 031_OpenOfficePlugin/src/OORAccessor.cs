@@ -124,12 +124,13 @@ namespace OpenOfficePlugin
 				if (null == m_docUser)
 				{
 					// Create the oor registry file here
-					int childFilenameStart = location.File.LastIndexOf(PathEx.DirectorySeparatorChar);
+					string filePath = location.File.Replace('/', PathEx.DirectorySeparatorChar);
+					int childFilenameStart = filePath.LastIndexOf(PathEx.DirectorySeparatorChar);
 					// Takes the file name without its last five characters, so a name ending in
 					// ".xcu" keeps only its stem, e.g. "Common.xcu" becomes "Common".
-					string packageFilename = location.File.Substring(childFilenameStart + 1, location.File.Length - 5 - childFilenameStart);
+					string packageFilename = filePath.Substring(childFilenameStart + 1, filePath.Length - 5 - childFilenameStart);
 					
-					string docDirectory = location.File.Substring(0, childFilenameStart);
+					string docDirectory = filePath.Substring(0, childFilenameStart);
 					int parentDocDirectoryStart = docDirectory.LastIndexOf(PathEx.DirectorySeparatorChar);
 					string parentDocDirectory = docDirectory.Substring(parentDocDirectoryStart + 1);
 
@@ -204,7 +205,7 @@ namespace OpenOfficePlugin
 				// when loading fails.
 				m_docUser = OpenPossiblyMalformedXML(location.File.Replace('/', PathEx.DirectorySeparatorChar), tempFilename, m_nameManager.NameTable);
 
-				if (m_docUser != null)
+				if (m_docUser != null && m_docUser.DocumentElement != null)
 				{
 					m_openUserFiles[location.File] = m_docUser;
 				}

@@ -121,7 +121,7 @@ namespace OpenOfficePlugin
 					{
 						// work out which one we're looking for
 						string binFileName = String.Empty;
-						// A Star package that is not Writer, Calc or Impress keeps an empty name,
+						// A Star package that matches none of the modules below keeps an empty name,
 						// so the check looks for the program directory itself.
 						if (package.Name.IndexOf("Writer") > -1)
 						{
@@ -134,6 +134,18 @@ namespace OpenOfficePlugin
 						else if (package.Name.IndexOf("Impress") > -1)
 						{
 							binFileName = "simpress";
+						}
+						else if (package.Name.IndexOf("Draw") > -1)
+						{
+							binFileName = "sdraw";
+						}
+						else if (package.Name.IndexOf("Base") > -1)
+						{
+							binFileName = "sbase";
+						}
+						else if (package.Name.IndexOf("Math") > -1)
+						{
+							binFileName = "smath";
 						}
 
 						// we've found StarOffice, but we may or may not have the runtimes installed, so we need to check

@@ -81,7 +81,7 @@ namespace SettingsPackageLib
 				{
 					if (node.LocalName == PackageSchema.SettingElement)
 					{
-						itemsList.Add(new PackageSetting(node, null));
+						itemsList.Add(new PackageSetting(node, this));
 					}
 					else if (node.LocalName == PackageSchema.SettingsListElement)
 					{

@@ -20,7 +20,7 @@ namespace Users
 		public bool Load()
 		{
 			// store context info
-			m_oldEnvironment = new Hashtable();
+			m_oldEnvironment = new Hashtable(StringComparer.OrdinalIgnoreCase);
 
 			string profilePath = UserProfile.GetProfilePath(m_user);
 			// An empty path means the user has no profile, so nothing is changed and Unload has

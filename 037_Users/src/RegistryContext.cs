@@ -80,7 +80,8 @@ namespace Users
 			}
 
 			// Increment load count
-			m_loadCount++;
+			if (userHiveIsLoaded)
+				m_loadCount++;
 
 			return userHiveIsLoaded;
 		}

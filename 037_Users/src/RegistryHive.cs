@@ -152,9 +152,12 @@ namespace Users
 				success = false;
 			}
 
-			StreamWriter writer = new StreamWriterEx(filePath, false, Encoding.UTF8);
-			xmldoc.Save(writer);
-			writer.Close();
+			if (success)
+			{
+				StreamWriter writer = new StreamWriterEx(filePath, false, Encoding.UTF8);
+				xmldoc.Save(writer);
+				writer.Close();
+			}
 
 			return success;
 		}
@@ -262,14 +265,11 @@ namespace Users
 		}
 
 		/// <summary>
-		/// Existing data is deleted before the file is read, so a missing or malformed file leaves
-		/// the key empty; an exception from Load propagates instead of returning false.
+		/// Existing data is deleted only after the file is read, so a missing or malformed file
+		/// leaves the key untouched; an exception from Load propagates instead of returning false.
 		/// </summary>
 		protected bool RestoreRegKey(RegistryKeyEx key, string filePath)
 		{
-			// Clear existing registry data
-			ClearRegKey(key);
-
 			// Write new registry data
 			XmlDocument xmldoc = new XmlDocument();
 			// With no resolver, external entities and DTDs named by the file are not fetched while
@@ -278,6 +278,9 @@ namespace Users
 			StreamReader reader = new StreamReaderEx(filePath, Encoding.UTF8);
 			xmldoc.Load(reader);
 			reader.Close();
+
+			// Clear existing registry data
+			ClearRegKey(key);
 
 			// Assume existence of Root Element before recursive save.
 			XmlElement rootElement = xmldoc.DocumentElement;

@@ -135,7 +135,12 @@ namespace Users
 					subKeyExists.Close();
 					// store previous registry keys
 					m_savedKeysPaths[subKeyPath] = GetSavedPath(subKeyPath);
-					success = SaveSubKey(loggedInUserKey, subKeyPath, m_savedKeysPaths[subKeyPath]) && success;
+					if (!SaveSubKey(loggedInUserKey, subKeyPath, m_savedKeysPaths[subKeyPath]))
+					{
+						success = false;
+						m_savedKeysPaths[subKeyPath] = null;
+						continue;
+					}
 					try
 					{
 						// delete previous registry keys
@@ -148,6 +153,7 @@ namespace Users
 					catch (Exception)
 					{
 						success = false;
+						m_savedKeysPaths[subKeyPath] = null;
 						// If the delete fails, the copy is skipped so the original key is not
 						// overwritten while it is still in place.
 						continue;
@@ -193,6 +199,10 @@ namespace Users
 			// write migrating user's current settings back to registry
 			foreach (string subKeyPath in KeysToSwap)
 			{
+				if ((bool)m_loggedInUserKeyExists[subKeyPath] && m_savedKeysPaths[subKeyPath] == null)
+				{
+					continue;
+				}
 				// The current contents, including any changes, are first written back into the
 				// migrating user's hive, then the logged-in user's saved copy replaces them.
 				string tempFilePath = PathEx.GetTempFileName();
@@ -201,6 +211,21 @@ namespace Users
 				{
 					string systemMigratingUserPath = Path.Combine(RegistryPath.RemoveRoot(MigratingUserRegistryPath), subKeyPath);
 					success = RestoreSubKey(RegistryEx.Users, systemMigratingUserPath, tempFilePath) && success;
+					if (!(bool)m_loggedInUserKeyExists[subKeyPath])
+					{
+						try
+						{
+							loggedInUserKey.DeleteSubKeyTree(subKeyPath);
+						}
+						catch (System.Threading.ThreadAbortException)
+						{
+							throw;
+						}
+						catch (Exception)
+						{
+							success = false;
+						}
+					}
 				}
 				// restore logged in user's settings back into registry
 

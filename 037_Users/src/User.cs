@@ -521,18 +521,21 @@ namespace Users
                                     0,
                                     ref dcRecord);
 
-                // marshal the data into the the DOMAIN_CONTROLLER_INFO structure
-                DOMAIN_CONTROLLER_INFO dcInfo =
-				(DOMAIN_CONTROLLER_INFO)Marshal.PtrToStructure(dcRecord, typeof(DOMAIN_CONTROLLER_INFO));
-
-                // create the underlying default profile directory on the domain controller
-                string profilePath = string.Format(@"{0}\NetLogon\Default User", dcInfo.DomainControllerName);
-
-                // see if the default profile directory exists
-                if (Directory.Exists(profilePath))
+                if (dcRecord != Pointer.Zero)
                 {
-                    // set the profile path to the user that was found.
-                    defaultUserSubDirectory = profilePath;
+                    // marshal the data into the the DOMAIN_CONTROLLER_INFO structure
+                    DOMAIN_CONTROLLER_INFO dcInfo =
+					(DOMAIN_CONTROLLER_INFO)Marshal.PtrToStructure(dcRecord, typeof(DOMAIN_CONTROLLER_INFO));
+
+                    // create the underlying default profile directory on the domain controller
+                    string profilePath = string.Format(@"{0}\NetLogon\Default User", dcInfo.DomainControllerName);
+
+                    // see if the default profile directory exists
+                    if (Directory.Exists(profilePath))
+                    {
+                        // set the profile path to the user that was found.
+                        defaultUserSubDirectory = profilePath;
+                    }
                 }
 
                 // release the buffer

@@ -83,9 +83,9 @@ namespace Users
 
         public override bool Load()
         {
-            // An empty logged-in path aborts before any files move, and leaves
+            // An empty logged-in or migrating path aborts before any files move, and leaves
             // m_tempPathToContacts null so that Unload also does nothing.
-            if (LoggedInUsersContactsPath == string.Empty)
+            if (LoggedInUsersContactsPath == string.Empty || MigratingUsersContactsPath == string.Empty)
             {
                 return false;
             }
@@ -140,8 +140,12 @@ namespace Users
             foreach (string loggedInFile in tempLoggedInUserFiles)
             {
                 // A file that already exists in the migrating user's Contacts folder with the same
-                // name makes this move throw, and the restore after it does not run.
+                // name is replaced by the migrated one.
                 string absDestinationPath = PathEx.Combine(MigratingUsersContactsPath, PathEx.GetFileName(loggedInFile));
+                if (FileEx.Exists(absDestinationPath))
+                {
+                    FileEx.Delete(absDestinationPath);
+                }
                 FileEx.Move(loggedInFile, absDestinationPath);
             }
 

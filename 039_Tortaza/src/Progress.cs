@@ -193,6 +193,7 @@ namespace Tortaza
 			ArrayList estimates = null;
 			int totalWeight = 0;
 			int pendingStepWeight = 0;
+			int groupOrigin = currentProgress;
 
 			while((line = progressStream.ReadLine()) != null)
 			{
@@ -212,7 +213,7 @@ namespace Tortaza
 				if(groupMatch.Success)
 				{
 					string subgroupName = XmlEncoder.DecodeValue(groupMatch.Groups["name"].Value);
-					int subgroupWeight = GetWeightForItem(subgroupName, estimates, totalWeight, currentProgress, groupLength);
+					int subgroupWeight = GetWeightForItem(subgroupName, estimates, totalWeight, currentProgress - groupOrigin, groupLength);
 					ParseGroup(progressStream, responseStream, callback, subgroupName, currentProgress, subgroupWeight);
 					// A subgroup's share is added once after its whole body is parsed, so its own
 					// steps only move progress within that share.
@@ -236,7 +237,7 @@ namespace Tortaza
 					}
 					string stepName = XmlEncoder.DecodeValue(stepMatch.Groups["name"].Value);
 					callback.UpdateCurrentStep(stepName);
-					int stepWeight = GetWeightForItem(stepName, estimates, totalWeight, currentProgress, groupLength);
+					int stepWeight = GetWeightForItem(stepName, estimates, totalWeight, currentProgress - groupOrigin, groupLength);
 					if(stepWeight > 0)
 					{
 						pendingStepWeight = stepWeight;

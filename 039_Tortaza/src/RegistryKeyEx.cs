@@ -86,6 +86,9 @@ namespace Tortaza
 
 		public override bool Equals(object obj)
 		{
+			RegistryKeyEx other = obj as RegistryKeyEx;
+			if(other != null)
+				obj = other.m_realKey;
 			return m_realKey.Equals(obj);
 		}
 

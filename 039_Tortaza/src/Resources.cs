@@ -28,7 +28,15 @@ namespace Tortaza
 				return qualifiedResourceID;
 
 			Resources resources = new Resources(assemblyName + "." + parts[baseIndex], assembly);
-			string result = resources.GetString(parts[baseIndex + 1]);
+			string result;
+			try
+			{
+				result = resources.GetString(parts[baseIndex + 1]);
+			}
+			catch(MissingManifestResourceException)
+			{
+				return qualifiedResourceID;
+			}
 			if(result != null && result.Length != 0)
 				return result;
 

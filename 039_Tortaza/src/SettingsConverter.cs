@@ -447,7 +447,7 @@ namespace Tortaza
                 result = string.Format(CultureInfo.InvariantCulture, "<Color alpha=\"{0}\" red=\"{1}\" green=\"{2}\" blue=\"{3}\"/>",
                                        color.A, color.R, color.G, color.B);
             }
-            else if (type == typeof(XmlNode))
+            else if (theObject is XmlNode)
             {
                 XmlNode xmlNode = (XmlNode)theObject;
                 result = xmlNode.InnerText;

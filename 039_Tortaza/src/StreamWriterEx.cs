@@ -81,7 +81,7 @@ namespace Tortaza
         /// <param name="encoding">The character encoding to use. </param>
         /// <param name="bufferSize">The minimum buffer size. </param>
         public StreamWriterEx(string path, Encoding encoding, Int32 bufferSize)
-            : base(new FileStreamEx(path, FileMode.Create, FileAccess.Write, FileShare.None, bufferSize), encoding, bufferSize)
+            : base(new FileStreamEx(path, FileMode.Create, FileAccess.Write, FileShare.Read, bufferSize), encoding, bufferSize)
         { }
 
         /// <summary>
@@ -92,7 +92,7 @@ namespace Tortaza
         /// <param name="encoding">The character encoding to use. </param>
         /// <param name="bufferSize">The minimum buffer size. </param>
         public StreamWriterEx(string path, Boolean append, Encoding encoding, Int32 bufferSize)
-            : base(new FileStreamEx(path, append ? FileMode.Append : FileMode.Create, FileAccess.Write, FileShare.None, bufferSize), encoding, bufferSize)
+            : base(new FileStreamEx(path, append ? FileMode.Append : FileMode.Create, FileAccess.Write, FileShare.Read, bufferSize), encoding, bufferSize)
         { }
     }
 }

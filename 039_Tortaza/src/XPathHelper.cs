@@ -111,11 +111,11 @@ namespace Tortaza
 				if (closeIndex>-1)
 				{
 					//get rid of the namespace
-					nameSpace = lower.Substring(0,closeIndex);
+					nameSpace = lower.Substring(0,closeIndex).TrimStart('@');
 					// The prefix must be registered in nameManager; an unknown prefix gives a null
 					// uri and the element is made without a namespace.
 					uri=nameManager.LookupNamespace(nameManager.NameTable.Get(nameSpace));
-					lower = lower.Substring(closeIndex+1);
+					lower = lower.Substring(0, lower.StartsWith("@") ? 1 : 0) + lower.Substring(closeIndex+1);
 				}
 
 
@@ -153,7 +153,7 @@ namespace Tortaza
 						if (att.StartsWith("@"))
 						{
 							// create an attribute
-							string atName = att.Substring(1,str-1);//get rid of @ and go to the =
+							string atName = str == -1 ? att.Substring(1) : att.Substring(1,str-1);//get rid of @ and go to the =
 							
 							//determine if the attribute has a namespace
 							int indexPrefix = atName.IndexOf(':');
@@ -169,7 +169,7 @@ namespace Tortaza
 
 							// Quotes are removed from the whole predicate, so the offset str still
 							// points just past the '=' only when no quote comes before it.
-							string atValue = att.Replace("'",String.Empty);
+							string atValue = str == -1 ? String.Empty : att.Replace("'",String.Empty);
 							atValue = atValue.Replace("\"",String.Empty);
 
 							if (nsuri == null)

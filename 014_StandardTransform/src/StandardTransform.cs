@@ -556,8 +556,8 @@ namespace StandardTransform
 		public object IfNotCurrentUserExtract(TransformOptions options)
 		{
 			// If either variable is missing, this comparison does not hold, and the value passes
-			// through. The values are compared with == on whatever type the indexer returns.
-			if (options.variables["CurrentUser"] == options.variables["UserName"])
+			// through. User names are compared ignoring case, as Windows does.
+			if (string.Equals(options.variables["CurrentUser"], options.variables["UserName"], StringComparison.OrdinalIgnoreCase))
 				return null;
 			else
 				return options.theValue;
@@ -569,7 +569,7 @@ namespace StandardTransform
 		/// </summary>
 		public object IfNotCurrentUserInsert(TransformOptions options)
 		{
-			if (options.variables["CurrentUser"] == options.variables["UserName"])
+			if (string.Equals(options.variables["CurrentUser"], options.variables["UserName"], StringComparison.OrdinalIgnoreCase))
 				return null;
 			else
 				return options.theValue;

@@ -435,7 +435,7 @@ namespace NetworkPlugin
 		public object ConnectThisMappedDriveInsert(TransformOptions options)
 		{
 			// This *must* apply to the current user, so ignore other users...
-			if (options.variables["UserName"] != options.variables["CurrentUser"])
+			if (!string.Equals(options.variables["UserName"], options.variables["CurrentUser"], StringComparison.OrdinalIgnoreCase))
 				return null;
 
 			// Get inserted and mapping / path information

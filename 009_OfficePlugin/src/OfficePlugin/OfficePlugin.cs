@@ -180,7 +180,7 @@ namespace OfficePlugin
         {
             // The separate user context is loaded only when acting on behalf of a different user
             // with neutralization enabled. The unload is registered only if the load succeeded.
-            if (options.variables[@"UserName"] != options.variables[@"CurrentUser"] && SettingsConverter.ConvertToBool(options.variables[PackageFeature.FeaturePrefix + @"Neutralize"]))
+            if (!string.Equals(options.variables[@"UserName"], options.variables[@"CurrentUser"], StringComparison.OrdinalIgnoreCase) && SettingsConverter.ConvertToBool(options.variables[PackageFeature.FeaturePrefix + @"Neutralize"]))
             {
                 OfficeRegistryContext officeContext = new OfficeRegistryContext();
                 if (officeContext.Load())

@@ -217,7 +217,7 @@ namespace GaimPlugin
                         // otherwise enumerate it
                         if ((CaseInsensitiveString)oldValue == newValueName)
                         {
-                            retVal.AddValue(oldValue, string.Format("@name='{0}'", oldValue));
+                            retVal.AddValue(oldValue, string.Format("@name={0}", ToXPathLiteral(oldValue)));
                             valueNameWasntFound = false;
                             break;
                         }

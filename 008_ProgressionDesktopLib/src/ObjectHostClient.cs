@@ -32,7 +32,7 @@ namespace ProgressionDesktopLib
 			if (itsChannel == null)
 			{
 				BinaryServerFormatterSinkProvider itsServerProvider = new BinaryServerFormatterSinkProvider();
-				itsServerProvider.TypeFilterLevel = TypeFilterLevel.Full;
+				itsServerProvider.TypeFilterLevel = TypeFilterLevel.Low;
 				Hashtable itsProps = new Hashtable();
 				itsProps[@"name"] = HostChannel;
 				itsProps[@"port"] = serverPort;

@@ -629,6 +629,7 @@ namespace AIMPlugin
 					AwayMessageTitles[ uuid ] = SettingsConverter.ConvertToString( value );
 				}
 			}
+			reader.Close();
 			
 			XmlDocument doc = options.outputParent.OwnerDocument;
 			XmlElement awayMessagesRoot = doc.CreateElement( options.setting.Name );
@@ -725,6 +726,7 @@ namespace AIMPlugin
 					AwayMessageTitles[ uuid ] = SettingsConverter.ConvertToString( value );
 				}
 			}
+			reader.Close();
 			
 			// The default message is added before the idle message and the list. Because
 			// AddAwayMessage skips duplicates, the copy of the default that also appears in the

@@ -303,5 +303,20 @@ namespace BackEnd.Tests.Engine
 			Assert.StartsWith(temp, packagePath.InnerText);
 			Assert.Empty(Directory.GetFileSystemEntries(temp));
 		}
+
+		[Fact]
+		public void APackageLeftOutUnderAMigratingParentStaysOutAfterSaveAndLoad()
+		{
+			string file = Path.Combine(Dir("t"), "t.xml");
+			File.WriteAllText(file, "<Template><Packages><Package Name=\"System\"><Migrate>true</Migrate>" +
+				"<Package Name=\"Desktop\"><Migrate>false</Migrate></Package></Package></Packages></Template>");
+			ProgressionDesktopLib.Template template = new ProgressionDesktopLib.Template();
+			Assert.True(template.Load(file));
+			Assert.True(template.Save(file));
+
+			template = new ProgressionDesktopLib.Template();
+			Assert.True(template.Load(file));
+			Assert.False(template.Packages.GetPackage("System").GetPackage("Desktop").Migrate);
+		}
 	}
 }

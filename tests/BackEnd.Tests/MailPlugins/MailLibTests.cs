@@ -134,6 +134,7 @@ namespace BackEnd.Tests.MailPlugins
 		public void EudoraNicknamesComeBackFromContactXml()
 		{
 			Write("NNdbase.txt",
+				"note nobody <name:No One>\n" +
 				"alias bob bob@home.example,bob@work.example\n" +
 				"note bob met at school<name:Bob Smith><first:Bob><phone:555-1><mobile:555-2><fax2:555-3><otherphone:555-4\u0003555-5>" +
 				"<email2:b@corp.example><address:1 Main St><city:Town><address2:9 Work Rd><company:Acme <Intl>> likes tea\n" +

@@ -125,6 +125,17 @@ namespace BackEnd.Tests.Users
 		}
 
 		[Fact]
+		public void ReplacingAKeyFromAMissingBackupLeavesItsData()
+		{
+			global::Users.RegistryHive hive = new global::Users.RegistryHive(@"HKCU\" + m_testKey + @"\Default");
+			Assert.ThrowsAny<IOException>(() => hive.Replace(Path.Combine(m_profiles, "missing.dat")));
+			using (RegistryKey key = Registry.CurrentUser.OpenSubKey(m_testKey + @"\Default\Environment"))
+			{
+				Assert.Equal("fromhive", key.GetValue("BT_VAR"));
+			}
+		}
+
+		[Fact]
 		public void UserContextPutsTheUsersHiveAndEnvironmentInPlaceUntilUnload()
 		{
 			User user = NewUserWithProfile("pw");

@@ -887,18 +887,18 @@ namespace Pridavex.Web.WebControls
 					row.Cells.Add(cellRecurEveryTextOn);
 					
 					
-					HtmlTableCell blahCell = new HtmlTableCell();
+					HtmlTableCell spacerCell = new HtmlTableCell();
 					
-					K_Base_Text blah = new K_Base_Text();	
-					blah.Style.Add(HtmlTextWriterStyle.Color, "#002d96");
-					blah.Style.Add(HtmlTextWriterStyle.FontFamily, "Arial, Verdana, Helvetica, Sans-serif");
-					blah.Style.Add(HtmlTextWriterStyle.FontSize, "11px");
-					blahCell.Controls.Add(blah);
+					K_Base_Text spacer = new K_Base_Text();	
+					spacer.Style.Add(HtmlTextWriterStyle.Color, "#002d96");
+					spacer.Style.Add(HtmlTextWriterStyle.FontFamily, "Arial, Verdana, Helvetica, Sans-serif");
+					spacer.Style.Add(HtmlTextWriterStyle.FontSize, "11px");
+					spacerCell.Controls.Add(spacer);
 					
 					// dont see this text
-					blah.Value = "&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;";
+					spacer.Value = "&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;&nbsp;";
 					
-					row.Cells.Add(blahCell);
+					row.Cells.Add(spacerCell);
 					
 					
 	                HtmlTableRow row2 = new HtmlTableRow();

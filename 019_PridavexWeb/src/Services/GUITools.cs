@@ -38,8 +38,8 @@ namespace Pridavex.Web.Services
         private bool            m_isLoaded = false;
         private DateTime m_loadTime = new DateTime();
         private readonly object m_resLock = new object();
-        private bool m_isLoaded2 = false;
-        private DateTime m_loadTime2 = new DateTime();
+        private bool m_isWebFoundationLoaded = false;
+        private DateTime m_loadWebFoundationTime = new DateTime();
         private Hashtable m_themeConstants = new Hashtable();
         private Hashtable m_themeConstantTimestamps = new Hashtable();
         private bool m_isThemesLoaded = false;
@@ -295,7 +295,7 @@ namespace Pridavex.Web.Services
             StreamReader reader = null;
             try {
                 //check the timestamp to see if we should reload the configuration file
-                if ((!m_isLoaded2) || (lastModified > this.m_loadTime2)) {
+                if ((!m_isWebFoundationLoaded) || (lastModified > this.m_loadWebFoundationTime)) {
                     object lockObject = new Object();
                     lock (lockObject) {
                         reader = new StreamReader(fullPath);
@@ -304,8 +304,8 @@ namespace Pridavex.Web.Services
                         // new deserialized object.
                         this.m_webFoundationContants = (WebFoundationConstantsProfile)xs.Deserialize(reader);
 
-                        this.m_loadTime2 = lastModified;
-                        m_isLoaded2 = true;
+                        this.m_loadWebFoundationTime = lastModified;
+                        m_isWebFoundationLoaded = true;
                     }
                 }
             } catch (Exception e) {

@@ -282,7 +282,7 @@ namespace MailLib
 				{
 					// Actions are read in document order, so the filter keeps the order in which
 					// they were saved.
-					foreach(XmlNode actionize in item.SelectNodes("Action"))
+					foreach(XmlNode actionNode in item.SelectNodes("Action"))
 					{
 						
 						#region Actions
@@ -291,52 +291,52 @@ namespace MailLib
 						// known name.
 						outActionType = MsgFilterAction.ActionType.Unknown;
 
-						if (actionize.SelectSingleNode("Type") != null)
+						if (actionNode.SelectSingleNode("Type") != null)
 						{
 							#region Trigger Action Type
 							// Matching is exact and case-sensitive on the enum name. Text that
 							// matches no branch is read back as Unknown.
-							if (actionize.SelectSingleNode("Type").InnerText == MsgFilterAction.ActionType.MoveToFolder.ToString())
+							if (actionNode.SelectSingleNode("Type").InnerText == MsgFilterAction.ActionType.MoveToFolder.ToString())
 							{
 								outActionType = MsgFilterAction.ActionType.MoveToFolder;
 							}
-							else if (actionize.SelectSingleNode("Type").InnerText == MsgFilterAction.ActionType.CopyToFolder.ToString())
+							else if (actionNode.SelectSingleNode("Type").InnerText == MsgFilterAction.ActionType.CopyToFolder.ToString())
 							{
 								outActionType = MsgFilterAction.ActionType.CopyToFolder;
 							}
-							else if (actionize.SelectSingleNode("Type").InnerText == MsgFilterAction.ActionType.ChangePriority.ToString())
+							else if (actionNode.SelectSingleNode("Type").InnerText == MsgFilterAction.ActionType.ChangePriority.ToString())
 							{
 								outActionType = MsgFilterAction.ActionType.ChangePriority;
 							}
-							else if (actionize.SelectSingleNode("Type").InnerText == MsgFilterAction.ActionType.Label.ToString())
+							else if (actionNode.SelectSingleNode("Type").InnerText == MsgFilterAction.ActionType.Label.ToString())
 							{
 								outActionType = MsgFilterAction.ActionType.Label;
 							}
-							else if (actionize.SelectSingleNode("Type").InnerText == MsgFilterAction.ActionType.MarkAsJunk.ToString())
+							else if (actionNode.SelectSingleNode("Type").InnerText == MsgFilterAction.ActionType.MarkAsJunk.ToString())
 							{
 								outActionType = MsgFilterAction.ActionType.MarkAsJunk;
 							}
-							else if (actionize.SelectSingleNode("Type").InnerText == MsgFilterAction.ActionType.MarkRead.ToString())
+							else if (actionNode.SelectSingleNode("Type").InnerText == MsgFilterAction.ActionType.MarkRead.ToString())
 							{
 								outActionType = MsgFilterAction.ActionType.MarkRead;
 							}
-							else if (actionize.SelectSingleNode("Type").InnerText == MsgFilterAction.ActionType.MarkFlagged.ToString())
+							else if (actionNode.SelectSingleNode("Type").InnerText == MsgFilterAction.ActionType.MarkFlagged.ToString())
 							{
 								outActionType = MsgFilterAction.ActionType.MarkFlagged;
 							}
-							else if (actionize.SelectSingleNode("Type").InnerText == MsgFilterAction.ActionType.Delete.ToString())
+							else if (actionNode.SelectSingleNode("Type").InnerText == MsgFilterAction.ActionType.Delete.ToString())
 							{
 								outActionType = MsgFilterAction.ActionType.Delete;
 							}
-							else if (actionize.SelectSingleNode("Type").InnerText == MsgFilterAction.ActionType.DeleteFromPop3.ToString())
+							else if (actionNode.SelectSingleNode("Type").InnerText == MsgFilterAction.ActionType.DeleteFromPop3.ToString())
 							{
 								outActionType = MsgFilterAction.ActionType.DeleteFromPop3;
 							}
-							else if (actionize.SelectSingleNode("Type").InnerText == MsgFilterAction.ActionType.FetchBodyFromPop3.ToString())
+							else if (actionNode.SelectSingleNode("Type").InnerText == MsgFilterAction.ActionType.FetchBodyFromPop3.ToString())
 							{
 								outActionType = MsgFilterAction.ActionType.FetchBodyFromPop3;
 							}
-							else if (actionize.SelectSingleNode("Type").InnerText == MsgFilterAction.ActionType.Forward.ToString())
+							else if (actionNode.SelectSingleNode("Type").InnerText == MsgFilterAction.ActionType.Forward.ToString())
 							{
 								outActionType = MsgFilterAction.ActionType.Forward;
 							}
@@ -350,8 +350,8 @@ namespace MailLib
 						// Type is set before Value, because the Value setter changes what it
 						// stores based on the type.
 						action = new MsgFilterAction( outActionType );
-						action.Value = actionize.SelectSingleNode( "Value" ) == null ?
-							string.Empty : actionize.SelectSingleNode( "Value" ).InnerText;
+						action.Value = actionNode.SelectSingleNode( "Value" ) == null ?
+							string.Empty : actionNode.SelectSingleNode( "Value" ).InnerText;
 						
 						filter.AddFilterAction(action);
 						#endregion

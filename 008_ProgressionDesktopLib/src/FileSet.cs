@@ -476,7 +476,7 @@ namespace ProgressionDesktopLib
                 return false;
             for (int i = 0; i < a.Length; i++)
             {
-                if (!(a[i].Extension == b[i].Extension))
+                if (a[i].Extension != b[i].Extension)
                     return false;
             }
             return true;

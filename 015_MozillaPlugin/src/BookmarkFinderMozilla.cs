@@ -66,219 +66,230 @@ namespace MozillaPlugin
 					string currentLineString;
 					while((currentLineString = inputStreamReader.ReadLine()) != null)
 					{
-						currentLineString = currentLineString.Trim();
-						string currentLine             = currentLineString;
-						CaseInsensitiveString csString = currentLineString;
-
-						// A closing "</DL><P>" pops one folder level by cutting the path at its
-						// last '/'. At the root the path is empty and is left alone, so extra
-						// closing tags do nothing.
-						if (csString == c_endSubMenuGroup && bookmarkFolderPath != String.Empty)
+						try
 						{
-							// Example: "/Work/Tools" becomes "/Work". At a top-level folder,
-							// "/Work" becomes "", which is the root.
-							bookmarkFolderPath = bookmarkFolderPath.Substring(0, bookmarkFolderPath.LastIndexOf('/'));
-						}
+							currentLineString = currentLineString.Trim();
+							string currentLine             = currentLineString;
+							CaseInsensitiveString csString = currentLineString;
 
-						if (csString.StartsWith(c_beginSubMenuItem))
-						{
-							// The search for '>' starts at index 5, past "<DT><", so the tag's own
-							// '>' is skipped. The name starts after the first '>' of the H3 tag's
-							// attributes.
-							int beginIndex = csString.IndexOf('>', 5) + 1;
-							int endIndex = csString.IndexOf(c_endSubMenuItem);
-							string folder = currentLine.Substring(beginIndex, endIndex - beginIndex);
-
-							folder = XmlEncoder.DecodeValue(folder);
-							// Backslashes are doubled first so that a '/' in a folder name can
-							// then become '\' without being taken for a path separator.
-							// RecursivelyWriteBookmarks reverses this when writing.
-							folder = folder.Replace("\\", "\\\\");
-							folder = folder.Replace("/", "\\");
-							
-							bookmarkFolderPath += "/" + folder;
-							// A folder path that was already seen is not added again. previousItem
-							// then keeps pointing at the earlier item, so a following <DD> goes to
-							// that item.
-							if (Array.IndexOf(base.BookmarkFolderPaths, bookmarkFolderPath) == -1 && bookmarkFolderPath != string.Empty)
-							{							
-								base.AddBookmarkFolderPath(bookmarkFolderPath);
-							
-								BookmarkFolder bookmarkFolder = new BookmarkFolder();
-								bookmarkFolder.FolderPath = bookmarkFolderPath;
-
-								if (csString.IndexOf("PERSONAL_TOOLBAR_FOLDER=\"TRUE\"") != -1)
-								{
-									bookmarkFolder.ToolbarFolder = true;
-								}
-
-								base.AddBookmarkFolder(bookmarkFolder);
-								previousItem = bookmarkFolder;
-							}
-						}
-
-						if (csString.StartsWith(c_beginBookmark))
-						{
-							// URL
-							string url = "";
-							string filePath = "";
-							if (csString.StartsWith(c_beginURL))
+							// A closing "</DL><P>" pops one folder level by cutting the path at its
+							// last '/'. At the root the path is empty and is left alone, so extra
+							// closing tags do nothing.
+							if (csString == c_endSubMenuGroup && bookmarkFolderPath != String.Empty)
 							{
-								// The +1 skips the opening quote after HREF=. This assumes the
-								// attribute value is quoted.
-								int beginIndex = c_beginURL.Length + 1;
-								int endIndex = csString.IndexOf('"', c_beginURL.Length + 1);
-								url = currentLine.Substring(beginIndex, endIndex - beginIndex);
+								// Example: "/Work/Tools" becomes "/Work". At a top-level folder,
+								// "/Work" becomes "", which is the root.
+								bookmarkFolderPath = bookmarkFolderPath.Substring(0, bookmarkFolderPath.LastIndexOf('/'));
+							}
 
-								if (url.StartsWith(c_beginFile))
-								{
-									filePath = SettingsConverter.ConvertToFilePath(url);
+							if (csString.StartsWith(c_beginSubMenuItem))
+							{
+								// The search for '>' starts at index 5, past "<DT><", so the tag's own
+								// '>' is skipped. The name starts after the first '>' of the H3 tag's
+								// attributes.
+								int beginIndex = csString.IndexOf('>', 5) + 1;
+								int endIndex = csString.IndexOf(c_endSubMenuItem);
+								string folder = currentLine.Substring(beginIndex, endIndex - beginIndex);
+
+								folder = XmlEncoder.DecodeValue(folder);
+								// Backslashes are doubled first so that a '/' in a folder name can
+								// then become '\' without being taken for a path separator.
+								// RecursivelyWriteBookmarks reverses this when writing.
+								folder = folder.Replace("\\", "\\\\");
+								folder = folder.Replace("/", "\\");
+							
+								bookmarkFolderPath += "/" + folder;
+								// A folder path that was already seen is not added again. previousItem
+								// then keeps pointing at the earlier item, so a following <DD> goes to
+								// that item.
+								if (Array.IndexOf(base.BookmarkFolderPaths, bookmarkFolderPath) == -1 && bookmarkFolderPath != string.Empty)
+								{							
+									base.AddBookmarkFolderPath(bookmarkFolderPath);
+							
+									BookmarkFolder bookmarkFolder = new BookmarkFolder();
+									bookmarkFolder.FolderPath = bookmarkFolderPath;
+
+									if (csString.IndexOf("PERSONAL_TOOLBAR_FOLDER=\"TRUE\"") != -1)
+									{
+										bookmarkFolder.ToolbarFolder = true;
+									}
+
+									base.AddBookmarkFolder(bookmarkFolder);
+									previousItem = bookmarkFolder;
 								}
 							}
+
+							if (csString.StartsWith(c_beginBookmark))
+							{
+								// URL
+								string url = "";
+								string filePath = "";
+								if (csString.StartsWith(c_beginURL))
+								{
+									// The +1 skips the opening quote after HREF=. This assumes the
+									// attribute value is quoted.
+									int beginIndex = c_beginURL.Length + 1;
+									int endIndex = csString.IndexOf('"', c_beginURL.Length + 1);
+									url = currentLine.Substring(beginIndex, endIndex - beginIndex);
+
+									if (url.StartsWith(c_beginFile))
+									{
+										filePath = SettingsConverter.ConvertToFilePath(url);
+									}
+								}
 								
-							// RSS Feed URL
-							string rssUrl = String.Empty;
-							int urlIndex = csString.IndexOf(c_rssFeed);
-							if (urlIndex != -1)
-							{
-								urlIndex = urlIndex + c_rssFeed.Length;
-								int endIndex = csString.IndexOf('"', urlIndex);
-								rssUrl = currentLine.Substring(urlIndex, endIndex - urlIndex);
-
-								// A live-bookmark entry with no HREF still gets a URL from its
-								// feed address. Otherwise it would be dropped by the empty-URL
-								// check further down.
-								if (url == string.Empty)
+								// RSS Feed URL
+								string rssUrl = String.Empty;
+								int urlIndex = csString.IndexOf(c_rssFeed);
+								if (urlIndex != -1)
 								{
-									url = rssUrl;
+									urlIndex = urlIndex + c_rssFeed.Length;
+									int endIndex = csString.IndexOf('"', urlIndex);
+									rssUrl = currentLine.Substring(urlIndex, endIndex - urlIndex);
+
+									// A live-bookmark entry with no HREF still gets a URL from its
+									// feed address. Otherwise it would be dropped by the empty-URL
+									// check further down.
+									if (url == string.Empty)
+									{
+										url = rssUrl;
+									}
+								}
+
+								// Shortcut
+								string shortcut = String.Empty;
+								int shortcutIndex = csString.IndexOf(c_shortcut);
+								if (shortcutIndex != -1)
+								{
+									shortcutIndex = shortcutIndex + c_shortcut.Length;
+									int endIndex = csString.IndexOf('"', shortcutIndex);
+									shortcut = currentLine.Substring(shortcutIndex, endIndex - shortcutIndex);
+								}
+							
+								// Icons
+								string base64Icon = String.Empty;
+								int bmpStartIndex = csString.IndexOf(c_bmpIcon);
+								string icon = String.Empty;
+								int xStartIndex = csString.IndexOf(c_xIcon);
+								string iconUrl = string.Empty;
+								int iconUrlIndex = csString.IndexOf(c_iconURL);
+
+								// Checks go in order: an x-icon data URI is taken as it is, a BMP data
+								// URI is converted to an icon, and anything else in ICON="..." is kept
+								// as a URL. c_iconURL also matches the data-URI forms, so this order
+								// matters.
+								if (xStartIndex != -1)
+								{
+									xStartIndex = xStartIndex + c_xIcon.Length;
+									int endIndex = csString.IndexOf('"', xStartIndex);
+									icon = currentLine.Substring(xStartIndex, endIndex - xStartIndex);
+								}
+								else if (bmpStartIndex != -1)
+								{
+									bmpStartIndex = bmpStartIndex + c_bmpIcon.Length;
+									int endIndex = csString.IndexOf('"', bmpStartIndex);
+									base64Icon = currentLine.Substring(bmpStartIndex, endIndex - bmpStartIndex);
+									// Convert image to new icon
+									if (base64Icon.Length > 0)
+									{
+										// Base64 BMP data is decoded, turned into an icon, and encoded
+										// as base64 again, so that it is always written back under the
+										// x-icon data-URI prefix.
+										byte[] imageBytes = Convert.FromBase64String(base64Icon);
+										MemoryStream inImage = new MemoryStream(imageBytes);
+										Bitmap bitmap = new Bitmap(inImage);
+										Icon iconImage = Icon.FromHandle(bitmap.GetHicon());
+										MemoryStream outStream = new MemoryStream();
+										iconImage.Save(outStream);
+										outStream.Seek(0, SeekOrigin.Begin);
+										byte[] imageBytesOut = new byte[outStream.Length];
+										outStream.Read(imageBytesOut, 0, (int)outStream.Length);
+										icon = Convert.ToBase64String(imageBytesOut);
+									}
+								}
+								else if (iconUrlIndex != -1)
+								{
+									iconUrlIndex = iconUrlIndex + c_iconURL.Length;
+									int endIndex = csString.IndexOf('"', iconUrlIndex);
+									iconUrl = currentLine.Substring(iconUrlIndex, endIndex - iconUrlIndex);
+								}
+
+								// Open in sidebar
+								string loadInSidebarStr = String.Empty;
+								int loadInSidebarIndex = csString.IndexOf(c_loadInSidebar);
+								if (loadInSidebarIndex != -1)
+								{
+									loadInSidebarIndex = loadInSidebarIndex + c_loadInSidebar.Length;
+									int endIndex = csString.IndexOf('"', loadInSidebarIndex);
+									loadInSidebarStr = currentLine.Substring(loadInSidebarIndex, endIndex - loadInSidebarIndex);
+								}
+
+								// Description
+								int startIndex = csString.IndexOf('>', c_beginURL.Length) + 1;
+								int index = csString.IndexOf(c_endURL);
+								string description = currentLine.Substring(startIndex, index - startIndex);
+								description = XmlEncoder.DecodeValue(description);
+
+								// Folder
+								string bookmarkFolder = bookmarkFolderPath == String.Empty ? "/" : bookmarkFolderPath;
+							
+								// Entries with no HREF and no feed URL are skipped. previousItem still
+								// points at the item before them.
+								if (url != String.Empty)
+								{
+									Bookmark bookmark = new Bookmark();
+
+									bookmark.URL = url;
+									bookmark.FilePath = filePath; 
+									bookmark.Description = description;
+									bookmark.Folder = bookmarkFolder;
+									bookmark.RssFeedURL = rssUrl;
+									bookmark.ShortcutUrl = shortcut;
+									bookmark.Icon = icon;
+									bookmark.IconURL = iconUrl;
+
+									bookmark.LoadInSidebar = SettingsConverter.ConvertToBool(loadInSidebarStr);
+
+									base.AddBookmark(bookmark);
+									previousItem = bookmark;
 								}
 							}
 
-							// Shortcut
-							string shortcut = String.Empty;
-							int shortcutIndex = csString.IndexOf(c_shortcut);
-							if (shortcutIndex != -1)
+							// Extra description
+							string extraDescription = String.Empty;
+							// A <DD> line holds the extra description of the item read just before it.
+							// It is stored on that item, which is then handed to the base class again.
+							int extraDescriptionIndex = csString.IndexOf(c_extraDescription);
+							if (extraDescriptionIndex != -1)
 							{
-								shortcutIndex = shortcutIndex + c_shortcut.Length;
-								int endIndex = csString.IndexOf('"', shortcutIndex);
-								shortcut = currentLine.Substring(shortcutIndex, endIndex - shortcutIndex);
-							}
-							
-							// Icons
-							string base64Icon = String.Empty;
-							int bmpStartIndex = csString.IndexOf(c_bmpIcon);
-							string icon = String.Empty;
-							int xStartIndex = csString.IndexOf(c_xIcon);
-							string iconUrl = string.Empty;
-							int iconUrlIndex = csString.IndexOf(c_iconURL);
-
-							// Checks go in order: an x-icon data URI is taken as it is, a BMP data
-							// URI is converted to an icon, and anything else in ICON="..." is kept
-							// as a URL. c_iconURL also matches the data-URI forms, so this order
-							// matters.
-							if (xStartIndex != -1)
-							{
-								xStartIndex = xStartIndex + c_xIcon.Length;
-								int endIndex = csString.IndexOf('"', xStartIndex);
-								icon = currentLine.Substring(xStartIndex, endIndex - xStartIndex);
-							}
-							else if (bmpStartIndex != -1)
-							{
-								bmpStartIndex = bmpStartIndex + c_bmpIcon.Length;
-								int endIndex = csString.IndexOf('"', bmpStartIndex);
-								base64Icon = currentLine.Substring(bmpStartIndex, endIndex - bmpStartIndex);
-								// Convert image to new icon
-								if (base64Icon.Length > 0)
-								{
-									// Base64 BMP data is decoded, turned into an icon, and encoded
-									// as base64 again, so that it is always written back under the
-									// x-icon data-URI prefix.
-									byte[] imageBytes = Convert.FromBase64String(base64Icon);
-									MemoryStream inImage = new MemoryStream(imageBytes);
-									Bitmap bitmap = new Bitmap(inImage);
-									Icon iconImage = Icon.FromHandle(bitmap.GetHicon());
-									MemoryStream outStream = new MemoryStream();
-									iconImage.Save(outStream);
-									outStream.Seek(0, SeekOrigin.Begin);
-									byte[] imageBytesOut = new byte[outStream.Length];
-									outStream.Read(imageBytesOut, 0, (int)outStream.Length);
-									icon = Convert.ToBase64String(imageBytesOut);
-								}
-							}
-							else if (iconUrlIndex != -1)
-							{
-								iconUrlIndex = iconUrlIndex + c_iconURL.Length;
-								int endIndex = csString.IndexOf('"', iconUrlIndex);
-								iconUrl = currentLine.Substring(iconUrlIndex, endIndex - iconUrlIndex);
-							}
-
-							// Open in sidebar
-							string loadInSidebarStr = String.Empty;
-							int loadInSidebarIndex = csString.IndexOf(c_loadInSidebar);
-							if (loadInSidebarIndex != -1)
-							{
-								loadInSidebarIndex = loadInSidebarIndex + c_loadInSidebar.Length;
-								int endIndex = csString.IndexOf('"', loadInSidebarIndex);
-								loadInSidebarStr = currentLine.Substring(loadInSidebarIndex, endIndex - loadInSidebarIndex);
-							}
-
-							// Description
-							int startIndex = csString.IndexOf('>', c_beginURL.Length) + 1;
-							int index = csString.IndexOf(c_endURL);
-							string description = currentLine.Substring(startIndex, index - startIndex);
-							description = XmlEncoder.DecodeValue(description);
-
-							// Folder
-							string bookmarkFolder = bookmarkFolderPath == String.Empty ? "/" : bookmarkFolderPath;
-							
-							// Entries with no HREF and no feed URL are skipped. previousItem still
-							// points at the item before them.
-							if (url != String.Empty)
-							{
-								Bookmark bookmark = new Bookmark();
-
-								bookmark.URL = url;
-								bookmark.FilePath = filePath; 
-								bookmark.Description = description;
-								bookmark.Folder = bookmarkFolder;
-								bookmark.RssFeedURL = rssUrl;
-								bookmark.ShortcutUrl = shortcut;
-								bookmark.Icon = icon;
-								bookmark.IconURL = iconUrl;
-
-								bookmark.LoadInSidebar = SettingsConverter.ConvertToBool(loadInSidebarStr);
-
-								base.AddBookmark(bookmark);
-								previousItem = bookmark;
-							}
-						}
-
-						// Extra description
-						string extraDescription = String.Empty;
-						// A <DD> line holds the extra description of the item read just before it.
-						// It is stored on that item, which is then handed to the base class again.
-						int extraDescriptionIndex = csString.IndexOf(c_extraDescription);
-						if (extraDescriptionIndex != -1)
-						{
-							extraDescriptionIndex = extraDescriptionIndex + c_extraDescription.Length;
-							extraDescription = currentLine.Substring(extraDescriptionIndex);
+								extraDescriptionIndex = extraDescriptionIndex + c_extraDescription.Length;
+								extraDescription = currentLine.Substring(extraDescriptionIndex);
 						
-							// previousItem holds either the last Bookmark or the last
-							// BookmarkFolder added. It is null before the first one, and then the
-							// description is dropped.
-							if (previousItem is Bookmark)
-							{
-								Bookmark bookmark = (Bookmark) previousItem;
-								bookmark.ExtraDescription = extraDescription;
-								base.AddBookmark(bookmark);
+								// previousItem holds either the last Bookmark or the last
+								// BookmarkFolder added. It is null before the first one, and then the
+								// description is dropped.
+								if (previousItem is Bookmark)
+								{
+									Bookmark bookmark = (Bookmark) previousItem;
+									bookmark.ExtraDescription = extraDescription;
+									base.AddBookmark(bookmark);
+								}						
+								else if (previousItem is BookmarkFolder)
+								{
+									BookmarkFolder bookmarkFolder = (BookmarkFolder) previousItem;
+									bookmarkFolder.ExtraDescription = extraDescription;
+									base.AddBookmarkFolder(bookmarkFolder);
+								}
 							}						
-							else if (previousItem is BookmarkFolder)
-							{
-								BookmarkFolder bookmarkFolder = (BookmarkFolder) previousItem;
-								bookmarkFolder.ExtraDescription = extraDescription;
-								base.AddBookmarkFolder(bookmarkFolder);
-							}
-						}						
+						}
+						catch(System.Threading.ThreadAbortException)
+						{
+							throw;
+						}
+						catch(Exception)
+						{
+							// A line that cannot be read is skipped, and the lines after it are still read.
+						}
 					}
 				}
 			}

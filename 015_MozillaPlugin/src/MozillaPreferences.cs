@@ -75,6 +75,11 @@ namespace MozillaPlugin
 					{
 						return;
 					}
+					else if ( nextByte == '*' )
+					{
+						// A run of asterisks may end the comment, so the last one is read again.
+						prefStream.Seek(-1, SeekOrigin.Current);
+					}
 				}
 			}
 		}

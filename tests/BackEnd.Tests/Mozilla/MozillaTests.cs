@@ -99,13 +99,13 @@ namespace BackEnd.Tests.Mozilla
 			string src = Home("src", "firefox", ".mozilla/firefox", "Mozilla Firefox 1.5.0.4");
 			string profile = Profile(src, ".mozilla/firefox");
 			Write(Path.Combine(profile, "prefs.js"), "# Mozilla User Preferences\nuser_pref(\"browser.startup.homepage\", \"http://start.example.com/\");\n"
-				+ "user_pref(\"network.proxy.type\", 1);\nuser_pref(\"network.proxy.http\", \"proxy.example.com\");\nuser_pref(\"network.proxy.http_port\", 3128);\n");
+				+ "/** proxy **/\nuser_pref(\"network.proxy.type\", 1);\nuser_pref(\"network.proxy.http\", \"proxy.example.com\");\nuser_pref(\"network.proxy.http_port\", 3128);\n");
 			Write(Path.Combine(profile, "bookmarks.html"), "<!DOCTYPE NETSCAPE-Bookmark-file-1>\n<TITLE>Bookmarks</TITLE>\n<H1>Bookmarks</H1>\n<DL><p>\n"
 				+ "    <DT><H3 PERSONAL_TOOLBAR_FOLDER=\"true\" ID=\"NC:PersonalToolbarFolder\">Toolbar</H3>\n    <DL><p>\n"
 				+ "        <DT><A HREF=\"http://news.example.net/\" SHORTCUTURL=\"news\">News</A>\n        <DD>Daily news\n    </DL><p>\n"
 				+ "    <DT><H3>Work</H3>\n    <DL><p>\n        <DT><H3>Tools</H3>\n        <DL><p>\n"
 				+ "            <DT><A HREF=\"http://tools.example.com/\">Tools site</A>\n        </DL><p>\n    </DL><p>\n"
-				+ "    <DT><A HREF=\"http://www.example.org/\">Example</A>\n</DL><p>\n");
+				+ "    <DT><A HREF=\"http://draft.example.com/\">Draft\n    <DT><A HREF=\"http://www.example.org/\">Example</A>\n</DL><p>\n");
 			Write(Path.Combine(profile, "cookies.txt"), "# HTTP Cookie File\n.example.org\tTRUE\t/\tFALSE\t2000000000\tsid\tabc123\n");
 			Write(Path.Combine(profile, "hostperm.1"), "# Permission File\nhost\tcookie\t2\tads.example.com\nhost\tpopup\t1\tshop.example.com\n");
 			Write(Path.Combine(profile, "history.dat"), HistoryDat);

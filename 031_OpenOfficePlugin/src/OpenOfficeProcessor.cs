@@ -1583,6 +1583,9 @@ namespace OpenOfficePlugin
 		public void RecentFilesExtract(ProcessorExtractOptions options)
 		{
 			XmlElement pickList = ((object[])options.theValues)[0] as XmlElement;
+			// A profile with no picklist has no recent files to store.
+			if(pickList == null)
+				return;
 
 			// Create node to hold recent links
 			XmlDocument doc = options.outputParent.OwnerDocument;
@@ -1625,7 +1628,8 @@ namespace OpenOfficePlugin
 				{
 					recentFileText = recentFileText.Replace('\\', PathEx.DirectorySeparatorChar);
 				}
-				recentDocuments.Append(recentFileText);
+				// The path is escaped, as it is written into XML text.
+				recentDocuments.Append(System.Security.SecurityElement.Escape(recentFileText));
 				recentDocuments.Append("</value></prop></node>");
 			}
 			recentDocuments.Append("</node>");

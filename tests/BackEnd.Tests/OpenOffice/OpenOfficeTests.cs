@@ -149,7 +149,7 @@ namespace BackEnd.Tests.OpenOffice
 			string source = Home("home", true), destination = Home("home2", true);
 			string user = Path.Combine(source, ".openoffice.org2/user"), registry = Path.Combine(user, "registry/data/org/openoffice/Office");
 			Write(Path.Combine(registry, "Common.xcu"), Xcu("Common", "org.openoffice.Office", "<node oor:name=\"History\"><node oor:name=\"PickList\"><node oor:name=\"p0\">" +
-				Prop("URL", "xs:string", "file://" + source + "/letter.odt") + Prop("Title", "xs:string", "letter") + "</node></node></node>"));
+				Prop("URL", "xs:string", "file://" + source + "/R&amp;D.odt") + Prop("Title", "xs:string", "letter") + "</node></node></node>"));
 			Write(Path.Combine(registry, "Linguistic.xcu"), Xcu("Linguistic", "org.openoffice.Office",
 				"<node oor:name=\"General\"><node oor:name=\"DictionaryList\">" + Prop("ActiveDictionaries", "oor:string-list", "mine.dic IgnoreAllList") + "</node></node>"));
 			Write(Path.Combine(registry, "Calc.xcu"), Xcu("Calc", "org.openoffice.Office", "<node oor:name=\"SortList\">" + Prop("List", "oor:string-list", "Alpha,Beta Red,Green") + "</node>"));
@@ -191,7 +191,7 @@ namespace BackEnd.Tests.OpenOffice
 			Assert.StartsWith("mine.dic:", Value(Xml(Path.Combine(appliedRegistry, "Linguistic.xcu")), "//prop[@oor:name='ActiveDictionaries']/value"));
 			byte[] words = File.ReadAllBytes(Path.Combine(applied, "wordbook/mine.dic"));
 			Assert.Equal(File.ReadAllBytes(Path.Combine(user, "wordbook/mine.dic")), words);
-			Assert.Equal(destination + "/letter.odt", Value(Xml(Path.Combine(appliedRegistry, "Common.xcu")), "//node[@oor:name='PickList']/node[@oor:name='p0']/prop[@oor:name='URL']/value"));
+			Assert.Equal(destination + "/R&D.odt", Value(Xml(Path.Combine(appliedRegistry, "Common.xcu")), "//node[@oor:name='PickList']/node[@oor:name='p0']/prop[@oor:name='URL']/value"));
 			string[] lists = Value(Xml(Path.Combine(appliedRegistry, "Calc.xcu")), "//prop[@oor:name='List']/value").Split(' ');
 			Assert.Equal(new string[] { "Alpha,Beta", "Red,Green" }, new string[] { lists[0], lists[1] });
 			Assert.Equal(6, lists.Length);

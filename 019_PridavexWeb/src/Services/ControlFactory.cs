@@ -499,9 +499,13 @@ namespace Pridavex.Web.Services
                 {
                     lock (m_gatekeeper)
                     {
-                        // The cache is cleared before the new file is read, so if parsing fails,
-                        // later lookups see an empty catalogue until the next successful load.
-                        m_controlTypes.Clear();
+                        // Another request may have loaded the file while this one waited.
+                        if (m_isLoaded && fileLoadTime <= m_loadTime)
+                            return;
+
+                        // The new catalogue is filled aside and swapped in whole, so lookups
+                        // outside the lock never see it cleared or half-filled.
+                        Hashlist controlTypesList = new Hashlist();
 
                         streamReader = new StreamReader(fileName);
                         XmlSerializer x = new XmlSerializer(typeof(ControlTypeConfigurations));
@@ -511,8 +515,9 @@ namespace Pridavex.Web.Services
                         {
                             // Entries are keyed by name; how a duplicate name is handled is up to
                             // Hashlist.Add.
-                            m_controlTypes.Add(controlTypesTable[i].name.ToString(), controlTypesTable[i]);
+                            controlTypesList.Add(controlTypesTable[i].name.ToString(), controlTypesTable[i]);
                         }
+                        m_controlTypes = controlTypesList;
 
                         // The stored time is the file's write time, not the current time, so any
                         // later edit to the file triggers a reload.

@@ -15,9 +15,9 @@ namespace Pridavex.Web.WebControls.FieldControls
         private string m_defaultFilter;
         public ConcreteNumberFieldControl()
         {
-            // Digits only by default: the class matches every run of non-digit characters, so
-            // unmasking "1,234.50" gives "123450".
-            this.DefaultRegexFilter = "([^0-9]+)";
+            // By default only digits, the sign and the decimal point are kept, so unmasking
+            // "-1,234.50" gives "-1234.50".
+            this.DefaultRegexFilter = "([^0-9.-]+)";
 
         }
 

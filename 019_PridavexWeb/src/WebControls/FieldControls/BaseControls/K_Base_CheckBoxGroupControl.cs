@@ -66,9 +66,9 @@ namespace Pridavex.Web.WebControls.FieldControls.BaseControls
                 string val = "";
                 foreach(ListItem i in this.Items)
                 {
-                    // Checking for an empty result to decide whether to add the delimiter
-                    // misplaces the delimiter when a leading token is itself empty.
-                    if(val != "")
+                    // Every item after the first is preceded by the delimiter, even when the
+                    // token before it is empty.
+                    if(this.Items.IndexOf(i) > 0)
                     {
                         val += Pridavex.Web.Services.GUITools.Instance.WebFoundationConstants.controlMultiValueDelimiter;                        
                     }

@@ -46,13 +46,13 @@ namespace Pridavex.Web.WebControls.FieldControls.BaseControls
         {
             get
             {
-                // Only selected items add to the result, and the delimiter is inserted only after
-                // something has already been added. For example, "a" and "c" selected from
-                // "a","b","c" gives "a", the delimiter, then "c".
+                // Each item gives one entry, its value when selected and "" when not, so the
+                // setter can read the result back. For example, "a" and "c" selected from
+                // "a","b","c" gives "a", "" and "c", joined by the delimiter.
                 string valueToReturn = "";
                 foreach (ListItem li in this.Items)
                 {
-                    if (valueToReturn != "" && li.Selected)
+                    if (this.Items.IndexOf(li) > 0)
                     { 
                         valueToReturn += Web.Services.GUITools.Instance.WebFoundationConstants.controlMultiValueDelimiter; 
                     }

@@ -615,7 +615,7 @@ namespace OfficePlugin
 				try
 				{
 					object autoCorrect = GetObject("Application.AutoCorrect");
-					Type autoCorrectType = m_appAssembly.GetType("Excel.AutoCorrect", false, true);
+					Type autoCorrectType = m_appAssembly.GetType(m_excelObjectPath + ".AutoCorrect", false, true);
 					MethodInfo replacementFunc = autoCorrectType.GetMethod("get_ReplacementList");
 					for (int i = 1; i < int.MaxValue; i++)
 					{

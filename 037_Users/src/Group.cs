@@ -607,6 +607,10 @@ namespace Users
 
 			// free memory
 			Marshal.FreeHGlobal(structPtr);
+			if (retval != 0)
+			{
+				throw new System.ComponentModel.Win32Exception(retval);
+			}
 		}
 
 		#endregion
